@@ -1,4 +1,3 @@
-using Foley;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Database;
 using InControl;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Briralio.View;
 using Common;
 using UnityEngine;
 

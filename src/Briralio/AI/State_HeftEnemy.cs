@@ -1,9 +1,8 @@
-using Briralio.AI.Common;
+using Common;
 using UnityEngine;
 
 namespace Briralio.AI
 { 
-    public enum HeftEnemyState { Pickup, Holding };
 
     //heftable = can be thrown
     public class State_HeftEnemy : State<ActionType, Actor>

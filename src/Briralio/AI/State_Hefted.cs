@@ -1,9 +1,8 @@
-using Briralio.AI.Common;
+using Common;
 using UnityEngine;
 
 namespace Briralio.AI
 {
-    public enum HeftedState { PickedUp, Held };
 
     //heftable = can be thrown
     public class State_Hefted : State<ActionType, Actor>

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Briralio.AI.Common;
+using Common;
 
 namespace Briralio.AI
 {
