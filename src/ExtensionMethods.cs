@@ -192,6 +192,13 @@ public static class ExtensionMethods
     }
     #endregion
 
+    #region String Extensions
+    public static bool IsNullOrEmpty(this string s)
+    {
+        return string.IsNullOrEmpty(s);
+    }
+    #endregion
+
     #region Renderer Extensions
     /// <summary>
     /// Tests only whether the bounds overlap the camera frustum; occlusion is not considered.

@@ -71,7 +71,7 @@ namespace Briralio
                 data = ServiceLocator<SerializationProvider>.GetService().DeserializeFromFile<AchievementsData>(FILE_NAME, GetLegacyLoadDirectory());
 
                 //move old data to the new location
-                if (data != null) SaveData();
+                if (data != null) data.SaveData();
             }
 
             if (data != null)

@@ -9,7 +9,7 @@ namespace Briralio
 		/// 0 means no attack. The other values are distinct kinds, not flags.
 		/// </summary>
 		None = 0,
-		Standard = 1,
+		Normal = 1,
 		Kick = 2,
 		Throw = 3,
 		Powerhouse = 4

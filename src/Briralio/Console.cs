@@ -208,6 +208,10 @@ namespace Briralio
 		#region Event_Handlers
 		public static void ToggleConsole() => instance.enabled = !instance.enabled;
 
+		// Escape on an empty line types this command.
+		[CUDLR.Command("exit", "closes the console")]
+		public static void ExitConsole() => instance.enabled = false;
+
 		// from our own console
 		private void HandleOnConsoleChange(object sender, EventArgs<string> e)
 		{

@@ -674,7 +674,7 @@ namespace Briralio
         /// </summary>
         /// <param name="e">Entity to test range.</param>
         /// <param name="range">Range.</param>
-        public bool IsNear(Entity e, float range)
+        public bool IsNear(Entity e, float range = 1f)
         {
             // The vertical reach is half the horizontal reach. A range of 2 accepts dx ≤ 2 and dy
             // ≤ 1.
@@ -836,7 +836,7 @@ namespace Briralio
 
         #endregion
 
-        internal float GetAttackRange(Entity e, AttackDirection dir, float distMultiplier = 1f)
+        internal float GetAttackRange(Entity e, AttackDirection dir = AttackDirection.None, float distMultiplier = 1f)
         {
             // Adds the target's half width so the range reaches its edge, not its centre.
             return GetAttackRange(dir, distMultiplier) + e.GetHalfWidth();

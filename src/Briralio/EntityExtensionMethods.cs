@@ -39,7 +39,7 @@ namespace Briralio
 			Actor actor = entity as Actor;
 			return actor && DamageSphere(actor, damage, attackDir, distMultiplier, upDownMultiplier);
 		}
-		public static bool DamageSphere(this Actor actor, int damage, Entity.AttackDirection attackDir, float distMultiplier, float upDownMultiplier = 1)
+		public static bool DamageSphere(this Actor actor, int damage, Entity.AttackDirection attackDir = Entity.AttackDirection.None, float distMultiplier = 1f, float upDownMultiplier = 1)
 		{
 			bool hasHit = false; // Potentially set true by Hit(), which is nested in here
 

@@ -115,6 +115,7 @@ namespace Briralio {
 		Hover,
 		Mount,
 		Heft,
+		GroundLevel,
 	}
 
 	/// <summary>
@@ -144,6 +145,7 @@ namespace Briralio {
 	public enum MusicType
 	{
 		None = 0,
+		Null = None,
 		Theme = 1,
 		StageClear = 2,
 		GameOver = 3,
@@ -369,7 +371,7 @@ namespace Briralio {
 
 	public enum BattleAreaState
 	{
-		Idle = 0,
+		Null = 0,
 		Queueing,
 		Active,
 		Finished
@@ -404,6 +406,9 @@ namespace Briralio {
 		CHERRIES_COLLECTED = 79,
 		SPECIAL_FUNGI_COLLECTED = 80,
 		CONFUSION_FUNGI_COLLECTED = 81,
+		TOTAL_ACTIVE_PLAY_SECONDS = 82,
+		SEEDS_DROPPED = 83,
+		TOTAL_ACTIVE_PLAY_COUNT = 84,
 		CLUB_RAT_KILLS = 100,
 		MOUSE_KILLS = 101,
 		SPEAR_RAT_KILLS = 102,
@@ -500,6 +505,7 @@ namespace Briralio {
 		Default,
 		AttackWindup,
 		Attacking,
+		Attack = Attacking,
 		AttackComboWindow,
 		AttackCooldown,
 		JumpAttack,
@@ -574,7 +580,9 @@ namespace Briralio {
 		GroundSlamWindup,
 		GroundSlam,
 		GroundSlam_Trail,
+		Eisenhower = GroundSlam_Trail,
 		Hammernado,
+		Futile = Hammernado,
 		SpecialFungiBeeline,
 
 		Block,

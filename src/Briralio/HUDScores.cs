@@ -283,7 +283,7 @@ namespace Briralio
 				StartCoroutine(TallyRoutine(i));
 			}
 
-			while (IsDone())
+			while (!IsDone())
 			{
 				yield return null;
 			}
@@ -626,7 +626,7 @@ namespace Briralio
 		{
 			for (int i = 0; i < playerRefs.Length; i++)
 			{
-				if (playerRefs[i].IsDone == false)
+				if (playerRefs[i].IsDone == false && i < LocalPlayerCount)
 				{
 					return false;
 				}

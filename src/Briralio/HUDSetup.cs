@@ -194,7 +194,7 @@ namespace Briralio
 			// added afterwards.
 			shouldDisplayRecords = !shouldDisplayRecords;
 			OnToggleDebugDisplay.Fire();
-			Console.Log("Display debug records now " + shouldDisplayRecords);
+			CUDLR.Console.Log("Display debug records now " + shouldDisplayRecords);
 		}
 
 

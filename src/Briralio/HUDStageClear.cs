@@ -40,6 +40,9 @@ namespace Briralio {
       // Enqueue & Play StageClear Music
       ServiceLocator<MusicProvider>.GetService().PlayOneShotMusicClip(musicType);
 
+      // Clearing the last stage completes the game.
+      if (SceneManager.GetCurrentSceneID() == LAST_STAGE) EventManager.QueueGlobalEvent(new GameCompleteEvent(this, 0f));
+
       // Enqueue Calendar Change
       EventManager.QueueGlobalEvent(new QueryCalendarSceneChangeEvent(this, GetNextStageID(), this.duration, CALENDAR_DELAY));
     }

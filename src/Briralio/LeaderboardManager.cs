@@ -74,7 +74,7 @@ namespace Briralio
 			}
 
 			// Add throws on a duplicate mode, so callers must clear the lookup before building it
-			// again, as EraseData does.
+			// again.
 			leaderboardLookup.Add(mode, leaderboard);
 		}
 
@@ -124,10 +124,8 @@ namespace Briralio
 			if(!IsInited)
 				return;
 
-			instance.leaderboardLookup.Clear();
-			// Clearing only the in-memory map keeps saved files, and setup reloads them, so the
-			// stored boards are not wiped.
-			instance.SetupLeaderboards();
+			foreach(GameMode mode in instance.leaderboardLookup.Keys)
+				EraseData(mode);
 		}
 
 		internal static void EraseData(GameMode gameMode)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Briralio.AI;
 
 namespace Briralio {
     /// <summary>
@@ -181,7 +182,7 @@ namespace Briralio {
                 isActorAbove = a.GetGraphicTopPoint().y >= GraphicPosition.y;
 
             return a.IsAlive
-                && a is not Pickup
+                && a is not Briralio.Pickup
                 && a is not Jukebox
                 && a is not Shockwave
                 && a is not Heftable

@@ -48,8 +48,8 @@ namespace Briralio
 
             // Input manager
             // Debug connection of devices
-            InputManager.OnDeviceDetached += OnDeviceDetached;
-            InputManager.OnDeviceAttached += OnDeviceAttached;
+            InControl.InputManager.OnDeviceDetached += OnDeviceDetached;
+            InControl.InputManager.OnDeviceAttached += OnDeviceAttached;
 
 
             // Events
@@ -63,8 +63,8 @@ namespace Briralio
         protected override void Destroy()
         {
             // Debug connection of devices
-            InputManager.OnDeviceDetached -= OnDeviceDetached;
-            InputManager.OnDeviceAttached -= OnDeviceAttached;
+            InControl.InputManager.OnDeviceDetached -= OnDeviceDetached;
+            InControl.InputManager.OnDeviceAttached -= OnDeviceAttached;
 
 
             // Events
@@ -634,6 +634,11 @@ namespace Briralio
         }
         #endregion
         #region Properties
+        // Nothing places this singleton in a scene, so it is created on first use.
+        static PlayerSingleton Instance
+        {
+            get { if (!IsInited) Init(); return instance; }
+        }
         static GameMode m_GameMode
         {
             get { return GameManager.m_GameMode; }

@@ -36,6 +36,7 @@ namespace Briralio
 			IniUtility.IniWriteValue(IniUtility.Sections.Game, IniUtility.GameKeys.Music, GetToggleSettingValue(ToggleSettingType.Music) ? ON : OFF );
 			IniUtility.IniWriteValue(IniUtility.Sections.Game, IniUtility.GameKeys.SFX, GetToggleSettingValue(ToggleSettingType.SFX) ? ON : OFF );
 			IniUtility.IniWriteValue(IniUtility.Sections.Game, IniUtility.GameKeys.Popups, GetToggleSettingValue(ToggleSettingType.Popups) ? ON : OFF );
+			IniUtility.IniWriteValue(IniUtility.Sections.Game, IniUtility.GameKeys.FriendlyFire, GameManager.friendlyFire ? ON : OFF );
 
 			IniUtility.IniWriteValue(IniUtility.Sections.System, IniUtility.SystemKeys.EnforceAspectRatio, GetToggleSettingValue(ToggleSettingType.EnforceAspect) ? ON : OFF);
 			IniUtility.IniWriteValue(IniUtility.Sections.System, IniUtility.SystemKeys.VSyncCount, QualitySettings.vSyncCount.ToString());
@@ -46,6 +47,7 @@ namespace Briralio
 			SetToggleSetting(ToggleSettingType.Music, IniUtility.IniReadValue(IniUtility.Sections.Game, IniUtility.GameKeys.Music) == ON);
 			SetToggleSetting(ToggleSettingType.Popups, IniUtility.IniReadValue(IniUtility.Sections.Game, IniUtility.GameKeys.Popups) == ON);
 			SetToggleSetting(ToggleSettingType.SFX, IniUtility.IniReadValue(IniUtility.Sections.Game, IniUtility.GameKeys.SFX) == ON);
+			SetToggleSetting(ToggleSettingType.FriendlyFire, IniUtility.IniReadValue(IniUtility.Sections.Game, IniUtility.GameKeys.FriendlyFire) == ON);
 			SetToggleSetting(ToggleSettingType.EnforceAspect, IniUtility.IniReadValue(IniUtility.Sections.System, IniUtility.SystemKeys.EnforceAspectRatio) == ON);
 
 			int vSync = 0;

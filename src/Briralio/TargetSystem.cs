@@ -31,7 +31,7 @@ namespace Briralio
 		public static void ToggleAI()
 		{
 			shouldUpdate = !shouldUpdate;
-			Console.Log( "TargetSystem updating = " + shouldUpdate );
+			CUDLR.Console.Log( "TargetSystem updating = " + shouldUpdate );
 		}
 	}
 }

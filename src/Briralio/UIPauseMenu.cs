@@ -137,7 +137,7 @@ public class UIPauseMenu : MonoBehaviour {
 
 	private void UpdateTexts () {
 		continuesText.text = string.Format ("Continues x{0}", PlayerManager.Continues);
-		stageText.text     = SceneManager.GetActiveScene ().name;
+		stageText.text     = UnityEngine.SceneManagement.SceneManager.GetActiveScene ().name;
 
 		// Demo, Onslaught and Duel hide the mode label; the text is still set below and nothing
 		// here re-enables it.

@@ -108,7 +108,7 @@ namespace Briralio
 				s += "\n" + item;
 			}
 
-			Console.Log( s );
+			CUDLR.Console.Log( s );
 		}
 	}
 

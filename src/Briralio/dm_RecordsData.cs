@@ -121,8 +121,7 @@ namespace Briralio
 				// Move data to Save Data folder
 				if (_records != null)
 				{
-					// Legacy data is copied into SaveData before records is replaced, so the
-					// SaveData call writes the old field's list, not _records.
+					records = _records;
 					SaveData();
 				}
 			}

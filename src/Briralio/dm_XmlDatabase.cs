@@ -7,7 +7,7 @@ namespace Briralio
 	public class XmlDatabase
 	{
 		[XmlElement( "TextKey" )]
-		public List<XmlTextKey> Keys { get; private set; }
+		public List<XmlTextKey> Keys { get; set; }
 
 		public XmlDatabase()
 		{
@@ -30,10 +30,10 @@ namespace Briralio
 	public class XmlTextKey
 	{
 		[XmlAttribute( "ID" )]
-		public string ID { get; private set; }
+		public string ID { get; set; }
 
 		[XmlElement( "Localization" )]
-		public List<XmlLocalization> m_Localizations { get; private set; }
+		public List<XmlLocalization> m_Localizations { get; set; }
 
 		public XmlTextKey()
 		{
@@ -57,10 +57,10 @@ namespace Briralio
 	public class XmlLocalization
 	{
 		[XmlAttribute( "language" )]
-		public string Language { get; private set; }
+		public string Language { get; set; }
 
 		[XmlText]
-		public string DisplayText { get; private set; }
+		public string DisplayText { get; set; }
 
 		public XmlLocalization()
 		{

@@ -11,7 +11,7 @@ namespace Briralio.AI {
         // Constructor
         private bool shouldMoveToBG;
         private bool shouldLookAtTarget;
-        public State_WaitForBattleClear(bool shouldLookAtTarget, bool shouldMoveToBG = false) {
+        public State_WaitForBattleClear(bool shouldLookAtTarget = true, bool shouldMoveToBG = false) {
             this.shouldLookAtTarget = shouldLookAtTarget;
             this.shouldMoveToBG = shouldMoveToBG;
         }

@@ -1,0 +1,15 @@
+namespace Briralio
+{
+	/// <summary>
+	/// A battle area was entered and waits to be started.
+	/// </summary>
+	public class BattleAreaQueryEvent : GameEvent
+	{
+		public BattleArea Area { get; private set; }
+
+		public BattleAreaQueryEvent(object sender, BattleArea area, float delay = 0f) : base(sender, delay)
+		{
+			Area = area;
+		}
+	}
+}

@@ -1,0 +1,15 @@
+namespace Briralio
+{
+	/// <summary>
+	/// A scene change has started.
+	/// </summary>
+	public class SceneChangeBeginEvent : GameEvent
+	{
+		public SceneID TargetSceneID { get; private set; }
+
+		public SceneChangeBeginEvent(object sender, SceneID target, float delay = 0f) : base(sender, delay)
+		{
+			TargetSceneID = target;
+		}
+	}
+}

@@ -1,0 +1,21 @@
+// Stand-in for UnityEngine.Behaviour: a component that can be enabled and disabled (OnEnable/OnDisable follow).
+namespace UnityEngine
+{
+	public class Behaviour : Component
+	{
+		internal bool m_Enabled = true;
+
+		public bool enabled
+		{
+			get => m_Enabled;
+			set
+			{
+				if (m_Enabled == value) return;
+				m_Enabled = value;
+				EngineLoop.Refresh(this);
+			}
+		}
+
+		public bool isActiveAndEnabled => m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy;
+	}
+}

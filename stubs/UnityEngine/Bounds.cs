@@ -1,0 +1,31 @@
+// Stand-in for UnityEngine.Bounds: an axis-aligned box given by centre and extents.
+namespace UnityEngine
+{
+	public struct Bounds
+	{
+		Vector3 m_Center;
+		Vector3 m_Extents;
+
+		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+
+		public Vector3 center { get => m_Center; set => m_Center = value; }
+		public Vector3 extents { get => m_Extents; set => m_Extents = value; }
+		public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
+		public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
+		public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+
+		public void SetMinMax(Vector3 min, Vector3 max)
+		{
+			m_Extents = (max - min) * 0.5f;
+			m_Center = min + m_Extents;
+		}
+
+		public Vector3 ClosestPoint(Vector3 point)
+		{
+			Vector3 lo = min, hi = max;
+			return new Vector3(Mathf.Clamp(point.x, lo.x, hi.x), Mathf.Clamp(point.y, lo.y, hi.y), Mathf.Clamp(point.z, lo.z, hi.z));
+		}
+
+		public override string ToString() => string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents);
+	}
+}
