@@ -14,7 +14,6 @@ public class TextPool : ComponentPool<Text>
 		for (int i = 0; i < this.poolSize; i++)
 		{
 			Text text = UnityEngine.Object.Instantiate<Text>(this.pooledComponentPrefab);
-			text.gameObject.SetActive(false);
 			text.transform.SetParent(base.transform, false);
 			this.pooledComponents.Add(text);
 			// The text is added to the list first so its index can be found; even indices lose
@@ -23,6 +22,8 @@ public class TextPool : ComponentPool<Text>
 			{
 				this.UpdateBackgroundImage(text);
 			}
+			// Deactivated only now: GetComponentInChildren finds nothing on an inactive object.
+			text.gameObject.SetActive(false);
 		}
 	}
 

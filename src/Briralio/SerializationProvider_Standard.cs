@@ -73,7 +73,7 @@ namespace Briralio
 			using (var stream = new MemoryStream())
 			{
 				XmlWriter writer = new XmlTextWriter(stream, Encoding.UTF8);
-				writer.Settings.OmitXmlDeclaration = true;
+				writer.Settings?.OmitXmlDeclaration = true;
 				(writer as XmlTextWriter).Formatting = Formatting.Indented;
 				(writer as XmlTextWriter).Indentation = 4;
 

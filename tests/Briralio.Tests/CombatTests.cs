@@ -17,6 +17,8 @@ public class CombatTests
 	private const int GRUNT_HEALTH = 20;
 	private const int JAB_POWER = 2;
 	private const int FINISHER_POWER = 4;
+	private const int BASE_POWER = 1;
+	private const int EFFECT_DURATION = 2;
 
 	/// <summary>
 	/// A main camera with the GameCamera, looking at the origin.
@@ -82,7 +84,7 @@ public class CombatTests
 	/// An actor prefab: the sprite as a child (so the graphic rises when it jumps), the Avatar
 	/// drawing it, a rigidbody and a box collider, then the actor itself.
 	/// </summary>
-	private static T NewActorPrefab<T>(string name, string layer, int health) where T : Actor
+	private static T NewActorPrefab<T>(string name, string layer, int health, System.Type type = null) where T : Actor
 	{
 		GameObject go = EngineLoop.NewPrefab(name);
 		go.layer = LayerMask.NameToLayer(layer);
@@ -92,7 +94,7 @@ public class CombatTests
 		TestGame.Set(avatar, "spriteRenderer", sprite);
 		go.AddComponent<Rigidbody2D>();
 		go.AddComponent<BoxCollider2D>();
-		T actor = go.AddComponent<T>();
+		T actor = (T)go.AddComponent(type ?? typeof(T));
 		TestGame.Set(actor, "health", health);
 		return actor;
 	}
@@ -121,15 +123,66 @@ public class CombatTests
 	/// <summary>
 	/// An enemy that has appeared on stage; it hunts players only with a target system.
 	/// </summary>
-	private static T NewEnemy<T>(Vector2 position, bool withTargetSystem = false, int health = GRUNT_HEALTH) where T : NPC
+	private static T NewEnemy<T>(Vector2 position, bool withTargetSystem = false) where T : NPC
 	{
-		T prefab = NewFighterPrefab<T>(typeof(T).Name, "Enemy", health);
-		if (withTargetSystem)
-			prefab.gameObject.AddComponent<TargetSystem_Enemy>();
+		return (T)NewEnemy(typeof(T), position, withTargetSystem);
+	}
 
-		T enemy = Object.Instantiate(prefab, position, Quaternion.identity);
+	private static NPC NewEnemy(System.Type type, Vector2 position, bool withTargetSystem)
+	{
+		NPC enemy = Object.Instantiate(NewEnemyPrefab(type, withTargetSystem), position, Quaternion.identity);
 		enemy.EnterStage(EnterStageType.Appear);
 		return enemy;
+	}
+
+	/// <summary>
+	/// An enemy prefab with what its type's states use: the mole its thrown pickup, the grey
+	/// squirrel its (empty) debris and shockwave lists.
+	/// </summary>
+	private static NPC NewEnemyPrefab(System.Type type, bool withTargetSystem)
+	{
+		GameObject go = NewActorPrefab<Actor>(type.Name, "Enemy", GRUNT_HEALTH, type).gameObject;
+		NPC enemy = go.GetComponent<NPC>();
+		TestGame.Set(enemy, "attackSet", NewAttackSet());
+		if (enemy is Mole)
+			TestGame.Set(enemy, "thrownPickupPrefab", NewPickupPrefab<HealthPickup>(null, null));
+		if (enemy is GreySquirrel)
+		{
+			TestGame.Set(enemy, "fallingDebris", new Actor[0]);
+			TestGame.Set(enemy, "shockwaveTrails", new Actor[0]);
+		}
+		if (withTargetSystem)
+			go.AddComponent<TargetSystem_Enemy>();
+		return enemy;
+	}
+
+	/// <summary>
+	/// A pickup prefab that players collect, its status effect lasting EFFECT_DURATION seconds.
+	/// </summary>
+	private static T NewPickupPrefab<T>(string field, object value) where T : Pickup
+	{
+		T pickup = NewActorPrefab<T>(typeof(T).Name, "Default", 1);
+		TestGame.Set(pickup, "collectMask", (LayerMask)Masks.Player);
+		if (field != null)
+			TestGame.Set(pickup, field, value);
+		if (pickup is BerserkPickup || pickup is ConfusionPickup)
+		{
+			StatusEffect effect = pickup is BerserkPickup ? new Berserk() : new Confusion();
+			TestGame.Set(effect, "duration", (float)EFFECT_DURATION);
+			TestGame.Set(pickup, "statusEffect", effect);
+		}
+		return pickup;
+	}
+
+	/// <summary>
+	/// Drops the pickup on the actor and waits until it could have been collected.
+	/// </summary>
+	private static void DropPickup(Pickup prefab, Actor actor)
+	{
+		Pickup pickup = Object.Instantiate(prefab, actor.Position, Quaternion.identity);
+		pickup.EnterStage(EnterStageType.Appear);
+		TestGame.Frames(60);
+		Assert.False(pickup.gameObject.activeSelf);
 	}
 
 	/// <summary>
@@ -164,28 +217,91 @@ public class CombatTests
 		var kills = new List<KillEvent>();
 		EventManager.AddGlobalListener<KillEvent>(kills.Add);
 		TestGame.Frames(5);
-		int attackPower = 1;
 
-		Press(pad, InputControlType.Action3, 8);
-		Assert.Equal(GRUNT_HEALTH - (attackPower + JAB_POWER), grunt.Health);
+		Press(pad, InputControlType.Action3, 10);
+		Assert.Equal(GRUNT_HEALTH - (BASE_POWER + JAB_POWER), grunt.Health);
 		Assert.True(grunt.IsInState(ActionType.Stunned));
 
-		Press(pad, InputControlType.Action3, 8);
-		Press(pad, InputControlType.Action3, 8);
-		Assert.Equal(GRUNT_HEALTH - 2 * (attackPower + JAB_POWER) - (attackPower + FINISHER_POWER), grunt.Health);
-		Assert.True(grunt.IsInState(ActionType.Slammed) || grunt.IsInState(ActionType.KnockedDown));
+		Press(pad, InputControlType.Action3, 10);
+		Press(pad, InputControlType.Action3, 10);
+		Assert.Equal(GRUNT_HEALTH - 2 * (BASE_POWER + JAB_POWER) - (BASE_POWER + FINISHER_POWER), grunt.Health);
+		Assert.True(grunt.IsInState(ActionType.Slammed));
 
-		TestGame.Frames(120);
-		for (int i = 0; i < 10 && grunt.Health > 0; i++)
-		{
+		// Back on its feet, it takes combos until it falls.
+		for (int i = 0; i < 20 && grunt.Health > 0; i++)
 			Press(pad, InputControlType.Action3, 30);
-		}
-		TestGame.Frames(5);
+		TestGame.Frames(2);
 
 		Assert.Equal(0, grunt.Health);
 		KillEvent kill = Assert.Single(kills);
 		Assert.Same(player, kill.Killer);
 		Assert.Same(grunt, kill.Victim);
+		Assert.Equal(KillType.Normal, kill.m_KillType);
+	}
+
+	[Theory]
+	[InlineData("Grunt")]
+	[InlineData("Rogue")]
+	[InlineData("Spearat")]
+	[InlineData("Porcupine")]
+	[InlineData("Mole")]
+	[InlineData("Raccoon")]
+	[InlineData("RedSquirrel")]
+	[InlineData("GreySquirrel")]
+	public void Enemy_FindsTheNearestPlayer_ApproachesAndAttacksIt(string type)
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithPlayer(pad, Vector2.zero);
+		NPC enemy = NewEnemy(System.Type.GetType("Briralio." + type + ", Briralio"), new Vector2(3f, 0.2f), true);
+
+		for (int i = 0; i < 60 * 30 && player.Health == player.BaseMaxHealth; i++)
+			TestGame.Frames(1);
+
+		Assert.Same(player, enemy.Target);
+		Assert.True(player.Health < player.BaseMaxHealth);
+	}
+
+	[Fact]
+	public void Pickups_HealAddASpecialPoint_AndStartBerserkAndConfusion_WhichEndAfterTheirDuration()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithPlayer(pad, Vector2.zero);
+		var begun = new List<StatusEffect>();
+		var ended = new List<StatusEffect>();
+		player.OnStatusEffectBegin += (sender, e) => begun.Add(e.Value);
+		player.OnStatusEffectEnd += (sender, e) => ended.Add(e.Value);
+		player.Hit(new DamageInfo(null, player, 20));
+		int hurt = player.Health;
+
+		DropPickup(NewPickupPrefab<HealthPickup>("healAmount", 5), player);
+		Assert.Equal(hurt + 5, player.Health);
+
+		DropPickup(NewPickupPrefab<SpecialPickup>("amount", 1), player);
+		Assert.Equal(1, player.SpecialPoints);
+
+		DropPickup(NewPickupPrefab<BerserkPickup>(null, null), player);
+		Assert.IsType<Berserk>(Assert.Single(begun));
+
+		DropPickup(NewPickupPrefab<ConfusionPickup>(null, null), player);
+		Assert.IsType<Confusion>(begun[1]);
+		Assert.True(player.IsConfused());
+		// Right on the pad walks the confused player left.
+		float x = player.Position.x;
+		pad.SetControl(InputControlType.DPadRight, true);
+		TestGame.Frames(20);
+		pad.SetControl(InputControlType.DPadRight, false);
+		Assert.True(player.Position.x < x);
+
+		TestGame.Frames(60 * EFFECT_DURATION);
+		Assert.Equal(2, ended.Count);
+		Assert.False(player.IsConfused());
+		x = player.Position.x;
+		pad.SetControl(InputControlType.DPadRight, true);
+		TestGame.Frames(20);
+		pad.SetControl(InputControlType.DPadRight, false);
+		Assert.True(player.Position.x > x);
 	}
 	#endregion
 }

@@ -35,6 +35,19 @@ public class LibsTests
 	}
 
 	/// <summary>
+	/// Whether a sound effect channel plays the named clip.
+	/// </summary>
+	private static bool IsPlaying(string clip)
+	{
+		foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+		{
+			if (source.isPlaying && source.clip != null && source.clip.name == clip)
+				return true;
+		}
+		return false;
+	}
+
+	/// <summary>
 	/// SceneManager as the first scene holds it, with its loading canvas.
 	/// </summary>
 	private static GameObject NewSceneManagerPrefab()
@@ -77,6 +90,9 @@ public class LibsTests
 		Environment.SetEnvironmentVariable(SteamAPI.ENVIRONMENT_VARIABLE, "1");
 		try
 		{
+			// The engine starts the game in its first build scene.
+			UnityEngine.SceneManagement.SceneManager.LoadScene("Splash");
+			TestGame.Frames(1);
 			TestGame.Boot(NewSceneManagerPrefab());
 
 			Assert.IsType<GamePlatformController_Steam>(GameManager.GameInstance.PlatformController);
@@ -103,7 +119,8 @@ public class LibsTests
 		TestGame.Boot();
 		Singleton<PlayerSingleton>.Init();
 		Singleton<PlayerManager>.Init();
-		TestGame.Frames(3);
+		// Past PlayerManager's start and its join delay.
+		TestGame.Frames(10);
 
 		InputDevice pad = new InputDevice("Pad");
 		InControl.InputManager.AttachDevice(pad);
@@ -111,12 +128,15 @@ public class LibsTests
 		TestGame.Frames(1);
 
 		InControl.InputManager.DetachDevice(pad);
+		TestGame.Frames(1);
 		Assert.Same(InputDevice.Null, PlayerSingleton.GetPlayerInfoOfID(0).inputDevice);
+		Assert.True(IsPlaying("DeviceDisconnected"));
 
 		InControl.InputManager.AttachDevice(pad);
 		pad.SetControl(InputControlType.Action1, true);
 		TestGame.Frames(1);
 		Assert.Same(pad, PlayerSingleton.GetPlayerInfoOfID(0).inputDevice);
+		Assert.True(IsPlaying("DeviceConnected"));
 	}
 	#endregion
 }

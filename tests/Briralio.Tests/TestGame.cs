@@ -42,13 +42,14 @@ public static class TestGame
 
 	#region Reset
 	/// <summary>
-	/// Ends every object, gives the game a fresh empty data folder, starts a new log, and puts the
-	/// game's static state (singletons, services, event bus, managers' registries...) back as it was
-	/// before any game code ran.
+	/// Ends every object, forgets the input devices, gives the game a fresh empty data folder,
+	/// starts a new log, and puts the game's static state (singletons, services, event bus,
+	/// managers' registries...) back as it was before any game code ran.
 	/// </summary>
 	public static void Reset()
 	{
 		EngineLoop.Reset();
+		InControl.InputManager.Reset();
 
 		string dataFolder = Path.Combine(Path.GetTempPath(), "briralio-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataFolder);
