@@ -16,7 +16,7 @@ namespace Briralio
 		public GameStateType State { get { return stateStack.Count > 0 ? stateStack[stateStack.Count - 1] : baseState; } }
 
 		/// <summary>
-		/// Whether the debug console can be opened, which locks achievements.
+		/// Whether the debug console can be opened.
 		/// </summary>
 		public bool IsConsoleAvailable { get; protected set; }
 
@@ -42,13 +42,16 @@ namespace Briralio
 		}
 
 		/// <summary>
-		/// Cleans up the platform controller and then the services, in the reverse order of their
-		/// registration.
+		/// Saves the game's data, then cleans up the platform controller and the services, in the
+		/// reverse order of their registration.
 		/// </summary>
 		public virtual void End()
 		{
 			if(PlatformController != null)
+			{
+				PlatformController.SaveData();
 				PlatformController.Cleanup();
+			}
 
 			CleanupService<RecordsProvider>();
 			CleanupService<AchievementProvider>();

@@ -1,6 +1,7 @@
 // Stands in for CUDLR's Console (the game's fork of the remote console), written from the game's calls:
 // Run(line) runs one of the game's [Command] static methods, Log(text) raises OnChange (the in-game Console
-// mirrors it), and the "clear" command raises OnClear. The Server (Server.cs) hands it the lines it receives.
+// mirrors it; the game's log messages are logged too), and the "clear" command raises OnClear. The Server
+// (Server.cs) hands it the lines it receives.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +16,12 @@ namespace CUDLR
 
 		/// <summary>The [Command] static methods of this assembly (the game's), longest command text first.</summary>
 		private static readonly List<CommandAttribute> s_Commands = FindCommands();
+
+		/// <summary>The game's log messages show in the console, as its commands' output does.</summary>
+		static Console()
+		{
+			UnityEngine.Application.logMessageReceived += (condition, stackTrace, type) => Log(condition);
+		}
 
 		private static List<CommandAttribute> FindCommands()
 		{

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
+// The game never reads the rich presence back; its tests do (SteamFriends.RichPresence).
 [assembly: InternalsVisibleTo("Briralio.Tests")]
 
 namespace Steamworks

@@ -29,6 +29,11 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
 		public static string version => "1.0";
 
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+		/// <summary>Raised for every message the engine's log handler prints (the remote console shows them).</summary>
+		public static event LogCallback logMessageReceived;
+		internal static void RaiseLogMessageReceived(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
+
 		internal static void ResetApplication()
 		{
 			s_PersistentDataPath = null;

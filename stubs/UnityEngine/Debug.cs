@@ -76,7 +76,9 @@ namespace UnityEngine
 		{
 			public void LogFormat(LogType logType, Object context, string format, params object[] args)
 			{
-				System.Console.Out.WriteLine(logType + " " + (args == null || args.Length == 0 ? format : string.Format(format, args)));
+				string message = args == null || args.Length == 0 ? format : string.Format(format, args);
+				System.Console.Out.WriteLine(logType + " " + message);
+				Application.RaiseLogMessageReceived(message, string.Empty, logType);
 			}
 
 			public void LogException(Exception exception, Object context)

@@ -23,7 +23,7 @@ public class CombatTests
 	/// <summary>
 	/// A main camera with the GameCamera, looking at the origin.
 	/// </summary>
-	private static Camera NewCamera()
+	internal static Camera NewCamera()
 	{
 		GameObject go = new GameObject("Main Camera");
 		go.tag = "MainCamera";
@@ -33,7 +33,7 @@ public class CombatTests
 		return camera;
 	}
 
-	private static AttackData NewAttack(int power, float reach, bool isKnockdown = false, int minHitCount = 0, AttackType type = AttackType.Normal)
+	internal static AttackData NewAttack(int power, float reach, bool isKnockdown = false, int minHitCount = 0, AttackType type = AttackType.Normal)
 	{
 		AttackData attack = new AttackData();
 		TestGame.Set(attack, "attackType", type);
@@ -47,7 +47,7 @@ public class CombatTests
 		return attack;
 	}
 
-	private static AttackDataEntry Entry(AttackData attack)
+	internal static AttackDataEntry Entry(AttackData attack)
 	{
 		AttackDataEntry entry = new AttackDataEntry();
 		TestGame.Set(entry, "entry", attack);
@@ -55,14 +55,17 @@ public class CombatTests
 	}
 
 	/// <summary>
-	/// A three-hit combo (jab, jab, knockdown finisher, listed finisher first as the first valid
-	/// entry wins) and one attack for each single move.
+	/// A grab for a target close up, a three-hit combo (jab, jab, knockdown finisher, listed
+	/// finisher first as the first valid entry wins) and one attack for each single move.
 	/// </summary>
-	private static AttackSet NewAttackSet()
+	internal static AttackSet NewAttackSet()
 	{
 		AttackSetData data = new AttackSetData();
+		AttackData grab = NewAttack(0, 0.5f, false, 0, AttackType.Throw);
+		TestGame.Set(grab, "maxDistance01", 0.4f);
 		TestGame.Set(data, "attacks", new List<AttackDataEntry>
 		{
+			Entry(grab),
 			Entry(NewAttack(FINISHER_POWER, 0.5f, true, 2)),
 			Entry(NewAttack(JAB_POWER, 0.5f, false, 1)),
 			Entry(NewAttack(JAB_POWER, 0.5f))
@@ -84,7 +87,7 @@ public class CombatTests
 	/// An actor prefab: the sprite as a child (so the graphic rises when it jumps), the Avatar
 	/// drawing it, a rigidbody and a box collider, then the actor itself.
 	/// </summary>
-	private static T NewActorPrefab<T>(string name, string layer, int health, System.Type type = null) where T : Actor
+	internal static T NewActorPrefab<T>(string name, string layer, int health, System.Type type = null) where T : Actor
 	{
 		GameObject go = EngineLoop.NewPrefab(name);
 		go.layer = LayerMask.NameToLayer(layer);
@@ -99,7 +102,7 @@ public class CombatTests
 		return actor;
 	}
 
-	private static T NewFighterPrefab<T>(string name, string layer, int health) where T : Actor
+	internal static T NewFighterPrefab<T>(string name, string layer, int health) where T : Actor
 	{
 		T actor = NewActorPrefab<T>(name, layer, health);
 		TestGame.Set(actor, "attackSet", NewAttackSet());
@@ -109,7 +112,7 @@ public class CombatTests
 	/// <summary>
 	/// A player prefab, its input read from the given pad.
 	/// </summary>
-	private static Player NewPlayer(InputDevice pad, Vector2 position)
+	internal static Player NewPlayer(InputDevice pad, Vector2 position)
 	{
 		Player prefab = NewFighterPrefab<Player>("Player", "Player", 50);
 		prefab.gameObject.tag = "Player";
@@ -121,27 +124,28 @@ public class CombatTests
 	}
 
 	/// <summary>
-	/// An enemy that has appeared on stage; it hunts players only with a target system.
+	/// An enemy that has appeared on stage.
 	/// </summary>
-	private static T NewEnemy<T>(Vector2 position, bool withTargetSystem = false) where T : NPC
+	internal static T NewEnemy<T>(Vector2 position, bool isHunting = false, int health = GRUNT_HEALTH) where T : NPC
 	{
-		return (T)NewEnemy(typeof(T), position, withTargetSystem);
+		return (T)NewEnemy(typeof(T), position, isHunting, health);
 	}
 
-	private static NPC NewEnemy(System.Type type, Vector2 position, bool withTargetSystem)
+	internal static NPC NewEnemy(System.Type type, Vector2 position, bool isHunting, int health = GRUNT_HEALTH)
 	{
-		NPC enemy = Object.Instantiate(NewEnemyPrefab(type, withTargetSystem), position, Quaternion.identity);
+		NPC enemy = Object.Instantiate(NewEnemyPrefab(type, isHunting, health), position, Quaternion.identity);
 		enemy.EnterStage(EnterStageType.Appear);
 		return enemy;
 	}
 
 	/// <summary>
-	/// An enemy prefab with what its type's states use: the mole its thrown pickup, the grey
-	/// squirrel its (empty) debris and shockwave lists.
+	/// An enemy prefab with what its type's states use: a target system (one that never looks
+	/// for a target makes a passive enemy), the mole its thrown pickup, the grey squirrel its
+	/// (empty) debris and shockwave lists.
 	/// </summary>
-	private static NPC NewEnemyPrefab(System.Type type, bool withTargetSystem)
+	internal static NPC NewEnemyPrefab(System.Type type, bool isHunting, int health = GRUNT_HEALTH)
 	{
-		GameObject go = NewActorPrefab<Actor>(type.Name, "Enemy", GRUNT_HEALTH, type).gameObject;
+		GameObject go = NewActorPrefab<Actor>(type.Name, "Enemy", health, type).gameObject;
 		NPC enemy = go.GetComponent<NPC>();
 		TestGame.Set(enemy, "attackSet", NewAttackSet());
 		if (enemy is Mole)
@@ -151,15 +155,16 @@ public class CombatTests
 			TestGame.Set(enemy, "fallingDebris", new Actor[0]);
 			TestGame.Set(enemy, "shockwaveTrails", new Actor[0]);
 		}
-		if (withTargetSystem)
-			go.AddComponent<TargetSystem_Enemy>();
+		TargetSystem_Enemy targetSystem = go.AddComponent<TargetSystem_Enemy>();
+		if (!isHunting)
+			TestGame.Set(targetSystem, "minDelayBetweenChecks", -1f);
 		return enemy;
 	}
 
 	/// <summary>
 	/// A pickup prefab that players collect, its status effect lasting EFFECT_DURATION seconds.
 	/// </summary>
-	private static T NewPickupPrefab<T>(string field, object value) where T : Pickup
+	internal static T NewPickupPrefab<T>(string field, object value) where T : Pickup
 	{
 		T pickup = NewActorPrefab<T>(typeof(T).Name, "Default", 1);
 		TestGame.Set(pickup, "collectMask", (LayerMask)Masks.Player);
@@ -177,7 +182,7 @@ public class CombatTests
 	/// <summary>
 	/// Drops the pickup on the actor and waits until it could have been collected.
 	/// </summary>
-	private static void DropPickup(Pickup prefab, Actor actor)
+	internal static void DropPickup(Pickup prefab, Actor actor)
 	{
 		Pickup pickup = Object.Instantiate(prefab, actor.Position, Quaternion.identity);
 		pickup.EnterStage(EnterStageType.Appear);
@@ -188,7 +193,7 @@ public class CombatTests
 	/// <summary>
 	/// The first scene with its services, a camera, and a player dropped in and standing.
 	/// </summary>
-	private static Player BootWithPlayer(InputDevice pad, Vector2 position)
+	internal static Player BootWithPlayer(InputDevice pad, Vector2 position)
 	{
 		TestGame.Boot();
 		NewCamera();
@@ -197,12 +202,76 @@ public class CombatTests
 		return player;
 	}
 
-	private static void Press(InputDevice pad, InputControlType control, int framesAfter = 1)
+	internal static void Press(InputDevice pad, InputControlType control, int framesAfter = 1)
 	{
 		pad.SetControl(control, true);
 		TestGame.Frames(1);
 		pad.SetControl(control, false);
 		TestGame.Frames(framesAfter);
+	}
+
+	/// <summary>
+	/// The camera as a stage holds it: tracking the players (CameraTrackHandler, HorizontalFOVLock)
+	/// with a body and a collider that enters battle areas.
+	/// </summary>
+	internal static GameCamera NewCameraRig()
+	{
+		GameObject go = EngineLoop.NewPrefab("Main Camera");
+		go.tag = "MainCamera";
+		go.transform.position = new Vector3(0f, 0f, -10f);
+		go.AddComponent<Camera>();
+		go.AddComponent<HorizontalFOVLock>();
+		go.AddComponent<Rigidbody2D>();
+		go.AddComponent<BoxCollider2D>();
+		CameraTrackHandler tracking = go.AddComponent<CameraTrackHandler>();
+		GameCamera camera = go.AddComponent<GameCamera>();
+		TestGame.Set(camera, "tracking", tracking);
+		return Object.Instantiate(camera);
+	}
+
+	internal static SpawnInfo Spawn(Actor prefab, Vector2 startPos, float spawnCooldown)
+	{
+		return new SpawnInfo { actor = prefab, enterType = EnterStageType.Appear, startPos = startPos, spawnCooldown = spawnCooldown };
+	}
+
+	internal static BattleWaveData NewWave(params SpawnInfo[] spawns)
+	{
+		BattleWaveData wave = ScriptableObject.CreateInstance<BattleWaveData>();
+		TestGame.Set(wave, "type", WaveType.Immediate);
+		TestGame.Set(wave, "spawns", spawns);
+		return wave;
+	}
+
+	/// <summary>
+	/// A battle area around position: its trigger is entered by the camera.
+	/// </summary>
+	internal static T NewBattleArea<T>(Vector2 position, params BattleWaveData[] waves) where T : BattleArea
+	{
+		GameObject go = EngineLoop.NewPrefab(typeof(T).Name);
+		BoxCollider2D trigger = go.AddComponent<BoxCollider2D>();
+		trigger.isTrigger = true;
+		trigger.size = new Vector2(16f, 8f);
+		T area = go.AddComponent<T>();
+		TestGame.Set(area, "battleWaves", waves);
+		TestGame.Set(area, "initialDelay", 0.1f);
+		return Object.Instantiate(area, position, Quaternion.identity);
+	}
+
+	/// <summary>
+	/// Knocks the living actors of type T out, as a player's blows would.
+	/// </summary>
+	internal static void KnockOutAll<T>() where T : NPC
+	{
+		foreach (T enemy in Object.FindObjectsOfType<T>())
+			if (enemy.IsAlive)
+				enemy.Hit(new DamageInfo(null, enemy, 1000, DamageType.Standard, true));
+	}
+
+	internal static void WaitUntil(System.Func<bool> condition, int maxFrames = 60 * 20)
+	{
+		for (int i = 0; i < maxFrames && !condition(); i++)
+			TestGame.Frames(1);
+		Assert.True(condition());
 	}
 	#endregion
 
@@ -213,30 +282,32 @@ public class CombatTests
 		TestGame.Reset();
 		InputDevice pad = new InputDevice("Pad");
 		Player player = BootWithPlayer(pad, Vector2.zero);
-		Grunt grunt = NewEnemy<Grunt>(new Vector2(1f, 0f));
+		int comboDamage = 2 * (BASE_POWER + JAB_POWER) + BASE_POWER + FINISHER_POWER;
+		Grunt grunt = NewEnemy<Grunt>(new Vector2(1f, 0f), false, comboDamage);
 		var kills = new List<KillEvent>();
+		var deaths = new List<DeathEvent>();
 		EventManager.AddGlobalListener<KillEvent>(kills.Add);
+		EventManager.AddGlobalListener<DeathEvent>(deaths.Add);
 		TestGame.Frames(5);
 
-		Press(pad, InputControlType.Action3, 10);
-		Assert.Equal(GRUNT_HEALTH - (BASE_POWER + JAB_POWER), grunt.Health);
+		Press(pad, InputControlType.Action3, 14);
+		Assert.Equal(comboDamage - (BASE_POWER + JAB_POWER), grunt.Health);
 		Assert.True(grunt.IsInState(ActionType.Stunned));
+		Press(pad, InputControlType.Action3, 14);
+		Assert.Equal(BASE_POWER + FINISHER_POWER, grunt.Health);
+		Assert.Empty(kills);
 
-		Press(pad, InputControlType.Action3, 10);
-		Press(pad, InputControlType.Action3, 10);
-		Assert.Equal(GRUNT_HEALTH - 2 * (BASE_POWER + JAB_POWER) - (BASE_POWER + FINISHER_POWER), grunt.Health);
-		Assert.True(grunt.IsInState(ActionType.Slammed));
-
-		// Back on its feet, it takes combos until it falls.
-		for (int i = 0; i < 20 && grunt.Health > 0; i++)
-			Press(pad, InputControlType.Action3, 30);
-		TestGame.Frames(2);
-
+		Press(pad, InputControlType.Action3, 14);
 		Assert.Equal(0, grunt.Health);
+		Assert.True(grunt.IsInState(ActionType.Slammed));
 		KillEvent kill = Assert.Single(kills);
 		Assert.Same(player, kill.Killer);
 		Assert.Same(grunt, kill.Victim);
 		Assert.Equal(KillType.Normal, kill.m_KillType);
+
+		TestGame.Frames(60 * 5);
+		Assert.Same(grunt, Assert.Single(deaths).Victim);
+		Assert.True(grunt.IsInState(ActionType.Dead));
 	}
 
 	[Theory]
@@ -302,6 +373,91 @@ public class CombatTests
 		TestGame.Frames(20);
 		pad.SetControl(InputControlType.DPadRight, false);
 		Assert.True(player.Position.x > x);
+	}
+
+	[Fact]
+	public void HeftedProp_IsThrownIntoTheEnemyInFront()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithPlayer(pad, Vector2.zero);
+		Heftable prefab = NewFighterPrefab<Heftable>("Log", "Heftable", 10);
+		Heftable log = Object.Instantiate(prefab, new Vector2(0.2f, 0f), Quaternion.identity);
+		Grunt grunt = NewEnemy<Grunt>(new Vector2(2.5f, 0f));
+		TestGame.Frames(5);
+
+		Press(pad, InputControlType.Action2, 40);
+		Assert.Same(log, player.m_Heftable);
+		Assert.Same(player, log.m_Hefter);
+
+		Press(pad, InputControlType.Action3, 60);
+		Assert.Null(player.m_Heftable);
+		Assert.True(grunt.Health < GRUNT_HEALTH);
+	}
+
+	[Fact]
+	public void HeldEnemy_IsThrown_AndLandsHurtAndKnockedDown()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithPlayer(pad, Vector2.zero);
+		Grunt grunt = NewEnemy<Grunt>(new Vector2(0.3f, 0f));
+		TestGame.Frames(5);
+
+		// Close up, the attack set's first choice is a throw.
+		Press(pad, InputControlType.Action3, 40);
+		Assert.Same(grunt, player.m_HeftedEnemy);
+		Assert.True(grunt.IsInState(ActionType.Hefted));
+
+		Press(pad, InputControlType.Action3, 10);
+		Assert.True(grunt.IsInState(ActionType.Thrown));
+		TestGame.Frames(60);
+		Assert.True(grunt.Health < GRUNT_HEALTH);
+		Assert.True(grunt.IsInState(ActionType.KnockedDown));
+		Assert.True(grunt.Position.x > 1.5f);
+	}
+
+	[Fact]
+	public void KickedProp_FliesIntoTheEnemyInFront()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		BootWithPlayer(pad, Vector2.zero);
+		Kickable rock = Object.Instantiate(NewFighterPrefab<Kickable>("Rock", "Default", 10), new Vector2(0.6f, 0f), Quaternion.identity);
+		Grunt grunt = NewEnemy<Grunt>(new Vector2(3f, 0f));
+		TestGame.Frames(5);
+
+		Press(pad, InputControlType.Action2, 60);
+
+		Assert.True(rock.Position.x > 1.5f);
+		Assert.True(grunt.Health < GRUNT_HEALTH);
+	}
+
+	[Fact]
+	public void Barrel_BreaksUnderBlows()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		BootWithPlayer(pad, Vector2.zero);
+		GameObject go = EngineLoop.NewPrefab("Barrel");
+		SpriteRenderer sprite = TestGame.NewChild(go, "Graphic").AddComponent<SpriteRenderer>();
+		sprite.sprite = new Sprite();
+		TestGame.Set(go.AddComponent<Avatar>(), "spriteRenderer", sprite);
+		go.AddComponent<BoxCollider2D>();
+		Smashable barrel = go.AddComponent<Smashable>();
+		TestGame.Set(barrel, "health", BASE_POWER + JAB_POWER);
+		Sprite broken = new Sprite();
+		TestGame.Set(barrel, "damageStages", new Smashable.DamageStages { damageStageSprites = new[] { new Sprite(), new Sprite() }, destroyedSprite = broken });
+		barrel = Object.Instantiate(barrel, new Vector2(1f, 0f), Quaternion.identity);
+		var deaths = new List<DeathEvent>();
+		EventManager.AddGlobalListener<DeathEvent>(deaths.Add);
+		TestGame.Frames(5);
+
+		Press(pad, InputControlType.Action3, 30);
+
+		Assert.Equal(0, barrel.Health);
+		Assert.Same(barrel, Assert.Single(deaths).Victim);
+		Assert.Same(broken, barrel.GetComponentInChildren<SpriteRenderer>().sprite);
 	}
 	#endregion
 }

@@ -404,12 +404,23 @@ public class PlayersTests
 	}
 
 	/// <summary>
-	/// A booted game in a stage: the HUD and the player manager, which creates a character for
+	/// A booted game in a stage: the leaderboards, the HUD and the player manager, which creates a character for
 	/// each player that joined (one per pad, as the player select leaves them).
 	/// </summary>
 	private static InputDevice[] EnterStage(params int[] choices)
 	{
+		return EnterStage(null, choices);
+	}
+
+	/// <summary>
+	/// The same, with the stage's own objects (a camera...) made before the players.
+	/// </summary>
+	private static InputDevice[] EnterStage(GameObject stagePrefab, params int[] choices)
+	{
 		TestGame.Boot();
+		Singleton<LeaderboardManager>.Init();
+		if (stagePrefab)
+			Object.Instantiate(stagePrefab);
 		var pads = new InputDevice[choices.Length];
 		for (int i = 0; i < choices.Length; i++)
 		{
@@ -531,6 +542,635 @@ public class PlayersTests
 		Seconds(1f);
 
 		Assert.Equal(new[] { "sprint", "roll", "jump", "attack" }, heard);
+	}
+	#endregion
+	#region Death, continue and drop-in
+	private static GameObject NewGameOverPrefab()
+	{
+		GameObject go = EngineLoop.NewPrefab("Game Over");
+		TestGame.Set(go.AddComponent<HUDGameOver>(), "uiGraphics", new Graphic[] { NewUI<Text>(go, "Game Over") });
+		return go;
+	}
+
+	private static void KnockOut(Player player)
+	{
+		player.Hit(new DamageInfo(null, player, 1000));
+		Seconds(4f);
+	}
+
+	[Fact]
+	public void Continue_SpendsAContinueAndRevives_AndWithEveryoneOutTheGameIsOver()
+	{
+		TestGame.Reset();
+		InputDevice pad = EnterStage(0)[0];
+		Object.Instantiate(NewGameOverPrefab());
+		List<GameOverEvent> gameOvers = Heard<GameOverEvent>();
+		List<QuerySceneChangeEvent> sceneQueries = Heard<QuerySceneChangeEvent>();
+		Player player = PlayerSingleton.Players[0].m_Player;
+		GameObject prompt = Object.FindObjectOfType<UIContinue>().transform.GetChild(0).gameObject;
+		Seconds(2f);
+
+		player.SetStats(0, 1f, 0);
+		KnockOut(player);
+		Assert.Equal(-1, player.Lives);
+		Assert.True(prompt.activeSelf);
+		Assert.Equal(5, PlayerManager.Continues);
+
+		Press(pad, InputControlType.Action1);
+		Seconds(3f);
+		Assert.Equal(4, PlayerManager.Continues);
+		Assert.Equal(2, player.Lives);
+		Assert.True(player.IsAlive);
+		Assert.False(prompt.activeSelf);
+		Assert.Empty(gameOvers);
+
+		player.SetStats(0, 1f, 0);
+		KnockOut(player);
+		Seconds(10f);
+		Assert.False(prompt.activeSelf);
+		Assert.Single(gameOvers);
+		Seconds(6f);
+		Assert.Equal(SceneID.ScoreTally, Assert.Single(sceneQueries).TargetSceneID);
+	}
+
+	[Fact]
+	public void Continue_WithOnePlayerStillIn_DoesNotEndTheGame()
+	{
+		TestGame.Reset();
+		EnterStage(0, 1);
+		List<GameOverEvent> gameOvers = Heard<GameOverEvent>();
+		Player first = PlayerSingleton.Players[0].m_Player;
+		Seconds(2f);
+
+		first.SetStats(0, 1f, 0);
+		KnockOut(first);
+		Seconds(11f);
+
+		Assert.Empty(gameOvers);
+		Assert.True(PlayerSingleton.Players[1].m_Player.IsAlive);
+	}
+
+	[Fact]
+	public void DropIn_AFreePadPressingAButton_PicksACharacterAndConfirmCreatesThePlayer()
+	{
+		TestGame.Reset();
+		EnterStage(0);
+		Seconds(1f);
+		InputDevice pad = AttachPad("Pad 2");
+
+		Press(pad, InputControlType.Action3);
+		TestGame.Frames(2);
+		Assert.Equal(2, PlayerManager.LocalPlayerCount);
+		Assert.Equal(4, PlayerManager.Continues);
+		UIPlayerSelect_GameScene panel = Object.FindObjectOfType<UIPlayerSelect_GameScene>();
+		Assert.NotNull(panel);
+		Assert.Equal(1, PlayerSingleton.Players[1].playerChoiceId);
+
+		Press(pad, InputControlType.DPadUp);
+		Assert.Equal(2, PlayerSingleton.Players[1].playerChoiceId);
+		Press(pad, InputControlType.Action1);
+		TestGame.Frames(2);
+
+		Player player = PlayerSingleton.Players[1].m_Player;
+		Assert.Equal("Red", player.PlayerName);
+		Assert.Same(pad, player.GetComponent<InputHandler_InControl>().Device);
+		Assert.Null(Object.FindObjectOfType<UIPlayerSelect_GameScene>());
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void DropIn_CancelOrTheTimeout_RefundsTheContinue(bool cancel)
+	{
+		TestGame.Reset();
+		EnterStage(0);
+		Seconds(1f);
+		InputDevice pad = AttachPad("Pad 2");
+		Press(pad, InputControlType.Action3);
+		TestGame.Frames(2);
+		Assert.Equal(4, PlayerManager.Continues);
+
+		if (cancel)
+			Press(pad, InputControlType.Action2);
+		else
+			Seconds(10.5f);
+
+		Assert.Equal(1, PlayerManager.LocalPlayerCount);
+		Assert.Equal(5, PlayerManager.Continues);
+		Assert.Null(Object.FindObjectOfType<UIPlayerSelect_GameScene>());
+	}
+	#endregion
+
+	#region Pause
+	private static Briralio.Selectable NewMenuItem(GameObject parent, string name, float y)
+	{
+		GameObject item = TestGame.NewChild(parent, name);
+		RectTransform rect = item.AddComponent<RectTransform>();
+		rect.localPosition = new Vector3(0f, y, 0f);
+		rect.sizeDelta = new Vector2(200f, 40f);
+		item.AddComponent<Image>();
+		Briralio.Selectable selectable = item.AddComponent<Briralio.Selectable>();
+		TestGame.Set(selectable, "childSelectables", new Briralio.Selectable[0]);
+		return selectable;
+	}
+
+	/// <summary>
+	/// The stage's pause menu: a canvas with the menu navigation and its input handler, the menu
+	/// page (resume, reset devices, quit) and the quit confirmation (yes, no), both closed, and the
+	/// buttons wired as the scene wires them.
+	/// </summary>
+	private static UIPauseMenu NewPauseMenu()
+	{
+		GameObject go = EngineLoop.NewPrefab("Pause");
+		go.AddComponent<RectTransform>();
+		go.AddComponent<InputHandler_InControl>();
+		MenuNavigationHandler navigation = go.AddComponent<MenuNavigationHandler>();
+		GameObject selection = EngineLoop.NewPrefab("Selection");
+		selection.AddComponent<RectTransform>();
+		NewUI<Image>(selection, "Frame");
+		TestGame.Set(navigation, "selectionPrefab", selection.AddComponent<UIMenuNavigationSelection>());
+
+		UIPauseMenu pause = go.AddComponent<UIPauseMenu>();
+		GameObject menu = TestGame.NewChild(go, "Menu");
+		GameObject normal = TestGame.NewChild(menu, "Normal");
+		GameObject quit = TestGame.NewChild(menu, "Quit Confirm");
+		NewMenuItem(normal, "Resume", 0f);
+		NewMenuItem(normal, "Reset Devices", -50f);
+		NewMenuItem(normal, "Quit", -100f);
+		NewMenuItem(quit, "Yes", 0f);
+		NewMenuItem(quit, "No", -50f);
+		menu.SetActive(false);
+		quit.SetActive(false);
+		TestGame.Set(pause, "activateGO", menu);
+		TestGame.Set(pause, "normalMenuGO", normal);
+		TestGame.Set(pause, "quitConfirmGO", quit);
+		TestGame.Set(pause, "continuesText", NewUI<Text>(menu, "Continues"));
+		TestGame.Set(pause, "stageText", NewUI<Text>(menu, "Stage"));
+		TestGame.Set(pause, "gameModeText", NewUI<Text>(menu, "Mode"));
+		TestGame.Set(pause, "playerTexts", new Text[] { NewUI<Text>(menu, "P1"), NewUI<Text>(menu, "P2") });
+
+		UIPauseMenu instance = Object.Instantiate(pause);
+		foreach (Briralio.Selectable item in SelectablesUnder(instance.transform))
+		{
+			var onClick = new UnityEngine.Events.UnityEvent();
+			switch (item.name)
+			{
+				case "Resume": onClick.AddListener(instance.Resume); break;
+				case "Reset Devices": onClick.AddListener(instance.ResetInputDevices); break;
+				case "Quit": onClick.AddListener(instance.EnterQuitConfirmation); break;
+				case "Yes": onClick.AddListener(instance.ReturnToTitleScreen); break;
+				case "No": onClick.AddListener(instance.ExitQuitConfirmation); break;
+			}
+			TestGame.Set(item, "OnClick", onClick);
+		}
+		return instance;
+	}
+
+	/// <summary>
+	/// The menu items under t, active or not.
+	/// </summary>
+	private static List<Briralio.Selectable> SelectablesUnder(Transform t)
+	{
+		var items = new List<Briralio.Selectable>();
+		Briralio.Selectable item = t.GetComponent<Briralio.Selectable>();
+		if (item)
+			items.Add(item);
+		for (int i = 0; i < t.childCount; i++)
+			items.AddRange(SelectablesUnder(t.GetChild(i)));
+		return items;
+	}
+
+	[Fact]
+	public void Pause_ThePauseButtonOpensTheMenu_ItsItemsAreChosenWithUpDownConfirm_AndQuitAsksFirst()
+	{
+		TestGame.Reset();
+		InputDevice pad = EnterStage(0)[0];
+		UIPauseMenu pause = NewPauseMenu();
+		MenuNavigationHandler navigation = pause.GetComponent<MenuNavigationHandler>();
+		List<QuerySceneChangeEvent> sceneQueries = Heard<QuerySceneChangeEvent>();
+		Seconds(2f);
+
+		Press(pad, InputControlType.Command);
+		TestGame.Frames(3);
+		Assert.True(pause.enabled);
+		Assert.Equal(0f, Time.timeScale);
+
+		// The first press only places the highlight, on the top item.
+		Press(pad, InputControlType.DPadDown);
+		Assert.Equal("Resume", navigation.CurrentSelection.name);
+		Press(pad, InputControlType.DPadDown);
+		Press(pad, InputControlType.DPadDown);
+		Assert.Equal("Quit", navigation.CurrentSelection.name);
+		Press(pad, InputControlType.Action1);
+		TestGame.Frames(2);
+		Assert.Equal("Yes", navigation.CurrentSelection.name);
+		Assert.Empty(sceneQueries);
+
+		Press(pad, InputControlType.Action1);
+		TestGame.Frames(2);
+		Assert.Equal(SceneID.Title, Assert.Single(sceneQueries).TargetSceneID);
+	}
+
+	[Fact]
+	public void Pause_ResumeByItemOrByThePauseButton_RestartsTime()
+	{
+		TestGame.Reset();
+		InputDevice pad = EnterStage(0)[0];
+		UIPauseMenu pause = NewPauseMenu();
+		Seconds(2f);
+
+		Press(pad, InputControlType.Command);
+		TestGame.Frames(3);
+		Press(pad, InputControlType.DPadDown);
+		Press(pad, InputControlType.Action1);
+		TestGame.Frames(3);
+		Assert.False(pause.enabled);
+		Assert.Equal(1f, Time.timeScale);
+
+		Press(pad, InputControlType.Command);
+		TestGame.Frames(3);
+		Assert.Equal(0f, Time.timeScale);
+		Press(pad, InputControlType.Command);
+		TestGame.Frames(3);
+		Assert.False(pause.enabled);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void Pause_ResetDevices_LeavesEachPlayerWithoutADevice_UntilItPressesAgain()
+	{
+		TestGame.Reset();
+		InputDevice pad = EnterStage(0)[0];
+		UIPauseMenu pause = NewPauseMenu();
+		MenuNavigationHandler navigation = pause.GetComponent<MenuNavigationHandler>();
+		InputHandler_InControl handler = PlayerSingleton.Players[0].m_Player.GetComponent<InputHandler_InControl>();
+		Graphic warning = Object.FindObjectOfType<HUDNoInputDevice>().GetComponentInChildren<Graphic>();
+		Seconds(2f);
+		Assert.False(warning.enabled);
+
+		Press(pad, InputControlType.Command);
+		TestGame.Frames(3);
+		Press(pad, InputControlType.DPadDown);
+		Press(pad, InputControlType.DPadDown);
+		Assert.Equal("Reset Devices", navigation.CurrentSelection.name);
+		Press(pad, InputControlType.Action1);
+		TestGame.Frames(3);
+		Assert.False(pause.enabled);
+		Assert.Same(InputDevice.Null, handler.Device);
+		Assert.True(warning.enabled);
+
+		Seconds(0.5f);
+		Press(pad, InputControlType.Action1);
+		TestGame.Frames(2);
+		Assert.Same(pad, handler.Device);
+		Assert.False(warning.enabled);
+	}
+	#endregion
+	#region Stage clear
+	private static void LoadScene(string name)
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene(name);
+		TestGame.Frames(1);
+	}
+
+	/// <summary>
+	/// A stage's end screens: the stage clear overlay and the season calendar.
+	/// </summary>
+	private static void NewStageEndScreens()
+	{
+		GameObject clear = EngineLoop.NewPrefab("Stage Clear");
+		TestGame.Set(clear.AddComponent<HUDStageClear>(), "uiGraphics", new Graphic[] { NewUI<Text>(clear, "Stage Clear") });
+		Object.Instantiate(clear);
+
+		GameObject calendar = EngineLoop.NewPrefab("Calendar");
+		HUDCalendar hud = calendar.AddComponent<HUDCalendar>();
+		TestGame.Set(hud, "seasonText", NewUI<Text>(calendar, "Season"));
+		TestGame.Set(hud, "stageText", NewUI<Text>(calendar, "Stage"));
+		TestGame.Set(hud, "seasonImage", NewUI<Image>(calendar, "Season Image"));
+		TestGame.Set(hud, "bgImage", NewUI<Image>(calendar, "Background"));
+		TestGame.Set(hud, "blurImage", NewUI<Image>(calendar, "Blur"));
+		Object.Instantiate(calendar);
+	}
+
+	[Fact]
+	public void StageClear_ShowsTheClear_ThenTheCalendarsNextSeason_ThenQueuesTheNextStage()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		LoadScene("ClassicStage2_2");
+		NewStageEndScreens();
+		List<CalendarSwapEvent> swaps = Heard<CalendarSwapEvent>();
+		List<QuerySceneChangeEvent> sceneQueries = Heard<QuerySceneChangeEvent>();
+
+		EventManager.QueueGlobalEvent(new StageCompleteEvent(null));
+		TestGame.Frames(2);
+		Assert.True(Object.FindObjectOfType<HUDStageClear>().enabled);
+		Assert.False(Object.FindObjectOfType<HUDCalendar>().enabled);
+
+		Seconds(4.5f);
+		Assert.True(Object.FindObjectOfType<HUDCalendar>().enabled);
+		Assert.Empty(swaps);
+		Seconds(3f);
+		Assert.Single(swaps);
+		Assert.False(Object.FindObjectOfType<HUDStageClear>().enabled);
+		Assert.Contains("Autumn", Object.FindObjectOfType<HUDCalendar>().GetComponentsInChildren<Text>()[0].text);
+		Assert.Empty(sceneQueries);
+
+		Seconds(6f);
+		Assert.Equal(SceneID.ClassicStage3_1, Assert.Single(sceneQueries).TargetSceneID);
+	}
+
+	[Fact]
+	public void StageClear_AfterTheLastStage_CompletesTheGameAndGoesToTheScoreTally()
+	{
+		TestGame.Reset();
+		InputDevice pad = EnterStage(0)[0];
+		LoadScene("ClassicStage4_2");
+		NewStageEndScreens();
+		List<GameCompleteEvent> completed = Heard<GameCompleteEvent>();
+		List<QuerySceneChangeEvent> sceneQueries = Heard<QuerySceneChangeEvent>();
+
+		EventManager.QueueGlobalEvent(new StageCompleteEvent(null));
+		Seconds(20f);
+
+		Assert.Single(completed);
+		Assert.True(PlayerSingleton.HasPlayerClearedGame());
+		Assert.Equal(SceneID.ScoreTally, Assert.Single(sceneQueries).TargetSceneID);
+	}
+	#endregion
+
+	#region Score tally
+	/// <summary>
+	/// The score tally scene's screen: two player slots with their input handlers and texts.
+	/// </summary>
+	private static HUDScores NewScoreTally()
+	{
+		GameObject go = EngineLoop.NewPrefab("Scores");
+		HUDScores scores = go.AddComponent<HUDScores>();
+		var refs = new HUDScores.PlayerReferences[2];
+		for (int i = 0; i < refs.Length; i++)
+		{
+			GameObject slot = TestGame.NewChild(go, "Slot " + i);
+			refs[i] = new HUDScores.PlayerReferences
+			{
+				inputHandler = slot.AddComponent<InputHandler_InControl>(),
+				playerGraphic = NewUI<Image>(slot, "Graphic"),
+				labelsText = NewUI<Text>(slot, "Labels"),
+				valuesText = NewUI<Text>(slot, "Values"),
+				initialsText = NewUI<Text>(slot, "Initials"),
+				highscoreText = NewUI<Text>(slot, "Highscore"),
+			};
+		}
+		TestGame.Set(scores, "playerRefs", refs);
+		TestGame.Set(scores, "playerGraphics", NewCharacterPrefabs());
+		TestGame.Set(scores, "playerCompleteGraphics", new Sprite[] { new Sprite(), new Sprite(), new Sprite() });
+		TestGame.Set(scores, "graphics", new Graphic[0]);
+		TestGame.Set(scores, "completeGO", TestGame.NewChild(go, "Complete"));
+		TestGame.Set(scores, "gameOverGO", TestGame.NewChild(go, "Game Over"));
+		return Object.Instantiate(scores);
+	}
+
+	/// <summary>
+	/// A Classic game that ended with one player's stats, flagged a high score at game over.
+	/// </summary>
+	private static InputDevice EndGame(int kills, int deaths, int stages)
+	{
+		InputDevice pad = EnterStage(0)[0];
+		PlayerSingleton.Players[0].stats.kills = kills;
+		PlayerSingleton.Players[0].stats.deaths = deaths;
+		PlayerSingleton.Players[0].stats.stagesCleared = stages;
+		EventManager.QueueGlobalEvent(new GameOverEvent(null));
+		TestGame.Frames(2);
+		return pad;
+	}
+
+	[Fact]
+	public void ScoreTally_CountsUpScoresTakesInitialsSavesTheLeaderboard_ThenGoesToTitle()
+	{
+		TestGame.Reset();
+		InputDevice pad = EndGame(5, 2, 3);
+		List<QuerySceneChangeEvent> sceneQueries = Heard<QuerySceneChangeEvent>();
+		HUDScores scores = NewScoreTally();
+		HUDScores.PlayerReferences slot = ((HUDScores.PlayerReferences[])typeof(HUDScores).GetField("playerRefs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(scores))[0];
+
+		Seconds(1.5f);
+		Assert.Equal("5\n2\n3\n---\n317", slot.valuesText.text);
+		Assert.True(slot.highscoreText.enabled);
+		Assert.True(slot.initialsText.enabled);
+
+		string[] saved = System.IO.Directory.GetFiles(Application.persistentDataPath, "Classic Leaderboard.xml", System.IO.SearchOption.AllDirectories);
+		System.IO.File.Delete(Assert.Single(saved));
+
+		Press(pad, InputControlType.DPadUp);
+		Press(pad, InputControlType.Action1);
+		Press(pad, InputControlType.DPadDown);
+		Press(pad, InputControlType.Action1);
+		Press(pad, InputControlType.Action1);
+		TestGame.Frames(2);
+
+		Assert.Equal("B 9 A", slot.GetInitialsString());
+		Assert.Contains("B 9 A", LeaderboardManager.GetScoresString(GameMode.Classic));
+		Assert.True(System.IO.File.Exists(saved[0]));
+		Assert.Empty(sceneQueries);
+		Seconds(4.5f);
+		Assert.Equal(SceneID.Title, Assert.Single(sceneQueries).TargetSceneID);
+	}
+
+	[Fact]
+	public void ScoreTally_TakesInitialsOnlyOnceTheTallyHasCountedUp()
+	{
+		TestGame.Reset();
+		EndGame(120, 0, 0);
+		HUDScores scores = NewScoreTally();
+		HUDScores.PlayerReferences slot = ((HUDScores.PlayerReferences[])typeof(HUDScores).GetField("playerRefs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(scores))[0];
+
+		Seconds(2f);
+		Assert.False(slot.initialsText.enabled);
+		Seconds(1.5f);
+		Assert.True(slot.initialsText.enabled);
+	}
+	#endregion
+	#region Console
+	private static bool ConsoleShows(string line)
+	{
+		foreach (Text text in Singleton<Briralio.Console>.instance.GetComponentsInChildren<Text>())
+		{
+			if (text.text.Contains(line))
+				return true;
+		}
+		return false;
+	}
+
+	[Fact]
+	public void Console_BackQuoteOpensItWithTimePausedAndTheCursorFree_ShowsLoggedLines_AndExitOrBackQuoteCloseIt()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		Briralio.Console console = Singleton<Briralio.Console>.instance;
+
+		PressKey(KeyCode.BackQuote);
+		TestGame.Frames(2);
+		Assert.True(Briralio.Console.IsOpen);
+		Assert.True(console.ActivateGO.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(CursorLockMode.None, Cursor.lockState);
+		Assert.True(Cursor.visible);
+
+		CUDLR.Console.Log("a line for the console");
+		TestGame.Frames(1);
+		Assert.True(ConsoleShows("a line for the console"));
+
+		// Escape on an empty line types exit, which closes the console when submitted.
+		PressKey(KeyCode.Escape);
+		Assert.Equal("exit", console.ActivateGO.GetComponentInChildren<InputField>().text);
+		console.OnSubmit();
+		TestGame.Frames(2);
+		Assert.False(Briralio.Console.IsOpen);
+		Assert.False(console.ActivateGO.activeSelf);
+		Assert.Equal(1f, Time.timeScale);
+
+		PressKey(KeyCode.BackQuote);
+		Assert.True(Briralio.Console.IsOpen);
+		PressKey(KeyCode.BackQuote);
+		Assert.False(Briralio.Console.IsOpen);
+	}
+
+	[Fact]
+	public void FpsCommand_ShowsTheCounterWithTheMeasuredRate()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		GameObject go = EngineLoop.NewPrefab("FPS");
+		HUDFps fps = go.AddComponent<HUDFps>();
+		fps.averageFPSText = NewUI<Text>(go, "Average");
+		TestGame.Set(fps, "coloring", System.Array.CreateInstance(typeof(HUDFps).GetNestedType("FPSColor", System.Reflection.BindingFlags.NonPublic), 0));
+		Text average = Object.Instantiate(fps).averageFPSText;
+		TestGame.Frames(2);
+		Assert.False(average.enabled);
+
+		CUDLR.Console.Run("fps");
+		Seconds(1.5f);
+
+		Assert.True(average.enabled);
+		Assert.InRange(int.Parse(average.text), 59, 60);
+	}
+
+	[Fact]
+	public void DebugRecordsCommand_ShowsEachPlayersRecordsPanel()
+	{
+		TestGame.Reset();
+		EnterStage(0, 1);
+		PlayerSingleton.Players[1].stats.kills = 7;
+		HUDDebugRecords[] panels = Object.FindObjectsOfType<HUDDebugRecords>();
+		Assert.Equal(2, panels.Length);
+		Assert.All(panels, p => Assert.False(p.enabled));
+
+		CUDLR.Console.Run("debug records");
+		TestGame.Frames(1);
+
+		Assert.All(panels, p => Assert.True(p.enabled && p.GetComponentInChildren<Text>().enabled));
+		Assert.Contains(panels, p => p.GetComponentInChildren<Text>().text.Contains("Kills 7"));
+	}
+	#endregion
+
+	#region Camera and atmosphere
+	/// <summary>
+	/// The stage camera: tracking, the horizontal view lock, the shake, and the light manager.
+	/// </summary>
+	private static GameObject NewStageCameraPrefab()
+	{
+		GameObject go = EngineLoop.NewPrefab("Main Camera");
+		go.tag = "MainCamera";
+		Camera camera = go.AddComponent<Camera>();
+		camera.orthographicSize = 3f;
+		go.AddComponent<Rigidbody2D>();
+		CameraTrackHandler tracking = go.AddComponent<CameraTrackHandler>();
+		go.AddComponent<HorizontalFOVLock>();
+		TestGame.Set(go.AddComponent<GameCamera>(), "tracking", tracking);
+		go.AddComponent<LightManager>();
+		return go;
+	}
+
+	[Fact]
+	public void Camera_FollowsThePlayersForward_AndKeepsTheViewWidthOnANarrowerScreen()
+	{
+		TestGame.Reset();
+		InputDevice pad = EnterStage(NewStageCameraPrefab(), 0)[0];
+		Camera camera = GameCamera.m_Camera;
+		Seconds(2f);
+		float startX = camera.transform.position.x;
+
+		pad.SetControl(InputControlType.LeftStickRight, true);
+		Seconds(2f);
+		pad.SetControl(InputControlType.LeftStickRight, false);
+		Seconds(2f);
+		Assert.True(camera.transform.position.x > startX + 1f);
+		Assert.Equal(3f, camera.orthographicSize, 3);
+
+		Screen.SetResolution(1440, 1080, false);
+		TestGame.Frames(1);
+		Assert.Equal(4f, camera.orthographicSize, 3);
+		Assert.Equal(1f, camera.GetComponent<HorizontalFOVLock>().YPosAddOn, 3);
+	}
+
+	[Fact]
+	public void Light_FadesInFromBlackWhenAStageIsReady()
+	{
+		TestGame.Reset();
+		TestGame.Boot(NewStageCameraPrefab());
+
+		EventManager.QueueGlobalEvent(new StageReadyEvent(null));
+		TestGame.Frames(2);
+		float early = RenderSettings.ambientLight.r;
+		Seconds(3f);
+
+		Assert.True(early < 0.1f);
+		Assert.True(RenderSettings.ambientLight.r > 0.9f);
+		Assert.Equal(RenderSettings.ambientLight, Camera.main.backgroundColor);
+	}
+
+	[Fact]
+	public void Lightning_AnswersItsIdEvent_AndACameraShakeShakesTheCameraAndSwingsTheLanterns()
+	{
+		TestGame.Reset();
+		TestGame.Boot(NewStageCameraPrefab());
+		GameObject scenery = EngineLoop.NewPrefab("Scenery");
+		Animator lightningAnimator = scenery.AddComponent<Animator>();
+		LightningHandler lightning = scenery.AddComponent<LightningHandler>();
+		TestGame.Set(lightning, "id", "STORM");
+		TestGame.Set(lightning, "animator", lightningAnimator);
+		TestGame.Set(lightning, "animationTrigger", "Flash");
+		GameObject lanternGo = TestGame.NewChild(scenery, "Lantern");
+		Animator lanternAnimator = lanternGo.AddComponent<Animator>();
+		LanternSwing lantern = lanternGo.AddComponent<LanternSwing>();
+		TestGame.Set(lantern, "animator", lanternAnimator);
+		TestGame.Set(lantern, "spriteRenderer", lanternGo.AddComponent<SpriteRenderer>());
+		lantern.enabled = false;
+		scenery = Object.Instantiate(scenery);
+		lightningAnimator = scenery.GetComponent<Animator>();
+		lanternAnimator = scenery.transform.GetChild(0).GetComponent<Animator>();
+		TestGame.Frames(2);
+
+		EventManager.QueueGlobalEvent(new IdEvent(null, "ELSEWHERE"));
+		TestGame.Frames(2);
+		Assert.False(lightningAnimator.GetBool("Flash"));
+		EventManager.QueueGlobalEvent(new IdEvent(null, "STORM"));
+		TestGame.Frames(2);
+		Assert.True(lightningAnimator.GetBool("Flash"));
+
+		Vector3 cameraStart = GameCamera.m_Camera.transform.position;
+		var cameraPositions = new List<Vector3>();
+		EventManager.QueueGlobalEvent(new CameraShakeEvent(null, Vector2.zero, 0.3f, 0.5f));
+		for (int i = 0; i < 10; i++)
+		{
+			TestGame.Frames(1);
+			cameraPositions.Add(GameCamera.m_Camera.transform.position);
+		}
+		Assert.Contains(cameraPositions, p => p != cameraStart);
+		Assert.True(scenery.transform.GetChild(0).GetComponent<LanternSwing>().enabled);
+		Assert.True(lanternAnimator.GetFloat("Speed") > 0f);
+		Seconds(1f);
+		Assert.Equal(cameraStart, GameCamera.m_Camera.transform.position);
 	}
 	#endregion
 }

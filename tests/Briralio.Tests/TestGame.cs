@@ -160,7 +160,7 @@ public static class TestGame
 	/// </summary>
 	public static GameObject Boot(params GameObject[] parentlessPrefabs)
 	{
-		GameObject sceneSetup = UnityEngine.Object.Instantiate(NewSceneSetupPrefab(parentlessPrefabs));
+		GameObject sceneSetup = Host.FirstScene.Load(parentlessPrefabs);
 		Frames(2 + parentlessPrefabs.Length);
 		return sceneSetup;
 	}
@@ -169,94 +169,22 @@ public static class TestGame
 	{
 		EngineLoop.RunFrames(n);
 	}
-	#endregion
-
-	#region Scene and prefab builders
-	/// <summary>
-	/// The first scene's SceneSetup object, as a prefab to instantiate: no InControl setup (the
-	/// InControl stand-in needs no manager object), no prefabs parented under a target, the given
-	/// parentless prefabs and the console prefab.
-	/// </summary>
-	public static GameObject NewSceneSetupPrefab(params GameObject[] parentlessPrefabs)
-	{
-		GameObject go = EngineLoop.NewPrefab("Scene Setup");
-		SceneSetup sceneSetup = go.AddComponent<SceneSetup>();
-		Set(sceneSetup, "prefabs", new GameObject[0]);
-		Set(sceneSetup, "parentlessPrefabs", parentlessPrefabs);
-		Set(sceneSetup, "consolePrefab", NewConsolePrefab());
-		return go;
-	}
 
 	/// <summary>
-	/// The debug console prefab: the Console on the root, its panel as the first child (which
-	/// opens and closes the console) holding the line pool, scrollbar, typed text and input field,
-	/// and the CUDLR server prefab it copies under itself.
-	/// </summary>
-	public static Briralio.Console NewConsolePrefab()
-	{
-		GameObject root = EngineLoop.NewPrefab("Console");
-		GameObject panel = NewChild(root, "Panel");
-
-		TextPool textPool = NewChild(panel, "Lines").AddComponent<TextPool>();
-		Set(textPool, "pooledComponentPrefab", NewConsoleLinePrefab());
-
-		Briralio.Console console = root.AddComponent<Briralio.Console>();
-		Set(console, "cudlrServer", EngineLoop.NewPrefab("CUDLR Server").AddComponent<CUDLR.Server>());
-		Set(console, "textPoolPanel", textPool);
-		Set(console, "scrollbar", NewChild(panel, "Scrollbar").AddComponent<Scrollbar>());
-		Set(console, "typeText", NewChild(panel, "Type Text").AddComponent<Text>());
-		Set(console, "inputField", NewChild(panel, "Input Field").AddComponent<InputField>());
-		return console;
-	}
-
-	/// <summary>
-	/// One console line: a text with its background image below it.
-	/// </summary>
-	public static Text NewConsoleLinePrefab()
-	{
-		GameObject line = EngineLoop.NewPrefab("Console Line");
-		Text text = line.AddComponent<Text>();
-		NewChild(line, "Background").AddComponent<Image>();
-		return text;
-	}
-
-	/// <summary>
-	/// A GameObject parented under parent before anything is added to it, so that under a prefab
-	/// it is part of the prefab.
+	/// A GameObject parented under parent before anything is added to it (part of a prefab when
+	/// the parent is).
 	/// </summary>
 	public static GameObject NewChild(GameObject parent, string name)
 	{
-		GameObject child = new GameObject(name);
-		child.transform.SetParent(parent.transform, false);
-		return child;
+		return Host.FirstScene.NewChild(parent, name);
 	}
 	#endregion
 
-	#region Fields
 	/// <summary>
-	/// Sets a field (at any accessibility, declared on the type or a base type) or a settable
-	/// property, as the editor sets serialized fields.
+	/// Sets a serialized field, as the editor does when a scene or prefab is saved.
 	/// </summary>
 	public static void Set(object target, string field, object value)
 	{
-		const BindingFlags FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		for (Type type = target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo f = type.GetField(field, FLAGS);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-
-			PropertyInfo p = type.GetProperty(field, FLAGS);
-			if (p != null && p.GetSetMethod(true) != null)
-			{
-				p.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingMemberException(target.GetType().Name, field);
+		Host.Fields.Set(target, field, value);
 	}
-	#endregion
 }
