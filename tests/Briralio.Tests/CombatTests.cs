@@ -267,6 +267,18 @@ public class CombatTests
 				enemy.Hit(new DamageInfo(null, enemy, 1000, DamageType.Standard, true));
 	}
 
+	/// <summary>
+	/// The start of a PNG file: its signature and the header chunk with the image size.
+	/// </summary>
+	internal static byte[] PngHeader(int width, int height)
+	{
+		var bytes = new List<byte> { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R' };
+		foreach (int value in new[] { width, height })
+			bytes.AddRange(new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value });
+		bytes.AddRange(new byte[] { 8, 6, 0, 0, 0, 0, 0, 0, 0 });
+		return bytes.ToArray();
+	}
+
 	internal static void WaitUntil(System.Func<bool> condition, int maxFrames = 60 * 20)
 	{
 		for (int i = 0; i < maxFrames && !condition(); i++)
@@ -458,6 +470,109 @@ public class CombatTests
 		Assert.Equal(0, barrel.Health);
 		Assert.Same(barrel, Assert.Single(deaths).Victim);
 		Assert.Same(broken, barrel.GetComponentInChildren<SpriteRenderer>().sprite);
+	}
+
+	[Theory]
+	[InlineData("FallingHazard")]
+	[InlineData("Boomshroom")]
+	[InlineData("Shockwave")]
+	public void Hazard_HurtsAndKnocksDownThePlayer(string hazardType)
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithPlayer(pad, Vector2.zero);
+		Actor prefab = NewActorPrefab<Actor>(hazardType, "Default", 1, System.Type.GetType("Briralio." + hazardType + ", Briralio"));
+		TestGame.Set(prefab, "baseAttackPower", 5);
+		BoxCollider2D box = prefab.GetComponent<BoxCollider2D>();
+		box.size = new Vector2(3f, 3f);
+		switch (prefab)
+		{
+			case FallingHazard rock:
+				// Falls when a player steps under it.
+				box.isTrigger = true;
+				Object.Instantiate(rock, new Vector2(0f, 0f), Quaternion.identity);
+				break;
+			case Boomshroom shroom:
+				// Blows up a moment after a blow.
+				TestGame.Set(shroom, "boomMask", (LayerMask)Masks.Character);
+				Object.Instantiate(shroom, new Vector2(1f, 0f), Quaternion.identity);
+				TestGame.Frames(5);
+				Press(pad, InputControlType.Action3);
+				break;
+			case Shockwave wave:
+				// Runs along the ground at the nearest player.
+				Object.Instantiate(wave, new Vector2(3f, 0f), Quaternion.identity);
+				break;
+		}
+
+		WaitUntil(() => player.Health < player.BaseMaxHealth, 60 * 5);
+		Assert.True(player.IsInState(ActionType.Slammed));
+	}
+
+	[Fact]
+	public void Cliff_KillsThePlayerWalkingOffIt_WhoRevivesOnALife()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithPlayer(pad, Vector2.zero);
+		GameObject cliff = new GameObject("Cliff");
+		cliff.transform.position = new Vector3(2f, 0f, 0f);
+		cliff.AddComponent<BoxCollider2D>().isTrigger = true;
+		cliff.AddComponent<Cliff>();
+		var kills = new List<KillEvent>();
+		EventManager.AddGlobalListener<KillEvent>(kills.Add);
+		int lives = player.Lives;
+
+		pad.SetControl(InputControlType.DPadRight, true);
+		WaitUntil(() => kills.Count > 0, 60 * 3);
+		pad.SetControl(InputControlType.DPadRight, false);
+
+		Assert.Equal(KillType.Cliff, kills[0].m_KillType);
+		Assert.True(player.IsInState(ActionType.CliffDeath));
+		Assert.False(player.IsAlive);
+		WaitUntil(() => player.IsAlive, 60 * 5);
+		Assert.Equal(lives - 1, player.Lives);
+		Assert.Equal(player.BaseMaxHealth, player.Health);
+	}
+
+	[Fact]
+	public void Jukebox_SkipsToTheNextTrackWhenHit()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		BootWithPlayer(pad, Vector2.zero);
+		Jukebox prefab = NewActorPrefab<Jukebox>("Jukebox", "Default", 10);
+		TestGame.Set(prefab, "notesParticle", TestGame.NewChild(prefab.gameObject, "Notes").AddComponent<ParticleSystem>());
+		TestGame.Set(prefab, "animator", prefab.gameObject.AddComponent<Animator>());
+		TestGame.Set(prefab, "jukeboxBehaviours", new Behaviour[0]);
+		Object.Instantiate(prefab, new Vector2(1f, 0f), Quaternion.identity);
+		MusicProvider music = ServiceLocator<MusicProvider>.GetService();
+		TestGame.Frames(5);
+
+		Press(pad, InputControlType.Action3, 40);
+		Assert.Equal("Theme", music.CurrentMusicSource.clip.name);
+
+		Press(pad, InputControlType.Action3, 40);
+		Assert.Equal("StageClear", music.CurrentMusicSource.clip.name);
+	}
+
+	[Fact]
+	public void Painting_ShowsAnImageFromStreamingAssets()
+	{
+		TestGame.Reset();
+		string paintings = System.IO.Path.Combine(Application.persistentDataPath, "StreamingAssets", "Paintings");
+		System.IO.Directory.CreateDirectory(paintings);
+		System.IO.File.WriteAllBytes(System.IO.Path.Combine(paintings, "Acorn.png"), PngHeader(104, 52));
+		Application.streamingAssetsPath = System.IO.Path.GetDirectoryName(paintings);
+		GameObject go = new GameObject("Painting");
+		SpriteRenderer frame = go.AddComponent<SpriteRenderer>();
+		Painting painting = go.AddComponent<Painting>();
+		TestGame.Set(painting, "spriteRenderer", frame);
+
+		TestGame.Frames(2);
+
+		// 52 pixels a unit.
+		Assert.Equal(new Vector3(2f, 1f, 0f), frame.sprite.bounds.size);
 	}
 	#endregion
 }
