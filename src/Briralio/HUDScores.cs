@@ -283,7 +283,7 @@ namespace Briralio
 				StartCoroutine(TallyRoutine(i));
 			}
 
-			while (IsDone())
+			while (!IsDone())
 			{
 				yield return null;
 			}

@@ -23,7 +23,7 @@ public class AchievementsTests
 	private static RecordsProvider Records { get { return ServiceLocator<RecordsProvider>.GetService(); } }
 
 	/// <summary>
-	/// Quits and starts again on the same data folder.
+	/// Starts the game again on the same data folder.
 	/// </summary>
 	private static void Restart(params GameObject[] parentlessPrefabs)
 	{
@@ -36,13 +36,13 @@ public class AchievementsTests
 	private static string SaveFolder { get { return Path.Combine(Application.persistentDataPath, "Vanilla", "SaveData"); } }
 
 	/// <summary>
-	/// Calls a member the game's own callers reach from inside the assembly.
+	/// Calls an internal method without parameters, as the game's callers inside the assembly do.
 	/// </summary>
-	private static void CallInternal(object target, string method, params object[] args)
+	private static void CallInternal(object target, string method)
 	{
 		Type type = target as Type ?? target.GetType();
-		MethodInfo m = type.GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance, null, args.Select(a => a.GetType()).ToArray(), null);
-		m.Invoke(target is Type ? null : target, args);
+		MethodInfo m = type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance, null, Type.EmptyTypes, null);
+		m.Invoke(target is Type ? null : target, null);
 	}
 
 	private static void Kill(EntityType type, int count)

@@ -202,6 +202,19 @@ public class CombatTests
 		return player;
 	}
 
+	/// <summary>
+	/// The first scene, the camera rig, and a player dropped in and followed by the camera.
+	/// </summary>
+	internal static Player BootWithCameraRig(InputDevice pad)
+	{
+		TestGame.Boot();
+		NewCameraRig();
+		Player player = NewPlayer(pad, Vector2.zero);
+		EventManager.QueueGlobalEvent(new PlayerAddedEvent(null, 0, player, 0f));
+		TestGame.Frames(90);
+		return player;
+	}
+
 	internal static void Press(InputDevice pad, InputControlType control, int framesAfter = 1)
 	{
 		pad.SetControl(control, true);
@@ -553,7 +566,7 @@ public class CombatTests
 		Assert.Equal("Theme", music.CurrentMusicSource.clip.name);
 
 		Press(pad, InputControlType.Action3, 40);
-		Assert.Equal("StageClear", music.CurrentMusicSource.clip.name);
+		Assert.Equal("Stage1_1", music.CurrentMusicSource.clip.name);
 	}
 
 	[Fact]
@@ -573,6 +586,185 @@ public class CombatTests
 
 		// 52 pixels a unit.
 		Assert.Equal(new Vector3(2f, 1f, 0f), frame.sprite.bounds.size);
+	}
+
+	[Fact]
+	public void BattleArea_EnteredByTheCamera_SpawnsItsWavesInTurn_HoldsTheCamera_AndEnds()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithCameraRig(pad);
+		Grunt grunt = (Grunt)NewEnemyPrefab(typeof(Grunt), false);
+		BattleArea area = NewBattleArea<BattleArea>(new Vector2(4f, 0f),
+			NewWave(Spawn(grunt, new Vector2(1f, 0f), 0.5f), Spawn(grunt, new Vector2(2f, 0f), 0f)),
+			NewWave(Spawn(grunt, new Vector2(3f, 0f), 0f)));
+		var begins = new List<BattleAreaBeginEvent>();
+		var ends = new List<BattleAreaEndEvent>();
+		EventManager.AddGlobalListener<BattleAreaBeginEvent>(begins.Add);
+		EventManager.AddGlobalListener<BattleAreaEndEvent>(ends.Add);
+
+		TestGame.Frames(10);
+		Assert.Equal(BattleAreaState.Active, area.State);
+		Assert.Same(area, Assert.Single(begins).Area);
+		Assert.Single(Object.FindObjectsOfType<Grunt>());
+		TestGame.Frames(35);
+		Assert.Equal(2, Object.FindObjectsOfType<Grunt>().Length);
+
+		// The camera stays inside the area however far right the player walks.
+		pad.SetControl(InputControlType.DPadRight, true);
+		TestGame.Frames(120);
+		Camera camera = GameCamera.m_Camera;
+		Assert.True(player.Position.x > camera.transform.position.x + 1f);
+		Assert.True(camera.transform.position.x + camera.orthographicSize * camera.aspect <= area.m_Bounds.max.x + 0.01f);
+
+		// The second wave comes once the first is down.
+		TestGame.Frames(60);
+		Assert.Equal(2, Object.FindObjectsOfType<Grunt>().Length);
+		KnockOutAll<Grunt>();
+		WaitUntil(() => Object.FindObjectsOfType<Grunt>().Length == 3);
+		Assert.Empty(ends);
+
+		KnockOutAll<Grunt>();
+		WaitUntil(() => ends.Count == 1);
+		Assert.Same(area, ends[0].Area);
+		Assert.Equal(BattleAreaState.Finished, area.State);
+		TestGame.Frames(60);
+		Assert.True(camera.transform.position.x + camera.orthographicSize * camera.aspect > area.m_Bounds.max.x + 0.5f);
+	}
+
+	[Fact]
+	public void FinalBattleArea_CompletesTheStage()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		BootWithCameraRig(pad);
+		Grunt grunt = (Grunt)NewEnemyPrefab(typeof(Grunt), false);
+		BattleArea_Final area = NewBattleArea<BattleArea_Final>(new Vector2(4f, 0f), NewWave(Spawn(grunt, new Vector2(1f, 0f), 0f)));
+		var completes = new List<StageCompleteEvent>();
+		EventManager.AddGlobalListener<StageCompleteEvent>(completes.Add);
+		TestGame.Frames(20);
+
+		KnockOutAll<Grunt>();
+
+		WaitUntil(() => completes.Count == 1);
+	}
+
+	[Fact]
+	public void OnslaughtBattleArea_LoopsItsWaves_EachLoopFaster()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		BootWithCameraRig(pad);
+		GameManager.SetGameMode(GameMode.Onslaught);
+		Grunt prefab = (Grunt)NewEnemyPrefab(typeof(Grunt), false);
+		NewBattleArea<BattleArea_Onslaught>(new Vector2(4f, 0f), NewWave(Spawn(prefab, new Vector2(1f, 0f), 0f)));
+		var loops = new List<OnslaughtLoopCompleteEvent>();
+		EventManager.AddGlobalListener<OnslaughtLoopCompleteEvent>(loops.Add);
+		TestGame.Frames(20);
+		Grunt grunt = Object.FindObjectOfType<Grunt>();
+		float speed = 0f;
+		grunt.OnAnimSpeed += (sender, e) => speed = e.Value;
+		TestGame.Frames(1);
+		float firstSpeed = speed;
+
+		for (int loop = 1; loop <= 2; loop++)
+		{
+			KnockOutAll<Grunt>();
+			WaitUntil(() => loops.Count == loop && grunt.IsInState(ActionType.Idle));
+			// The same enemy comes back, and everything runs faster.
+			Assert.Same(grunt, Object.FindObjectOfType<Grunt>());
+			Assert.Equal(grunt.BaseMaxHealth, grunt.Health);
+			Assert.Equal(firstSpeed + 0.5f * loop, speed, 3);
+		}
+	}
+
+	[Fact]
+	public void Special_SpendsThePoints_StopsTime_StrikesTheEnemiesOnScreen_OneAtATime()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		InputDevice pad2 = new InputDevice("Pad 2");
+		Player player = BootWithPlayer(pad, Vector2.zero);
+		Player other = NewPlayer(pad2, new Vector2(0f, -1f));
+		TestGame.Frames(90);
+		player.AddAbilityPoint(2);
+		other.AddAbilityPoint(1);
+		Grunt near = NewEnemy<Grunt>(new Vector2(3f, 0f));
+		Grunt behind = NewEnemy<Grunt>(new Vector2(-3f, 0f));
+		Grunt offScreen = NewEnemy<Grunt>(new Vector2(30f, 0f));
+		var begins = new List<SpecialBeginEvent>();
+		var ends = new List<SpecialEndEvent>();
+		EventManager.AddGlobalListener<SpecialBeginEvent>(begins.Add);
+		EventManager.AddGlobalListener<SpecialEndEvent>(ends.Add);
+		TestGame.Frames(5);
+
+		Press(pad, InputControlType.LeftTrigger);
+		Assert.True(player.IsInState(ActionType.Special));
+		WaitUntil(() => begins.Count == 1, 60 * 3);
+		Assert.True(Time.timeScale < 1f);
+
+		// Two points of the player's attack power for everyone on screen.
+		int damage = 2 * BASE_POWER;
+		Assert.Equal(GRUNT_HEALTH - damage, near.Health);
+		Assert.Equal(GRUNT_HEALTH - damage, behind.Health);
+		Assert.Equal(GRUNT_HEALTH, offScreen.Health);
+
+		// No second special while this one strikes.
+		Press(pad2, InputControlType.LeftTrigger);
+		Assert.False(other.IsInState(ActionType.Special));
+
+		WaitUntil(() => ends.Count == 1, 60 * 3);
+		Assert.Equal(0, player.SpecialPoints);
+		Assert.False(player.IsInState(ActionType.Special));
+		WaitUntil(() => Time.timeScale > 0.99f, 60 * 5);
+	}
+
+	[Fact]
+	public void FinalBoss_FatalHit_DefeatsTheBoss_InSlowMotion_AndTheOthersLeave()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		BootWithPlayer(pad, Vector2.zero);
+		GreySquirrel boss = NewEnemy<GreySquirrel>(new Vector2(1f, 0f), false, BASE_POWER + JAB_POWER);
+		Grunt grunt = NewEnemy<Grunt>(new Vector2(-3f, 0f));
+		var defeats = new List<FinalBossDefeatedEvent>();
+		var exits = new List<ExitStageEvent>();
+		EventManager.AddGlobalListener<FinalBossDefeatedEvent>(defeats.Add);
+		EventManager.AddGlobalListener<ExitStageEvent>(exits.Add);
+		TestGame.Frames(5);
+
+		Press(pad, InputControlType.Action3, 30);
+
+		Assert.Equal(0, boss.Health);
+		Assert.Single(defeats);
+		Assert.True(Time.timeScale < 0.9f);
+		WaitUntil(() => exits.Count == 1, 60 * 5);
+		Assert.Same(grunt, exits[0].Victim);
+		WaitUntil(() => boss.IsInState(ActionType.Dead), 60 * 10);
+		WaitUntil(() => Time.timeScale > 0.99f, 60 * 5);
+	}
+
+	[Fact]
+	public void DemoPlayer_FightsAWaveByItself_UntilItIsCleared()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		NewCameraRig();
+		DemoPlayer prefab = NewFighterPrefab<DemoPlayer>("Demo Player", "Player", 50);
+		prefab.gameObject.tag = "Player";
+		prefab.gameObject.AddComponent<InputHandler_InControl>();
+		prefab.gameObject.AddComponent<TargetSystem_Ally>();
+		DemoPlayer demo = Object.Instantiate(prefab, Vector2.zero, Quaternion.identity);
+		EventManager.QueueGlobalEvent(new PlayerAddedEvent(null, 0, demo, 0f));
+		Grunt grunt = (Grunt)NewEnemyPrefab(typeof(Grunt), false, BASE_POWER + JAB_POWER);
+		BattleArea area = NewBattleArea<BattleArea>(new Vector2(4f, 0f), NewWave(Spawn(grunt, new Vector2(-1f, 0f), 0f), Spawn(grunt, new Vector2(1f, 0.2f), 0f)));
+		var ends = new List<BattleAreaEndEvent>();
+		EventManager.AddGlobalListener<BattleAreaEndEvent>(ends.Add);
+
+		WaitUntil(() => ends.Count == 1, 60 * 120);
+
+		Assert.All(Object.FindObjectsOfType<Grunt>(), g => Assert.Equal(0, g.Health));
+		Assert.True(demo.IsAlive);
 	}
 	#endregion
 }
