@@ -263,7 +263,7 @@ public class CombatTests
 		GameObject go = EngineLoop.NewPrefab(typeof(T).Name);
 		BoxCollider2D trigger = go.AddComponent<BoxCollider2D>();
 		trigger.isTrigger = true;
-		trigger.size = new Vector2(16f, 8f);
+		trigger.size = new Vector2(12f, 8f);
 		T area = go.AddComponent<T>();
 		TestGame.Set(area, "battleWaves", waves);
 		TestGame.Set(area, "initialDelay", 0.1f);
@@ -612,17 +612,17 @@ public class CombatTests
 
 		// The camera stays inside the area however far right the player walks.
 		pad.SetControl(InputControlType.DPadRight, true);
-		TestGame.Frames(120);
+		TestGame.Frames(300);
 		Camera camera = GameCamera.m_Camera;
 		Assert.True(player.Position.x > camera.transform.position.x + 1f);
 		Assert.True(camera.transform.position.x + camera.orthographicSize * camera.aspect <= area.m_Bounds.max.x + 0.01f);
 
 		// The second wave comes once the first is down.
-		TestGame.Frames(60);
 		Assert.Equal(2, Object.FindObjectsOfType<Grunt>().Length);
 		KnockOutAll<Grunt>();
 		WaitUntil(() => Object.FindObjectsOfType<Grunt>().Length == 3);
 		Assert.Empty(ends);
+		TestGame.Frames(2);
 
 		KnockOutAll<Grunt>();
 		WaitUntil(() => ends.Count == 1);

@@ -316,7 +316,9 @@ public class PlayersTests
 		CUDLR.Console.Run("scene Nowhere");
 		TestGame.Frames(2);
 		Assert.False(Briralio.SceneManager.IsLoading);
-		Assert.Contains("Nowhere is not a valid SceneID", TestGame.Log);
+		PressKey(KeyCode.BackQuote);
+		Assert.True(ConsoleShows("Nowhere is not a valid SceneID"));
+		PressKey(KeyCode.BackQuote);
 
 		CUDLR.Console.Run("scene ClassicStage1_2");
 		float lowestTimeScale;
