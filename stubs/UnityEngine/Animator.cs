@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public class RuntimeAnimatorController : Object
 	{
-		/// <summary>A blank controller.</summary>
-		public RuntimeAnimatorController() { }
 	}
 
 	public class Animator : Behaviour

@@ -5,9 +5,6 @@ namespace UnityEngine
 {
 	public sealed class AudioClip : Object
 	{
-		/// <summary>A blank placeholder clip.</summary>
-		public AudioClip() { }
-
 		public float length { get; set; } = 1f;
 	}
 

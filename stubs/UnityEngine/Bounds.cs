@@ -25,7 +25,5 @@ namespace UnityEngine
 			Vector3 lo = min, hi = max;
 			return new Vector3(Mathf.Clamp(point.x, lo.x, hi.x), Mathf.Clamp(point.y, lo.y, hi.y), Mathf.Clamp(point.z, lo.z, hi.z));
 		}
-
-		public override string ToString() => string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents);
 	}
 }

@@ -10,8 +10,7 @@ namespace UnityEngine
 
 	public enum CursorMode
 	{
-		Auto = 0,
-		ForceSoftware = 1
+		Auto = 0
 	}
 
 	public class Cursor

@@ -19,12 +19,6 @@ namespace UnityEngine
 
 		public GameObject(string name) : this(name, typeof(Transform), false) { }
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-				AddComponent(t);
-		}
-
 		internal GameObject(string name, Type transformType, bool prefab)
 		{
 			m_Name = name;
@@ -45,7 +39,6 @@ namespace UnityEngine
 				return t.m_GameObject;
 			}
 		}
-		public GameObject gameObject => this;
 
 		public int layer { get; set; }
 

@@ -14,12 +14,6 @@ namespace UnityEngine
 
 		int m_Mask;
 
-		public int value
-		{
-			get => m_Mask;
-			set => m_Mask = value;
-		}
-
 		public static implicit operator int(LayerMask mask) => mask.m_Mask;
 		public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
@@ -28,8 +22,6 @@ namespace UnityEngine
 			if (string.IsNullOrEmpty(layerName)) return -1;
 			return Array.IndexOf(s_Names, layerName);
 		}
-
-		public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Length ? s_Names[layer] : "";
 
 		public static int GetMask(params string[] layerNames)
 		{

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public enum ForceMode2D
 	{
-		Force = 0,
 		Impulse = 1
 	}
 
@@ -33,7 +32,7 @@ namespace UnityEngine
 
 		public void AddForce(Vector2 force, ForceMode2D mode)
 		{
-			velocity += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
+			velocity += force;
 		}
 
 		/// <summary>One fixed step: the pending position, then the velocity, into the transform.</summary>

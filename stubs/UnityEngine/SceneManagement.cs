@@ -18,7 +18,6 @@ namespace UnityEngine.SceneManagement
 	{
 		public string name;
 		public int buildIndex;
-		public bool isLoaded;
 	}
 
 	public struct Scene
@@ -29,7 +28,6 @@ namespace UnityEngine.SceneManagement
 
 		public string name => m_Data?.name;
 		public int buildIndex => m_Data != null ? m_Data.buildIndex : -1;
-		public bool isLoaded => m_Data != null && m_Data.isLoaded;
 	}
 
 	public class SceneManager
@@ -50,7 +48,7 @@ namespace UnityEngine.SceneManagement
 				return s_Active;
 			}
 		}
-		internal static SceneData DontDestroyScene => s_DontDestroy ?? (s_DontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, isLoaded = true });
+		internal static SceneData DontDestroyScene => s_DontDestroy ?? (s_DontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 });
 
 		static List<string> BuildList
 		{
@@ -68,9 +66,6 @@ namespace UnityEngine.SceneManagement
 			}
 		}
 
-		public static int sceneCount => s_Loaded.Count;
-		public static int sceneCountInBuildSettings => BuildList.Count;
-
 		public static Scene GetActiveScene() => new Scene(ActiveSceneData);
 
 		public static bool SetActiveScene(Scene scene)
@@ -81,7 +76,6 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(s_Loaded.Find(s => s.buildIndex == buildIndex));
-		public static Scene GetSceneByName(string name) => new Scene(s_Loaded.Find(s => s.name == name));
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Load(IndexOf(sceneName), mode);
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Load(sceneBuildIndex, mode);
@@ -129,7 +123,7 @@ namespace UnityEngine.SceneManagement
 					EndScene(old);
 				s_Loaded.Clear();
 			}
-			var data = new SceneData { name = BuildList[index], buildIndex = index, isLoaded = true };
+			var data = new SceneData { name = BuildList[index], buildIndex = index };
 			s_Loaded.Add(data);
 			if (mode == LoadSceneMode.Single || s_Active == null) s_Active = data;
 			sceneLoaded?.Invoke(new Scene(data), mode);
@@ -147,7 +141,6 @@ namespace UnityEngine.SceneManagement
 			foreach (GameObject go in EngineLoop.s_GameObjects.ToArray())
 				if (!go.m_Destroyed && go.transform.m_Parent == null && !go.m_IsPrefab && (go.m_Scene ?? s_Active) == data)
 					EngineLoop.EndGameObject(go);
-			data.isLoaded = false;
 		}
 
 		/// <summary>Carries out the queued async loads and unloads (called at the start of a frame).</summary>
@@ -165,7 +158,7 @@ namespace UnityEngine.SceneManagement
 			s_Pending.Clear();
 			s_BuildList = null;
 			s_DontDestroy = null;
-			s_Active = new SceneData { name = "Boot", buildIndex = BuildList.IndexOf("Boot"), isLoaded = true };
+			s_Active = new SceneData { name = "Boot", buildIndex = BuildList.IndexOf("Boot") };
 			s_Loaded.Add(s_Active);
 		}
 	}

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Transform: position, rotation and scale in a parent/child hierarchy with sibling order.
 // World values are computed through the parents (translate, rotate, scale), as in Unity.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Vector3 m_LocalPosition;
 		internal Quaternion m_LocalRotation = Quaternion.identity;
@@ -20,12 +19,6 @@ namespace UnityEngine
 		{
 			get => m_LocalPosition;
 			set => m_LocalPosition = value;
-		}
-
-		public Quaternion localRotation
-		{
-			get => m_LocalRotation;
-			set => m_LocalRotation = value;
 		}
 
 		public Vector3 localScale
@@ -50,12 +43,6 @@ namespace UnityEngine
 		{
 			get => m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation;
 			set => m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
-		}
-
-		public Vector3 eulerAngles
-		{
-			get => rotation.eulerAngles;
-			set => rotation = Quaternion.Euler(value);
 		}
 
 		public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
@@ -142,8 +129,6 @@ namespace UnityEngine
 			m_Parent.m_Children.Remove(this);
 			m_Parent.m_Children.Add(this);
 		}
-
-		public IEnumerator GetEnumerator() => new List<Transform>(m_Children).GetEnumerator();
 		#endregion
 	}
 }

@@ -39,7 +39,6 @@ namespace UnityEngine.UI
 	{
 		public enum OriginHorizontal
 		{
-			Left = 0,
 			Right = 1
 		}
 

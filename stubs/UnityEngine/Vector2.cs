@@ -58,6 +58,5 @@ namespace UnityEngine
 		public bool Equals(Vector2 other) => x.Equals(other.x) && y.Equals(other.y);
 		public override bool Equals(object other) => other is Vector2 v && Equals(v);
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
-		public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
 	}
 }

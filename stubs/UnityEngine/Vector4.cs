@@ -1,15 +1,8 @@
-// Stand-in for UnityEngine.Vector4: four floats (the game fills one for a material vector).
+// Stand-in for UnityEngine.Vector4: the game fills one for a material vector and sets only its x.
 namespace UnityEngine
 {
 	public struct Vector4
 	{
 		public float x;
-		public float y;
-		public float z;
-		public float w;
-
-		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-
-		public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 	}
 }

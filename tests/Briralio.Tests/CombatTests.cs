@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Briralio;
-using Briralio.AI;
 using InControl;
 using UnityEngine;
 using Xunit;
@@ -23,7 +22,7 @@ public class CombatTests
 	/// <summary>
 	/// A main camera with the GameCamera, looking at the origin.
 	/// </summary>
-	internal static Camera NewCamera()
+	private static Camera NewCamera()
 	{
 		GameObject go = new GameObject("Main Camera");
 		go.tag = "MainCamera";
@@ -33,7 +32,7 @@ public class CombatTests
 		return camera;
 	}
 
-	internal static AttackData NewAttack(int power, float reach, bool isKnockdown = false, int minHitCount = 0, AttackType type = AttackType.Normal)
+	private static AttackData NewAttack(int power, float reach, bool isKnockdown = false, int minHitCount = 0, AttackType type = AttackType.Normal)
 	{
 		AttackData attack = new AttackData();
 		TestGame.Set(attack, "attackType", type);
@@ -47,7 +46,7 @@ public class CombatTests
 		return attack;
 	}
 
-	internal static AttackDataEntry Entry(AttackData attack)
+	private static AttackDataEntry Entry(AttackData attack)
 	{
 		AttackDataEntry entry = new AttackDataEntry();
 		TestGame.Set(entry, "entry", attack);
@@ -58,7 +57,7 @@ public class CombatTests
 	/// A grab for a target close up, a three-hit combo (jab, jab, knockdown finisher, listed
 	/// finisher first as the first valid entry wins) and one attack for each single move.
 	/// </summary>
-	internal static AttackSet NewAttackSet()
+	private static AttackSet NewAttackSet()
 	{
 		AttackSetData data = new AttackSetData();
 		AttackData grab = NewAttack(0, 0.5f, false, 0, AttackType.Throw);
@@ -87,7 +86,7 @@ public class CombatTests
 	/// An actor prefab: the sprite as a child (so the graphic rises when it jumps), the Avatar
 	/// drawing it, a rigidbody and a box collider, then the actor itself.
 	/// </summary>
-	internal static T NewActorPrefab<T>(string name, string layer, int health, System.Type type = null) where T : Actor
+	private static T NewActorPrefab<T>(string name, string layer, int health, System.Type type = null) where T : Actor
 	{
 		GameObject go = EngineLoop.NewPrefab(name);
 		go.layer = LayerMask.NameToLayer(layer);
@@ -102,7 +101,7 @@ public class CombatTests
 		return actor;
 	}
 
-	internal static T NewFighterPrefab<T>(string name, string layer, int health) where T : Actor
+	private static T NewFighterPrefab<T>(string name, string layer, int health) where T : Actor
 	{
 		T actor = NewActorPrefab<T>(name, layer, health);
 		TestGame.Set(actor, "attackSet", NewAttackSet());
@@ -112,7 +111,7 @@ public class CombatTests
 	/// <summary>
 	/// A player prefab, its input read from the given pad.
 	/// </summary>
-	internal static Player NewPlayer(InputDevice pad, Vector2 position)
+	private static Player NewPlayer(InputDevice pad, Vector2 position)
 	{
 		Player prefab = NewFighterPrefab<Player>("Player", "Player", 50);
 		prefab.gameObject.tag = "Player";
@@ -126,12 +125,12 @@ public class CombatTests
 	/// <summary>
 	/// An enemy that has appeared on stage.
 	/// </summary>
-	internal static T NewEnemy<T>(Vector2 position, bool isHunting = false, int health = GRUNT_HEALTH) where T : NPC
+	private static T NewEnemy<T>(Vector2 position, bool isHunting = false, int health = GRUNT_HEALTH) where T : NPC
 	{
 		return (T)NewEnemy(typeof(T), position, isHunting, health);
 	}
 
-	internal static NPC NewEnemy(System.Type type, Vector2 position, bool isHunting, int health = GRUNT_HEALTH)
+	private static NPC NewEnemy(System.Type type, Vector2 position, bool isHunting, int health = GRUNT_HEALTH)
 	{
 		NPC enemy = Object.Instantiate(NewEnemyPrefab(type, isHunting, health), position, Quaternion.identity);
 		enemy.EnterStage(EnterStageType.Appear);
@@ -143,7 +142,7 @@ public class CombatTests
 	/// for a target makes a passive enemy), the mole its thrown pickup, the grey squirrel its
 	/// (empty) debris and shockwave lists.
 	/// </summary>
-	internal static NPC NewEnemyPrefab(System.Type type, bool isHunting, int health = GRUNT_HEALTH)
+	private static NPC NewEnemyPrefab(System.Type type, bool isHunting, int health = GRUNT_HEALTH)
 	{
 		GameObject go = NewActorPrefab<Actor>(type.Name, "Enemy", health, type).gameObject;
 		NPC enemy = go.GetComponent<NPC>();
@@ -164,7 +163,7 @@ public class CombatTests
 	/// <summary>
 	/// A pickup prefab that players collect, its status effect lasting EFFECT_DURATION seconds.
 	/// </summary>
-	internal static T NewPickupPrefab<T>(string field, object value) where T : Pickup
+	private static T NewPickupPrefab<T>(string field, object value) where T : Pickup
 	{
 		T pickup = NewActorPrefab<T>(typeof(T).Name, "Default", 1);
 		TestGame.Set(pickup, "collectMask", (LayerMask)Masks.Player);
@@ -182,7 +181,7 @@ public class CombatTests
 	/// <summary>
 	/// Drops the pickup on the actor and waits until it could have been collected.
 	/// </summary>
-	internal static void DropPickup(Pickup prefab, Actor actor)
+	private static void DropPickup(Pickup prefab, Actor actor)
 	{
 		Pickup pickup = Object.Instantiate(prefab, actor.Position, Quaternion.identity);
 		pickup.EnterStage(EnterStageType.Appear);
@@ -193,7 +192,7 @@ public class CombatTests
 	/// <summary>
 	/// The first scene with its services, a camera, and a player dropped in and standing.
 	/// </summary>
-	internal static Player BootWithPlayer(InputDevice pad, Vector2 position)
+	private static Player BootWithPlayer(InputDevice pad, Vector2 position)
 	{
 		TestGame.Boot();
 		NewCamera();
@@ -205,7 +204,7 @@ public class CombatTests
 	/// <summary>
 	/// The first scene, the camera rig, and a player dropped in and followed by the camera.
 	/// </summary>
-	internal static Player BootWithCameraRig(InputDevice pad)
+	private static Player BootWithCameraRig(InputDevice pad)
 	{
 		TestGame.Boot();
 		NewCameraRig();
@@ -215,7 +214,7 @@ public class CombatTests
 		return player;
 	}
 
-	internal static void Press(InputDevice pad, InputControlType control, int framesAfter = 1)
+	private static void Press(InputDevice pad, InputControlType control, int framesAfter = 1)
 	{
 		pad.SetControl(control, true);
 		TestGame.Frames(1);
@@ -227,7 +226,7 @@ public class CombatTests
 	/// The camera as a stage holds it: tracking the players (CameraTrackHandler, HorizontalFOVLock)
 	/// with a body and a collider that enters battle areas.
 	/// </summary>
-	internal static GameCamera NewCameraRig()
+	private static GameCamera NewCameraRig()
 	{
 		GameObject go = EngineLoop.NewPrefab("Main Camera");
 		go.tag = "MainCamera";
@@ -242,12 +241,12 @@ public class CombatTests
 		return Object.Instantiate(camera);
 	}
 
-	internal static SpawnInfo Spawn(Actor prefab, Vector2 startPos, float spawnCooldown)
+	private static SpawnInfo Spawn(Actor prefab, Vector2 startPos, float spawnCooldown)
 	{
 		return new SpawnInfo { actor = prefab, enterType = EnterStageType.Appear, startPos = startPos, spawnCooldown = spawnCooldown };
 	}
 
-	internal static BattleWaveData NewWave(params SpawnInfo[] spawns)
+	private static BattleWaveData NewWave(params SpawnInfo[] spawns)
 	{
 		BattleWaveData wave = ScriptableObject.CreateInstance<BattleWaveData>();
 		TestGame.Set(wave, "type", WaveType.Immediate);
@@ -258,7 +257,7 @@ public class CombatTests
 	/// <summary>
 	/// A battle area around position: its trigger is entered by the camera.
 	/// </summary>
-	internal static T NewBattleArea<T>(Vector2 position, params BattleWaveData[] waves) where T : BattleArea
+	private static T NewBattleArea<T>(Vector2 position, params BattleWaveData[] waves) where T : BattleArea
 	{
 		GameObject go = EngineLoop.NewPrefab(typeof(T).Name);
 		BoxCollider2D trigger = go.AddComponent<BoxCollider2D>();
@@ -273,7 +272,7 @@ public class CombatTests
 	/// <summary>
 	/// Knocks the living actors of type T out, as a player's blows would.
 	/// </summary>
-	internal static void KnockOutAll<T>() where T : NPC
+	private static void KnockOutAll<T>() where T : NPC
 	{
 		foreach (T enemy in Object.FindObjectsOfType<T>())
 			if (enemy.IsAlive)
@@ -283,7 +282,7 @@ public class CombatTests
 	/// <summary>
 	/// The start of a PNG file: its signature and the header chunk with the image size.
 	/// </summary>
-	internal static byte[] PngHeader(int width, int height)
+	private static byte[] PngHeader(int width, int height)
 	{
 		var bytes = new List<byte> { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R' };
 		foreach (int value in new[] { width, height })
@@ -292,7 +291,7 @@ public class CombatTests
 		return bytes.ToArray();
 	}
 
-	internal static void WaitUntil(System.Func<bool> condition, int maxFrames = 60 * 20)
+	private static void WaitUntil(System.Func<bool> condition, int maxFrames = 60 * 20)
 	{
 		for (int i = 0; i < maxFrames && !condition(); i++)
 			TestGame.Frames(1);
@@ -349,6 +348,7 @@ public class CombatTests
 		TestGame.Reset();
 		InputDevice pad = new InputDevice("Pad");
 		Player player = BootWithPlayer(pad, Vector2.zero);
+		Player farther = NewPlayer(new InputDevice("Pad 2"), new Vector2(-4f, 0f));
 		NPC enemy = NewEnemy(System.Type.GetType("Briralio." + type + ", Briralio"), new Vector2(3f, 0.2f), true);
 
 		for (int i = 0; i < 60 * 30 && player.Health == player.BaseMaxHealth; i++)
@@ -356,6 +356,30 @@ public class CombatTests
 
 		Assert.Same(player, enemy.Target);
 		Assert.True(player.Health < player.BaseMaxHealth);
+		Assert.Equal(farther.BaseMaxHealth, farther.Health);
+	}
+
+	[Fact]
+	public void Fly_FliesAboutTheView_DropsAPickupWhenHit_AndLeaves()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		BootWithPlayer(pad, Vector2.zero);
+		Fly prefab = (Fly)NewEnemyPrefab(typeof(Fly), false);
+		TestGame.Set(prefab, "pickupPrefab", NewPickupPrefab<HealthPickup>(null, null));
+		Fly fly = Object.Instantiate(prefab, new Vector2(1f, 0f), Quaternion.identity);
+		fly.EnterStage(EnterStageType.Appear);
+		var exits = new List<ExitStageEvent>();
+		EventManager.AddGlobalListener<ExitStageEvent>(exits.Add);
+		TestGame.Frames(5);
+
+		Press(pad, InputControlType.Action3, 30);
+		Assert.Equal(GRUNT_HEALTH - 1, fly.Health);
+		Assert.Single(Object.FindObjectsOfType<HealthPickup>());
+
+		WaitUntil(() => fly.Position != new Vector2(1f, 0f), 60 * 5);
+		WaitUntil(() => exits.Count == 1, 60 * 20);
+		Assert.Same(fly, exits[0].Victim);
 	}
 
 	[Fact]
@@ -754,10 +778,12 @@ public class CombatTests
 		prefab.gameObject.tag = "Player";
 		prefab.gameObject.AddComponent<InputHandler_InControl>();
 		prefab.gameObject.AddComponent<TargetSystem_Ally>();
-		DemoPlayer demo = Object.Instantiate(prefab, Vector2.zero, Quaternion.identity);
+		DemoPlayer demo = Object.Instantiate(prefab, new Vector2(6f, 0f), Quaternion.identity);
+		// No device: nobody steers it.
+		demo.GetComponent<InputHandler_InControl>().SetInputDevice(InputDevice.Null);
 		EventManager.QueueGlobalEvent(new PlayerAddedEvent(null, 0, demo, 0f));
 		Grunt grunt = (Grunt)NewEnemyPrefab(typeof(Grunt), false, BASE_POWER + JAB_POWER);
-		BattleArea area = NewBattleArea<BattleArea>(new Vector2(4f, 0f), NewWave(Spawn(grunt, new Vector2(-1f, 0f), 0f), Spawn(grunt, new Vector2(1f, 0.2f), 0f)));
+		NewBattleArea<BattleArea>(new Vector2(4f, 0f), NewWave(Spawn(grunt, new Vector2(-1f, 0f), 0f), Spawn(grunt, new Vector2(-1.5f, 0.2f), 0f)));
 		var ends = new List<BattleAreaEndEvent>();
 		EventManager.AddGlobalListener<BattleAreaEndEvent>(ends.Add);
 
@@ -765,6 +791,144 @@ public class CombatTests
 
 		Assert.All(Object.FindObjectsOfType<Grunt>(), g => Assert.Equal(0, g.Health));
 		Assert.True(demo.IsAlive);
+	}
+	#endregion
+
+	#region Rules
+	/// <summary>
+	/// Each move reaches its own way: the power attack strikes behind, the jump attack and the
+	/// lunge from the air, the slide along the ground from a sprint, the ground pound on landing
+	/// from a sprint jump. Each knocks the enemy down.
+	/// </summary>
+	[Theory]
+	[InlineData("PowerAttack", -1f)]
+	[InlineData("JumpAttack", 1f)]
+	[InlineData("Lunge", 1.2f)]
+	[InlineData("Slide", 2.5f)]
+	[InlineData("GroundPound", 0.8f)]
+	public void Move_HitsAndKnocksDownTheEnemyInReach(string move, float enemyX)
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithPlayer(pad, Vector2.zero);
+		Grunt grunt = NewEnemy<Grunt>(new Vector2(enemyX, 0f));
+		TestGame.Frames(5);
+
+		switch (move)
+		{
+			case "PowerAttack":
+				Press(pad, InputControlType.Action4);
+				break;
+			case "JumpAttack":
+				Press(pad, InputControlType.Action1, 5);
+				Press(pad, InputControlType.Action3);
+				break;
+			case "Lunge":
+				Press(pad, InputControlType.Action1, 5);
+				Press(pad, InputControlType.Action4);
+				break;
+			case "Slide":
+			case "GroundPound":
+				// A sprint lasts while the stick is held.
+				pad.SetControl(InputControlType.DPadRight, true);
+				TestGame.Frames(2);
+				Press(pad, InputControlType.RightTrigger);
+				if (move == "GroundPound")
+					Press(pad, InputControlType.Action1, 3);
+				Press(pad, InputControlType.Action2);
+				pad.SetControl(InputControlType.DPadRight, false);
+				break;
+		}
+		Assert.True(player.IsInState((ActionType)System.Enum.Parse(typeof(ActionType), move)));
+		WaitUntil(() => grunt.Health < GRUNT_HEALTH, 60);
+
+		TestGame.Frames(2);
+		Assert.True(grunt.IsInState(ActionType.Slammed));
+	}
+
+	[Fact]
+	public void Attack_OnATargetOutOfReach_DealsNothing()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithPlayer(pad, Vector2.zero);
+		Grunt grunt = NewEnemy<Grunt>(new Vector2(2.5f, 0f));
+		TestGame.Frames(5);
+
+		Press(pad, InputControlType.Action3);
+		Assert.True(player.IsInState(ActionType.Attacking));
+		TestGame.Frames(60);
+
+		Assert.Equal(GRUNT_HEALTH, grunt.Health);
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Attack_OnAnotherPlayer_HurtsOnlyWithFriendlyFire(bool friendlyFire)
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		BootWithPlayer(pad, Vector2.zero);
+		Player other = NewPlayer(new InputDevice("Pad 2"), new Vector2(1f, 0f));
+		TestGame.Frames(90);
+		GameManager.SetFriendlyFire(friendlyFire);
+
+		Press(pad, InputControlType.Action3, 30);
+
+		Assert.Equal(friendlyFire, other.Health < other.BaseMaxHealth);
+	}
+	/// <summary>
+	/// Every 15 to 16 seconds the boss rolls an action; at half health or less it is mostly its
+	/// hammernado, otherwise an attack.
+	/// </summary>
+	[Fact]
+	public void FinalBoss_AtHalfHealth_RollsItsHammernado()
+	{
+		TestGame.Reset();
+		Random.InitState(6);
+		InputDevice pad = new InputDevice("Pad");
+		BootWithPlayer(pad, Vector2.zero);
+		GreySquirrel boss = NewEnemy<GreySquirrel>(new Vector2(2f, 0f));
+		bool whirled = false;
+		boss.OnHammernado += (sender, e) => whirled |= e.Value;
+		TestGame.Frames(5);
+		boss.Hit(new DamageInfo(null, boss, GRUNT_HEALTH / 2));
+
+		WaitUntil(() => whirled, 60 * 60);
+	}
+	/// <summary>
+	/// A stage's manager sets the ground its actors land on and the height the camera keeps
+	/// along the stage.
+	/// </summary>
+	[Fact]
+	public void Stage_SetsTheGroundActorsLandOn_AndTheCameraHeightAlongIt()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		GameObject stage = EngineLoop.NewPrefab("Stage Manager");
+		StageManager manager = stage.AddComponent<StageManager>();
+		TestGame.Set(manager, "groundLevel", 0.5f);
+		AnimationCurve heights = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(10f, 2f));
+		TestGame.Set(manager, "cameraYPositionCurve", heights);
+		Object.Instantiate(stage);
+		NewCameraRig();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = NewPlayer(pad, Vector2.zero);
+		EventManager.QueueGlobalEvent(new PlayerAddedEvent(null, 0, player, 0f));
+		TestGame.Frames(90);
+
+		Assert.True(player.IsGrounded);
+		Assert.Equal(0.5f, player.GetYOffset(OffsetType.Jump), 3);
+
+		pad.SetControl(InputControlType.DPadRight, true);
+		TestGame.Frames(240);
+		pad.SetControl(InputControlType.DPadRight, false);
+		TestGame.Frames(180);
+		Transform camera = GameCamera.m_Camera.transform;
+		Assert.True(camera.position.x > 2f);
+		float height = heights.Evaluate(camera.position.x);
+		Assert.InRange(camera.position.y, height - 0.1f, height + 0.1f);
 	}
 	#endregion
 }
