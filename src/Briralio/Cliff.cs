@@ -18,7 +18,7 @@ namespace Briralio
                 return;
 
             fallenActors.Add(actor);
-            ;
+            actor.CliffDeath(this);
         }
 
         public void Exit(Actor a)

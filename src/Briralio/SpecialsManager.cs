@@ -59,7 +59,7 @@ namespace Briralio
                 if (owner.ShouldDamageIgnore(other, Entity.AttackDirection.None) || !other.IsVulnerableToSpecials())
                     continue;
 
-                if (false) (other as Prop).Hit(new DamageInfo(owner, other as Prop, owner.AttackPower * e.Points, DamageType.Standard, true));
+                (other as Prop).Hit(new DamageInfo(owner, other as Prop, owner.AttackPower * e.Points, DamageType.Standard, true));
             }
         }
     }
