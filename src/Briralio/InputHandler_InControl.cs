@@ -76,6 +76,7 @@ namespace Briralio
 		#region Private_Fields
 		private InputDevice device;
 		private int arcadeSlot = -1;
+		private Vector2 lastMove;
 		#endregion
 
 		#region Public_Properties
@@ -114,8 +115,12 @@ namespace Briralio
 			if (device == InputDevice.Null)
 				return;
 
-			// The move goes out every frame, so letting go stops the player.
-			FireOnMove(new Vector2(GetAxis(Button.Left, Button.Right), GetAxis(Button.Down, Button.Up)).normalized);
+			// The move goes out every frame while a direction is held and once more when it is let
+			// go, which stops the player; an idle device sends none, so an AI-driven player steers.
+			Vector2 move = new Vector2(GetAxis(Button.Left, Button.Right), GetAxis(Button.Down, Button.Up)).normalized;
+			if (move != Vector2.zero || lastMove != Vector2.zero)
+				FireOnMove(move);
+			lastMove = move;
 
 			for (Button b = Button.Left; b < Button.Pause; b++)
 			{

@@ -779,8 +779,8 @@ public class CombatTests
 		prefab.gameObject.AddComponent<InputHandler_InControl>();
 		prefab.gameObject.AddComponent<TargetSystem_Ally>();
 		DemoPlayer demo = Object.Instantiate(prefab, new Vector2(6f, 0f), Quaternion.identity);
-		// No device: nobody steers it.
-		demo.GetComponent<InputHandler_InControl>().SetInputDevice(InputDevice.Null);
+		// The desktop device PlayerManager gives it in Demo mode, with nobody at the keys.
+		demo.GetComponent<InputHandler_InControl>().SetInputDevice(new InputDevice("Desktop"));
 		EventManager.QueueGlobalEvent(new PlayerAddedEvent(null, 0, demo, 0f));
 		Grunt grunt = (Grunt)NewEnemyPrefab(typeof(Grunt), false, BASE_POWER + JAB_POWER);
 		NewBattleArea<BattleArea>(new Vector2(4f, 0f), NewWave(Spawn(grunt, new Vector2(-1f, 0f), 0f), Spawn(grunt, new Vector2(-1.5f, 0.2f), 0f)));
