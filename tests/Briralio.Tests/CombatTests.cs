@@ -349,14 +349,17 @@ public class CombatTests
 		InputDevice pad = new InputDevice("Pad");
 		Player player = BootWithPlayer(pad, Vector2.zero);
 		Player farther = NewPlayer(new InputDevice("Pad 2"), new Vector2(-4f, 0f));
+		TestGame.Frames(90);
 		NPC enemy = NewEnemy(System.Type.GetType("Briralio." + type + ", Briralio"), new Vector2(3f, 0.2f), true);
 
-		for (int i = 0; i < 60 * 30 && player.Health == player.BaseMaxHealth; i++)
-			TestGame.Frames(1);
-
+		// Both players stand: it goes for the nearer one.
+		WaitUntil(() => enemy.Target, 60);
 		Assert.Same(player, enemy.Target);
-		Assert.True(player.Health < player.BaseMaxHealth);
-		Assert.Equal(farther.BaseMaxHealth, farther.Health);
+
+		// It looks again every two seconds, and its own dodges and lunges may carry it past that
+		// player until the other is the nearer: its first blow lands on the one it is after.
+		WaitUntil(() => player.Health < player.BaseMaxHealth || farther.Health < farther.BaseMaxHealth, 60 * 30);
+		Assert.True(enemy.Target.Health < enemy.Target.BaseMaxHealth);
 	}
 
 	[Fact]
@@ -782,7 +785,8 @@ public class CombatTests
 		// The desktop device PlayerManager gives it in Demo mode, with nobody at the keys.
 		demo.GetComponent<InputHandler_InControl>().SetInputDevice(new InputDevice("Desktop"));
 		EventManager.QueueGlobalEvent(new PlayerAddedEvent(null, 0, demo, 0f));
-		Grunt grunt = (Grunt)NewEnemyPrefab(typeof(Grunt), false, BASE_POWER + JAB_POWER);
+		// Hunting, as a wave's enemies do: the demo player may circle one that stands still for ever.
+		Grunt grunt = (Grunt)NewEnemyPrefab(typeof(Grunt), true, BASE_POWER + JAB_POWER);
 		NewBattleArea<BattleArea>(new Vector2(4f, 0f), NewWave(Spawn(grunt, new Vector2(-1f, 0f), 0f), Spawn(grunt, new Vector2(-1.5f, 0.2f), 0f)));
 		var ends = new List<BattleAreaEndEvent>();
 		EventManager.AddGlobalListener<BattleAreaEndEvent>(ends.Add);

@@ -49,6 +49,8 @@ public static class TestGame
 	public static void Reset()
 	{
 		EngineLoop.Reset();
+		// The same random rolls on every run.
+		UnityEngine.Random.InitState(1);
 		InControl.InputManager.Reset();
 
 		string dataFolder = Path.Combine(Path.GetTempPath(), "briralio-tests", Guid.NewGuid().ToString("N"));
