@@ -5,11 +5,8 @@ namespace Briralio
 	/// </summary>
 	public class BattleAreaQueryEvent : GameEvent
 	{
-		public BattleArea Area { get; private set; }
-
 		public BattleAreaQueryEvent(object sender, BattleArea area, float delay = 0f) : base(sender, delay)
 		{
-			Area = area;
 		}
 	}
 }

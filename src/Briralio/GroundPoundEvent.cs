@@ -7,11 +7,8 @@ namespace Briralio
 	/// </summary>
 	public class GroundPoundEvent : GameEvent
 	{
-		public Vector2 Position { get; private set; }
-
 		public GroundPoundEvent(object sender, Vector2 position, float delay = 0f) : base(sender, delay)
 		{
-			Position = position;
 		}
 	}
 }

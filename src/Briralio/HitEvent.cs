@@ -7,13 +7,8 @@ namespace Briralio
 	/// </summary>
 	public class HitEvent : GameEvent
 	{
-		public DamageInfo Info { get; private set; }
-		public Vector2 Position { get; private set; }
-
 		public HitEvent(object sender, DamageInfo info, Vector2 position, float delay = 0f) : base(sender, delay)
 		{
-			Info = info;
-			Position = position;
 		}
 	}
 }

@@ -5,12 +5,10 @@ namespace Briralio
 	/// </summary>
 	public class MenuNavigationEvent : GameEvent
 	{
-		public MenuNavigationHandler m_Handler { get; private set; }
 		public Selectable m_Selectable { get; private set; }
 
 		public MenuNavigationEvent(object sender, MenuNavigationHandler handler, Selectable selectable, float delay = 0f) : base(sender, delay)
 		{
-			m_Handler = handler;
 			m_Selectable = selectable;
 		}
 	}

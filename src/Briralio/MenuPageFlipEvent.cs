@@ -7,13 +7,8 @@ namespace Briralio
 	/// </summary>
 	public class MenuPageFlipEvent : GameEvent
 	{
-		public MenuNavigationHandler m_Handler { get; private set; }
-		public Vector2 Direction { get; private set; }
-
 		public MenuPageFlipEvent(object sender, MenuNavigationHandler handler, Vector2 direction, float delay = 0f) : base(sender, delay)
 		{
-			m_Handler = handler;
-			Direction = direction;
 		}
 	}
 }

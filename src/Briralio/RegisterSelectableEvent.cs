@@ -5,11 +5,8 @@ namespace Briralio
 	/// </summary>
 	public class RegisterSelectableEvent : GameEvent
 	{
-		public Selectable m_Selectable { get; private set; }
-
 		public RegisterSelectableEvent(object sender, Selectable selectable, float delay = 0f) : base(sender, delay)
 		{
-			m_Selectable = selectable;
 		}
 	}
 }

@@ -5,11 +5,8 @@ namespace Briralio
 	/// </summary>
 	public class SceneChangeBeginEvent : GameEvent
 	{
-		public SceneID TargetSceneID { get; private set; }
-
 		public SceneChangeBeginEvent(object sender, SceneID target, float delay = 0f) : base(sender, delay)
 		{
-			TargetSceneID = target;
 		}
 	}
 }

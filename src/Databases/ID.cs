@@ -4,9 +4,5 @@ namespace Databases {
 	/// </summary>
 	public class ID {
 		public string Value { get; private set; }
-
-		public ID(string value) {
-			Value = value;
-		}
 	}
 }
