@@ -7,7 +7,7 @@ namespace Host
 	/// <summary>
 	/// The first scene, as the engine would load it: the SceneSetup object with the prefab references
 	/// a scene hands it (the debug console with its panel, line pool, scrollbar, text, input field and
-	/// CUDLR server). The art is blank.
+	/// CUDLR server; the SceneManager with its loading canvas). The art is blank.
 	/// </summary>
 	public static class FirstScene
 	{
@@ -38,6 +38,7 @@ namespace Host
 		{
 			GameObject root = EngineLoop.NewPrefab("Console");
 			GameObject panel = NewChild(root, "Panel");
+			panel.SetActive(false);
 
 			TextPool textPool = NewChild(panel, "Lines").AddComponent<TextPool>();
 			Fields.Set(textPool, "pooledComponentPrefab", NewConsoleLinePrefab());
@@ -49,6 +50,22 @@ namespace Host
 			Fields.Set(console, "typeText", NewChild(panel, "Type Text").AddComponent<Text>());
 			Fields.Set(console, "inputField", NewChild(panel, "Input Field").AddComponent<InputField>());
 			return console;
+		}
+
+		/// <summary>
+		/// The persistent SceneManager with its loading canvas prefab: a fading image and an audio
+		/// listener.
+		/// </summary>
+		public static GameObject NewSceneManagerPrefab()
+		{
+			GameObject canvas = EngineLoop.NewPrefab("Loading Canvas");
+			HUDLoadingCanvas loading = canvas.AddComponent<HUDLoadingCanvas>();
+			Fields.Set(loading, "graphics", new Graphic[] { NewChild(canvas, "Fade").AddComponent<Image>() });
+			Fields.Set(loading, "audioListener", canvas.AddComponent<AudioListener>());
+
+			GameObject go = EngineLoop.NewPrefab("Scene Manager");
+			Fields.Set(go.AddComponent<SceneManager>(), "loadingCanvasPrefab", loading);
+			return go;
 		}
 
 		/// <summary>

@@ -19,7 +19,7 @@ namespace Host
 
 		public static int Main()
 		{
-			Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Briralio");
+			Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Briralio");
 			Directory.CreateDirectory(Application.persistentDataPath);
 
 			ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
@@ -33,7 +33,7 @@ namespace Host
 			reader.IsBackground = true;
 			reader.Start();
 
-			FirstScene.Load();
+			FirstScene.Load(FirstScene.NewSceneManagerPrefab());
 
 			Stopwatch clock = Stopwatch.StartNew();
 			long frame = 0;

@@ -13,7 +13,7 @@ public class HostTests
 	{
 		TestGame.Reset();
 
-		Host.FirstScene.Load();
+		Host.FirstScene.Load(Host.FirstScene.NewSceneManagerPrefab());
 		TestGame.Frames(2);
 
 		Assert.Contains("Falling back to default desktop", TestGame.Log);

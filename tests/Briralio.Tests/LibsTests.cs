@@ -6,7 +6,6 @@ using Briralio;
 using InControl;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -47,21 +46,6 @@ public class LibsTests
 		return false;
 	}
 
-	/// <summary>
-	/// SceneManager as the first scene holds it, with its loading canvas.
-	/// </summary>
-	private static GameObject NewSceneManagerPrefab()
-	{
-		GameObject canvasObject = EngineLoop.NewPrefab("Loading Canvas");
-		HUDLoadingCanvas canvas = canvasObject.AddComponent<HUDLoadingCanvas>();
-		TestGame.Set(canvas, "graphics", new Graphic[0]);
-		TestGame.Set(canvas, "audioListener", canvasObject.AddComponent<AudioListener>());
-
-		GameObject go = EngineLoop.NewPrefab("Scene Manager");
-		TestGame.Set(go.AddComponent<Briralio.SceneManager>(), "loadingCanvasPrefab", canvas);
-		return go;
-	}
-
 	#region Jobs
 	[Fact]
 	public void RemoteConsole_RunsTheGamesCommands_AndAnswersTheirOutput()
@@ -93,7 +77,7 @@ public class LibsTests
 			// The engine starts the game in its first build scene.
 			UnityEngine.SceneManagement.SceneManager.LoadScene("Splash");
 			TestGame.Frames(1);
-			TestGame.Boot(NewSceneManagerPrefab());
+			TestGame.Boot(Host.FirstScene.NewSceneManagerPrefab());
 
 			Assert.IsType<GamePlatformController_Steam>(GameManager.GameInstance.PlatformController);
 			Assert.IsType<AchievementProvider_Steam>(ServiceLocator<AchievementProvider>.GetService());

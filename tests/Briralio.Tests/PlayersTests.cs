@@ -251,22 +251,6 @@ public class PlayersTests
 	#endregion
 	#region Scene change
 	/// <summary>
-	/// The persistent scene manager with its loading canvas prefab (a fading image and an audio
-	/// listener).
-	/// </summary>
-	private static GameObject NewSceneManagerPrefab()
-	{
-		GameObject canvas = EngineLoop.NewPrefab("Loading Canvas");
-		HUDLoadingCanvas loading = canvas.AddComponent<HUDLoadingCanvas>();
-		TestGame.Set(loading, "graphics", new Graphic[] { NewUI<Image>(canvas, "Fade") });
-		TestGame.Set(loading, "audioListener", canvas.AddComponent<AudioListener>());
-
-		GameObject go = EngineLoop.NewPrefab("Scene Manager");
-		TestGame.Set(go.AddComponent<Briralio.SceneManager>(), "loadingCanvasPrefab", loading);
-		return go;
-	}
-
-	/// <summary>
 	/// Runs frames until the scene change ends, returning the active scenes seen on the way.
 	/// </summary>
 	private static List<string> RunSceneChange(out float lowestTimeScale)
@@ -289,7 +273,7 @@ public class PlayersTests
 	public void SceneChange_RunsThroughTheLoadingScreen_WithTimePaused_ToTheTargetScene()
 	{
 		TestGame.Reset();
-		TestGame.Boot(NewSceneManagerPrefab());
+		TestGame.Boot(Host.FirstScene.NewSceneManagerPrefab());
 		List<StageReadyEvent> ready = Heard<StageReadyEvent>();
 		List<SceneChangeEndEvent> ended = Heard<SceneChangeEndEvent>();
 
@@ -311,12 +295,12 @@ public class PlayersTests
 	public void SceneCommand_ChangesToTheNamedScene_AndAnswersAnUnknownId()
 	{
 		TestGame.Reset();
-		TestGame.Boot(NewSceneManagerPrefab());
+		TestGame.Boot(Host.FirstScene.NewSceneManagerPrefab());
 
+		PressKey(KeyCode.BackQuote);
 		CUDLR.Console.Run("scene Nowhere");
 		TestGame.Frames(2);
 		Assert.False(Briralio.SceneManager.IsLoading);
-		PressKey(KeyCode.BackQuote);
 		Assert.True(ConsoleShows("Nowhere is not a valid SceneID"));
 		PressKey(KeyCode.BackQuote);
 
@@ -1009,6 +993,7 @@ public class PlayersTests
 		TestGame.Reset();
 		TestGame.Boot();
 		Briralio.Console console = Singleton<Briralio.Console>.instance;
+		Assert.False(console.ActivateGO.activeSelf);
 
 		PressKey(KeyCode.BackQuote);
 		TestGame.Frames(2);
