@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Briralio
@@ -9,21 +8,17 @@ namespace Briralio
     /// </summary>
     public class Cliff : MonoBehaviour
     {
-        private HashSet<Actor> fallenActors = new HashSet<Actor>();
-
         void OnTriggerEnter2D(Collider2D other)
         {
             Actor actor = EntityManager.GetActorByCollider(other);
             if (!actor || !actor.CanPassThruCliff())
                 return;
 
-            fallenActors.Add(actor);
             actor.CliffDeath(this);
         }
 
         public void Exit(Actor a)
         {
-            fallenActors.Remove(a);
         }
     }
 }

@@ -22,13 +22,13 @@ namespace Briralio
         /// <summary>
         /// With several hit sounds, one is picked at random.
         /// </summary>
-        public DamageInfo(Actor attacker, Prop hit, int damage, DamageType type = DamageType.Standard, bool isKnockdown = false, params SoundType[] hitSounds)
+        public DamageInfo(Actor attacker, Prop hit, int damage, DamageType type = DamageType.Standard, bool isKnockback = false, params SoundType[] hitSounds)
         {
             this.attacker = attacker;
             this.hit = hit;
             this.damage = damage;
             this.type = type;
-            this.isKnockdown = isKnockdown;
+            this.isKnockdown = isKnockback;
             this.hitSound = hitSounds.Length > 0 ? hitSounds[Random.Range(0, hitSounds.Length)] : SoundType.None;
             successiveHitCount = 0;
             attackSource = Vector2.zero;

@@ -136,7 +136,7 @@ namespace Briralio
             ServiceLocator<ParticleFXProvider>.GetService()
                           .EnqueueEffect(ParticleType.Shockwave, Position, SHOCKWAVE_PARTICLE_COUNT);
 
-            a.Hit(new DamageInfo(this, a, AttackPower, type: DamageType.Shockwave, isKnockdown: true));
+            a.Hit(new DamageInfo(this, a, AttackPower, type: DamageType.Shockwave, isKnockback: true));
             PlayHitSound();
         }
 

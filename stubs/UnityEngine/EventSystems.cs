@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.EventSystems: UIBehaviour (the base of the UI components), the EventSystem (current, the
-// selected GameObject), the pointer event data and the pointer handler interfaces. No input is routed to the UI.
+// Stand-in for UnityEngine.EventSystems: UIBehaviour (the base of the UI components), the EventSystem (current; nothing is
+// selected or routed to the UI), the pointer event data and the pointer handler interfaces.
 namespace UnityEngine.EventSystems
 {
 	public class UIBehaviour : MonoBehaviour
@@ -11,11 +11,8 @@ namespace UnityEngine.EventSystems
 		/// <summary>The last EventSystem enabled (as in Unity), null once it is disabled.</summary>
 		public static EventSystem current { get; set; }
 
-		public GameObject currentSelectedGameObject { get; private set; }
-
 		public void SetSelectedGameObject(GameObject selected)
 		{
-			currentSelectedGameObject = selected;
 		}
 
 		void OnEnable()

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input: keys and mouse buttons held, pressed this frame and released this frame, set by the
-// host or a test through Input.SetKey (a mouse button is KeyCode.Mouse0 + n); the down/up states are worked out at the
+// Stand-in for UnityEngine.Input: keys and mouse buttons held and pressed this frame, set by the
+// host or a test through Input.SetKey (a mouse button is KeyCode.Mouse0 + n); the down states are worked out at the
 // start of each EngineLoop frame. The axes come from the arrow/WASD keys and the mouse movement.
 using System;
 using System.Collections.Generic;
@@ -11,11 +11,10 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_Previous = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
 		static Vector3 s_LastMousePosition;
 		static Vector3 s_MouseDelta;
 
-		/// <summary>Holds or releases a key (stand-in API); GetKeyDown/GetKeyUp see the change from the next frame.</summary>
+		/// <summary>Holds or releases a key (stand-in API); GetKeyDown sees the change from the next frame.</summary>
 		public static void SetKey(KeyCode key, bool held)
 		{
 			if (held) s_Held.Add(key);
@@ -26,11 +25,9 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) => s_Held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
 
 		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
 		public static bool anyKey => s_Held.Count > 0;
 		public static bool anyKeyDown => s_Down.Count > 0;
@@ -53,11 +50,8 @@ namespace UnityEngine
 		internal static void NextFrame()
 		{
 			s_Down.Clear();
-			s_Up.Clear();
 			foreach (KeyCode k in s_Held)
 				if (!s_Previous.Contains(k)) s_Down.Add(k);
-			foreach (KeyCode k in s_Previous)
-				if (!s_Held.Contains(k)) s_Up.Add(k);
 			s_Previous.Clear();
 			s_Previous.UnionWith(s_Held);
 			s_MouseDelta = mousePosition - s_LastMousePosition;
@@ -69,7 +63,6 @@ namespace UnityEngine
 			s_Held.Clear();
 			s_Previous.Clear();
 			s_Down.Clear();
-			s_Up.Clear();
 			mousePosition = Vector3.zero;
 			s_LastMousePosition = s_MouseDelta = Vector3.zero;
 		}

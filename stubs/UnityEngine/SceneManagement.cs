@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.SceneManagement (SceneManager, Scene, LoadSceneMode). Scenes are named holders of root
 // GameObjects; the build list is <output>/ProjectSettings/BuildScenes.txt (one name a line, in build order). Loading a
 // scene (single) ends the objects of the scenes it replaces (not DontDestroyOnLoad ones), makes the new, empty scene
-// active and raises sceneLoaded; what a scene holds is put in by the code, the host or a test.
+// active; what a scene holds is put in by the code, the host or a test.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,8 +37,6 @@ namespace UnityEngine.SceneManagement
 		static List<string> s_BuildList;
 		static SceneData s_Active;
 		static SceneData s_DontDestroy;
-
-		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
 		internal static SceneData ActiveSceneData
 		{
@@ -126,7 +124,6 @@ namespace UnityEngine.SceneManagement
 			var data = new SceneData { name = BuildList[index], buildIndex = index };
 			s_Loaded.Add(data);
 			if (mode == LoadSceneMode.Single || s_Active == null) s_Active = data;
-			sceneLoaded?.Invoke(new Scene(data), mode);
 		}
 
 		static void Unload(SceneData data)
