@@ -9,7 +9,7 @@ namespace Briralio
 		{
 			// Between checks the cached target is returned, even if it has since died or become
 			// invalid.
-			if ( regulator.IsReady() == false )
+			if ( !shouldUpdate || regulator.IsReady() == false )
 			{
 				return LastChosenTarget;
 			}

@@ -7,7 +7,7 @@ namespace Briralio
 	{
 		public override Actor GetMostDesirableTarget()
 		{
-			if ( regulator.IsReady() == false )
+			if ( !shouldUpdate || regulator.IsReady() == false )
 			{
 				return LastChosenTarget;
 			}

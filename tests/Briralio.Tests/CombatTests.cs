@@ -123,6 +123,21 @@ public class CombatTests
 	}
 
 	/// <summary>
+	/// The demo player, with an ally's target system and the desktop device PlayerManager gives it
+	/// in Demo mode, with nobody at the keys.
+	/// </summary>
+	private static DemoPlayer NewDemoPlayer(Vector2 position)
+	{
+		DemoPlayer prefab = NewFighterPrefab<DemoPlayer>("Demo Player", "Player", 50);
+		prefab.gameObject.tag = "Player";
+		prefab.gameObject.AddComponent<InputHandler_InControl>();
+		prefab.gameObject.AddComponent<TargetSystem_Ally>();
+		DemoPlayer demo = Object.Instantiate(prefab, position, Quaternion.identity);
+		demo.GetComponent<InputHandler_InControl>().SetInputDevice(new InputDevice("Desktop"));
+		return demo;
+	}
+
+	/// <summary>
 	/// An enemy that has appeared on stage.
 	/// </summary>
 	private static T NewEnemy<T>(Vector2 position, bool isHunting = false, int health = GRUNT_HEALTH) where T : NPC
@@ -777,13 +792,7 @@ public class CombatTests
 		TestGame.Reset();
 		TestGame.Boot();
 		NewCameraRig();
-		DemoPlayer prefab = NewFighterPrefab<DemoPlayer>("Demo Player", "Player", 50);
-		prefab.gameObject.tag = "Player";
-		prefab.gameObject.AddComponent<InputHandler_InControl>();
-		prefab.gameObject.AddComponent<TargetSystem_Ally>();
-		DemoPlayer demo = Object.Instantiate(prefab, new Vector2(6f, 0f), Quaternion.identity);
-		// The desktop device PlayerManager gives it in Demo mode, with nobody at the keys.
-		demo.GetComponent<InputHandler_InControl>().SetInputDevice(new InputDevice("Desktop"));
+		DemoPlayer demo = NewDemoPlayer(new Vector2(6f, 0f));
 		EventManager.QueueGlobalEvent(new PlayerAddedEvent(null, 0, demo, 0f));
 		// Hunting, as a wave's enemies do: the demo player may circle one that stands still for ever.
 		Grunt grunt = (Grunt)NewEnemyPrefab(typeof(Grunt), true, BASE_POWER + JAB_POWER);
@@ -795,6 +804,27 @@ public class CombatTests
 
 		Assert.All(Object.FindObjectsOfType<Grunt>(), g => Assert.Equal(0, g.Health));
 		Assert.True(demo.IsAlive);
+	}
+
+	[Fact]
+	public void TargetingCommand_StopsEnemiesAndAlliesChoosingATarget_UntilToggledBack()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		NewCamera();
+		DemoPlayer ally = NewDemoPlayer(Vector2.zero);
+		TestGame.Frames(90);
+
+		CUDLR.Console.Run("targeting");
+		NPC grunt = NewEnemy<Grunt>(new Vector2(2f, 0f), true);
+		TestGame.Frames(60 * 3);
+		Assert.Null(grunt.Target);
+		Assert.Null(ally.Target);
+
+		CUDLR.Console.Run("targeting");
+		WaitUntil(() => grunt.Target && ally.Target, 60 * 3);
+		Assert.Same(ally, grunt.Target);
+		Assert.Same(grunt, ally.Target);
 	}
 	#endregion
 
