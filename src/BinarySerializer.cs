@@ -20,7 +20,7 @@ public static class BinarySerializer
         string filePath = path;
 
         //create file (comprised of bytes)
-        Stream stream = File.Open(filePath, FileMode.Create);
+        using Stream stream = File.Open(filePath, FileMode.Create);
         BinaryFormatter formatter = new BinaryFormatter();
 
         //write the object (converted to bytes) to the file
@@ -45,6 +45,7 @@ public static class BinarySerializer
         //create file (comprised of bytes)
         Stream stream = File.Open(filePath, FileMode.Open);
         BinaryFormatter formatter = new BinaryFormatter();
+        formatter.Binder = new Briralio.SaveDataBinder();
 
         //return type cast of the object (converted from bytes back into object format) in the file
         try
@@ -70,7 +71,7 @@ public static class BinarySerializer
         {
             data = tmp as T;
 
-            return true;
+            return (data != null);
         }
 
         data = null;

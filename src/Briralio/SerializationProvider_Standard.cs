@@ -102,7 +102,7 @@ namespace Briralio
 			var serializer = new XmlSerializer(typeof(T));
 			Stream stream = new FileStream(path, FileMode.Create);
 			XmlWriter writer = new XmlTextWriter(stream, Encoding.UTF8);
-			writer.Settings.OmitXmlDeclaration = true;
+			writer.Settings?.OmitXmlDeclaration = true;
 			(writer as XmlTextWriter).Formatting = Formatting.Indented;
 			(writer as XmlTextWriter).Indentation = 4;
 			serializer.Serialize(writer, obj, XSN);
@@ -137,6 +137,7 @@ namespace Briralio
 				case SerializationMethod.Binary:
 					using(FileStream fs = new FileStream(currentFileName, FileMode.Open, FileAccess.Read)) {
 						IFormatter formatter = new BinaryFormatter();
+						formatter.Binder = new SaveDataBinder();
 						var serializedObj = formatter.Deserialize(fs);
 						if(!(serializedObj is T))
 							throw new ArgumentException("Bad Data File");
