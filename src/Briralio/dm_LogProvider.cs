@@ -86,9 +86,8 @@ namespace Briralio
 			public FileLogHandler() : base()
 			{
 				string path = Path.Combine( Application.persistentDataPath , FILE_NAME );
-				// OpenOrCreate does not truncate, so new lines overwrite an existing log from its
-				// start and leave any longer old tail in place.
-				m_FileStream = new FileStream( path , FileMode.OpenOrCreate , FileAccess.ReadWrite );
+				// Create truncates, so each session's log replaces the previous one.
+				m_FileStream = new FileStream( path , FileMode.Create , FileAccess.ReadWrite );
 				m_StreamWriter = new StreamWriter( m_FileStream );
 				Debug.unityLogger.logHandler = this;
 			}
@@ -109,8 +108,9 @@ namespace Briralio
 
 			public void Cleanup()
 			{
-				// Only the handler is restored; the file and writer stay open.
+				// The handler is restored and the writer closes the file.
 				Debug.unityLogger.logHandler = m_DefaultLogHandler;
+				m_StreamWriter.Close();
 			}
 		}
 	}
