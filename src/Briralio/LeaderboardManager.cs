@@ -52,7 +52,7 @@ namespace Briralio
 		private void SetupLeaderboard(GameMode mode)
 		{
 			// Duel and Demo keep no leaderboards, so lookups for those modes find nothing.
-			if(!IsInValidModeForSaving())
+			if(mode == GameMode.Duel || mode == GameMode.Demo)
 				return;
 
 			Leaderboard<PlayerData> leaderboard = new Leaderboard<PlayerData>();

@@ -408,5 +408,18 @@ public class AchievementsTests
 		Assert.Equal(new[] { "Classic Leaderboard.xml", "ClassicPlus Leaderboard.xml", "Onslaught Leaderboard.xml" },
 			Directory.GetFiles(Path.Combine(SaveFolder, "Leaderboards")).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
 	}
+
+	[Fact]
+	public void Leaderboards_FirstMadeDuringTheDemo_StillKeepTheScoredModes()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		GameManager.SetGameMode(GameMode.Demo);
+		UnityEngine.Object.Instantiate(NewLeaderboardManagerPrefab());
+
+		PlayGame(GameMode.Classic, ("AAA", 10, 0, 1));
+
+		Assert.Equal(Board("AAA"), Names(GameMode.Classic));
+	}
 	#endregion
 }
