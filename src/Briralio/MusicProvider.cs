@@ -222,19 +222,20 @@ namespace Briralio
 			}
 
 			string s1 = args[0] as string;
+			MusicType val;
 			try
 			{
 				// Enum.Parse is case-sensitive and also accepts numeric strings; any parse failure
 				// lands in the catch below.
-				MusicType val = (MusicType)System.Enum.Parse(typeof(MusicType), s1);
-
-				ServiceLocator<MusicProvider>.GetService().EnqueueMusic( val, 1f, 1f );
+				val = (MusicType)System.Enum.Parse(typeof(MusicType), s1);
 			}
 			catch
 			{
 				Debug.LogError(s1 + " is not a valid MusicType");
 				return;
 			}
+
+			ServiceLocator<MusicProvider>.GetService().EnqueueMusic( val, 1f, 1f );
 		}
 
 		protected MusicTypeDictionaryDatabase m_Database

@@ -116,7 +116,9 @@ namespace Briralio
 
 		public override void StopSound (AudioClip soundID)
 		{
-			StopAllSounds();
+			for(int i = 0; i < NUM_CHANNELS; i++)
+				if(audioSourceHandlers[i].source.clip == soundID)
+					audioSourceHandlers[i].source.Stop();
 		}
 
 		public override void StopAllSounds ()

@@ -67,6 +67,8 @@ namespace Briralio
 				return !ServiceLocator<MusicProvider>.IsNullOrDefaultService();
 			case ToggleSettingType.Popups:
 				return !ServiceLocator<PopupProvider>.IsNullOrDefaultService();
+			case ToggleSettingType.VFX:
+				return !ServiceLocator<ParticleFXProvider>.IsNullOrDefaultService();
 			case ToggleSettingType.FriendlyFire:
 				return IniUtility.IniReadValue(IniUtility.Sections.Game, IniUtility.GameKeys.FriendlyFire) == "1";
 			case ToggleSettingType.Fullscreen:
@@ -138,7 +140,8 @@ namespace Briralio
 
 		private void SetFullscreen (bool value)
 		{
-			Singleton<ResolutionManager>.instance.ToggleFullscreen();
+			if(value != ResolutionManager.CurrentFullscreen)
+				Singleton<ResolutionManager>.instance.ToggleFullscreen();
 		}
 
 		private void SetSFX (bool value)

@@ -112,7 +112,7 @@ namespace Briralio
 
 		public bool IsPaused
 		{
-			get { return DesiredTimescale == 0f; }
+			get { return ShouldBePaused || DesiredTimescale == 0f; }
 		}
 
 		private float DesiredTimescale { get { return normalTimeScale * GetTimeScaleMultiplier(); } }
