@@ -95,11 +95,11 @@ public static class ExtensionMethods
         {
             return "on " + date.ToString("MMMM d");
         }
-        else if(diff.TotalDays > 1)
+        else if(diff.TotalDays >= 1.5)
         {
             return string.Format("{0:N0} days ago", diff.TotalDays);
         }
-        else if(diff.TotalDays == 1)
+        else if(diff.TotalDays >= 1)
         {
             return "yesterday";
         }
@@ -162,22 +162,22 @@ public static class ExtensionMethods
     #endregion
 
     #region Rect Extensions
-    public static void SetWidth(this Rect r, float newWidth)
+    public static void SetWidth(this ref Rect r, float newWidth)
     {
         r.Set(r.x, r.y, newWidth, r.height);
     }
 
-    public static void SetHeight(this Rect r, float newHeight)
+    public static void SetHeight(this ref Rect r, float newHeight)
     {
         r.Set(r.x, r.y, r.width, newHeight);
     }
 
-    public static void SetX(this Rect r, float newX)
+    public static void SetX(this ref Rect r, float newX)
     {
         r.Set(newX, r.y, r.width, r.height);
     }
 
-    public static void SetY(this Rect r, float newY)
+    public static void SetY(this ref Rect r, float newY)
     {
         r.Set(r.x, newY, r.width, r.height);
     }

@@ -41,9 +41,9 @@ public struct Tuple<T1, T2> : IEquatable<Tuple<T1, T2>>
 			return true;
 		}
 
-		// Unlike Equals, this calls Equals on a.first directly and throws when a reference-typed
-		// element is null.
-		return a.first.Equals( b.first ) && a.second.Equals( b.second );
+		// Like Equals, this compares through the default comparers, so a null element is equal
+		// only to null.
+		return Item1Comparer.Equals( a.first, b.first ) && Item2Comparer.Equals( a.second, b.second );
 	}
 
 	public static bool operator !=( Tuple<T1, T2> a, Tuple<T1, T2> b )
@@ -54,9 +54,9 @@ public struct Tuple<T1, T2> : IEquatable<Tuple<T1, T2>>
 	public override int GetHashCode()
 	{
 		int hash = 17;
-		// Example with hashes 1 and 2: (17*23+1)*23+2 = 9018. A null element throws here.
-		hash = hash * 23 + first.GetHashCode();
-		hash = hash * 23 + second.GetHashCode();
+		// Example with hashes 1 and 2: (17*23+1)*23+2 = 9018. A null element hashes as 0.
+		hash = hash * 23 + Item1Comparer.GetHashCode( first );
+		hash = hash * 23 + Item2Comparer.GetHashCode( second );
 		return hash;
 	}
 

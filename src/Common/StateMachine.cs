@@ -199,8 +199,8 @@ namespace Common
 
         public bool IsInState(State<TEnum, T> testState)
         {
-            // Requires currentState to be set.
-            return currentState.Equals(testState);
+            // With no current state the machine is in no state.
+            return currentState != null && currentState.Equals(testState);
         }
 
         public bool IsInState(TEnum e)

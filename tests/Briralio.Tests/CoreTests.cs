@@ -424,5 +424,51 @@ public class CoreTests
 		Assert.False(owner.fsm.IsActivated);
 		Assert.Empty(owner.calls);
 	}
+
+	[Fact]
+	public void StateMachine_BeforeAnyStateOrAfterDeactivate_IsInNoState()
+	{
+		TestGame.Reset();
+		FsmOwner owner = NewFsmOwner();
+
+		owner.fsm.PushBlipState(ActionType.KnockedDown);
+		Assert.Equal(new[] { "enter knocked" }, owner.calls);
+
+		owner.fsm.Activate();
+		owner.fsm.Deactivate();
+		Assert.False(owner.fsm.IsInState(ActionType.KnockedDown));
+	}
+	#endregion
+
+	#region Shared helpers
+	[Fact]
+	public void RectSetters_ChangeTheCallersRect()
+	{
+		Rect rect = new Rect(0f, 0f, 1f, 1f);
+
+		rect.SetX(2f);
+		rect.SetY(3f);
+		rect.SetWidth(4f);
+		rect.SetHeight(5f);
+
+		Assert.Equal(new Rect(2f, 3f, 4f, 5f), rect);
+	}
+
+	[Fact]
+	public void RelativeDate_ADayAndAFewHoursAgo_ReadsYesterday()
+	{
+		Assert.Equal("yesterday", DateTime.UtcNow.AddHours(-30).ToRelativeDateStringUtc());
+	}
+
+	[Fact]
+	public void Tuples_WithANullElement_CompareAndServeAsDictionaryKeys()
+	{
+		Tuple<string, string> tuple = new Tuple<string, string>(null, "b");
+
+		Assert.True(tuple == new Tuple<string, string>(null, "b"));
+		Assert.True(tuple != new Tuple<string, string>("a", "b"));
+		var lookup = new Dictionary<Tuple<string, string>, int> { { tuple, 1 } };
+		Assert.Equal(1, lookup[new Tuple<string, string>(null, "b")]);
+	}
 	#endregion
 }
