@@ -61,8 +61,9 @@ public class HUDFps : MonoBehaviour
 
 	public void UpdateActiveState()
     {
-		enabled = showFPS;
-		averageFPSText.enabled = showFPS;
+		enabled = showFPS && averageFPSText;
+		if(averageFPSText)
+			averageFPSText.enabled = showFPS;
 		if(highFPSText)
 			highFPSText.enabled = showFPS;
 

@@ -16,7 +16,7 @@ public class JukeboxEffect : MonoBehaviour
     private void Start()
     {
         //assign instance material to this instance
-        instanceMat = Instantiate(spriteRenderer.material);
+        instanceMat = Instantiate(spriteRenderer.sharedMaterial);
         spriteRenderer.material = instanceMat;
     }
 
@@ -28,5 +28,10 @@ public class JukeboxEffect : MonoBehaviour
         //change field to change members
         propVector.x = hue;
         instanceMat.SetVector(PROPERTY_NAME, propVector);
+    }
+
+    private void OnDestroy()
+    {
+        Destroy(instanceMat);
     }
 }

@@ -22,6 +22,8 @@ namespace Briralio
 		protected override void AwakeSetup()
 		{
 			EventManager.AddGlobalListener<StageReadyEvent>(HandleStageReady);
+			EventManager.AddGlobalListener<AmbientAffectorBeginEvent>(HandleOnAmbientAffectorBegin);
+			EventManager.AddGlobalListener<AmbientAffectorEndEvent>(HandleOnAmbientAffectorEnd);
 		}
 		private void Start()
 		{
@@ -29,6 +31,8 @@ namespace Briralio
 		protected override void Destroy()
 		{
 			EventManager.RemoveGlobalListener<StageReadyEvent>(HandleStageReady);
+			EventManager.RemoveGlobalListener<AmbientAffectorBeginEvent>(HandleOnAmbientAffectorBegin);
+			EventManager.RemoveGlobalListener<AmbientAffectorEndEvent>(HandleOnAmbientAffectorEnd);
 		}
 		/// <summary>
 		/// Static entry point; it needs the instance to exist.

@@ -38,6 +38,9 @@ namespace UnityEngine
 			set => m_Material = value;
 		}
 
+		/// <summary>The same material: the stand-in makes no per-renderer copy when material is read.</summary>
+		public Material sharedMaterial => material;
+
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
 		public bool isVisible

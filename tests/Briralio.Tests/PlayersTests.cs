@@ -1043,6 +1043,22 @@ public class PlayersTests
 	}
 
 	[Fact]
+	public void FpsCounter_WithoutItsAverageLabel_SaysSoAndStaysOff_EvenAfterTheFpsCommand()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		HUDFps fps = Object.Instantiate(EngineLoop.NewPrefab("FPS").AddComponent<HUDFps>());
+		TestGame.Frames(2);
+
+		CUDLR.Console.Run("fps");
+		TestGame.Frames(2);
+
+		Assert.Contains("UtilityFramesPerSecond needs a Text component!", TestGame.Log);
+		Assert.False(fps.enabled);
+		Assert.DoesNotContain("Exception", TestGame.Log);
+	}
+
+	[Fact]
 	public void DebugRecordsCommand_ShowsEachPlayersRecordsPanel()
 	{
 		TestGame.Reset();
@@ -1114,6 +1130,38 @@ public class PlayersTests
 		Assert.True(early < 0.1f);
 		Assert.True(RenderSettings.ambientLight.r > 0.9f);
 		Assert.Equal(RenderSettings.ambientLight, Camera.main.backgroundColor);
+	}
+
+	[Fact]
+	public void Light_FadesToAnAffectorsColour_AndBackWhenItEnds()
+	{
+		TestGame.Reset();
+		TestGame.Boot(NewStageCameraPrefab());
+		object affector = new object();
+
+		EventManager.QueueGlobalEvent(new AmbientAffectorBeginEvent(affector, Color.red));
+		Seconds(3f);
+		Assert.True(RenderSettings.ambientLight.r > 0.9f && RenderSettings.ambientLight.g < 0.1f);
+
+		EventManager.QueueGlobalEvent(new AmbientAffectorEndEvent(affector));
+		Seconds(3f);
+		Assert.True(RenderSettings.ambientLight.g > 0.9f);
+	}
+
+	[Fact]
+	public void JukeboxEffect_ReleasesItsMaterialCopy_WhenDestroyed()
+	{
+		TestGame.Reset();
+		GameObject prefab = EngineLoop.NewPrefab("Jukebox");
+		TestGame.Set(prefab.AddComponent<JukeboxEffect>(), "spriteRenderer", NewUI<SpriteRenderer>(prefab, "Graphic"));
+		GameObject jukebox = Object.Instantiate(prefab);
+		TestGame.Frames(2);
+		Material material = jukebox.GetComponentInChildren<SpriteRenderer>().material;
+
+		Object.Destroy(jukebox);
+		TestGame.Frames(2);
+
+		Assert.True(material == null);
 	}
 
 	[Fact]
