@@ -254,6 +254,7 @@ namespace Briralio {
     //---------------------------
     private void UpdateToCurrent() {
       seasonText.text = calendarDisplayLookup[GetCurrentStageID()];
+      stageText.text = stageDisplayLookup[GetCurrentStageID()];
     }
 
     private void UpdateToNextLevel() {
@@ -266,6 +267,7 @@ namespace Briralio {
       // If it's NOT the end of game, enqueue next stage
       if (GetCurrentStageID() != LAST_STAGE_ID) {
         seasonText.text = calendarDisplayLookup[GetNextStageID()];
+        stageText.text = stageDisplayLookup[GetNextStageID()];
       }
       // Else, play victory fanfare and display victory
       else {

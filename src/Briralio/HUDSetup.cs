@@ -145,7 +145,7 @@ namespace Briralio
 		private void AddHUD (Actor a, int index)
 		{
 			// Health, ability and continue panels stack in the vertical parent in this order.
-			HUDHealth_Player healthHudInstance = Instantiate<HUDHealth_Player>(healthHudLeft, hudParents[index].verticalLayoutParent);
+			HUDHealth_Player healthHudInstance = Instantiate<HUDHealth_Player>(index == 0 ? healthHudLeft : healthHudRight, hudParents[index].verticalLayoutParent);
 			healthHuds.Add(healthHudInstance);
 			healthHudInstance.SetTargetActor(a);
 

@@ -882,8 +882,7 @@ namespace Briralio
 			// and the new one's are bound; OnDisable also clears the selection.
 			enabled = false;
 			m_InputHandler = ih;
-			// This resets to yellow, overriding the serialized selectionColor.
-			UpdateSelectionColor( Color.yellow );
+			UpdateSelectionColor( selectionColor );
 			enabled = true;
 		}
 

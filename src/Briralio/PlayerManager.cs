@@ -227,7 +227,7 @@ namespace Briralio
                 // Check for P2
                 if (UnityEngine.Input.GetKeyDown(KeyCode.Alpha2) || UnityEngine.Input.GetKeyDown(KeyCode.Keypad2))
                 {
-                    CreatePlayerInfo(new InputDevice(ARCADE_P2));
+                    PlayerSingleton.AddPlayer(new PlayerInfo(1, new InputDevice(ARCADE_P2)));
                 }
             }
         }
@@ -627,8 +627,8 @@ namespace Briralio
         {
             for (int i = 0; i < Players.Count; i++)
             {
-                // Assumes every PlayerInfo has a spawned character. A missing m_Player fails here.
-                if (Players[i].m_Player.HasMaxSpecial == false)
+                // A player with no spawned character (retired, or still choosing) is skipped.
+                if (Players[i].m_Player && Players[i].m_Player.HasMaxSpecial == false)
                     return true;
             }
             return false;
@@ -640,8 +640,8 @@ namespace Briralio
         {
             for (int i = 0; i < Players.Count; i++)
             {
-                // Same precondition as above; health is on a 0 to 1 scale.
-                if (Players[i].m_Player.Health01 < 1f)
+                // Skipped the same way as above; health is on a 0 to 1 scale.
+                if (Players[i].m_Player && Players[i].m_Player.Health01 < 1f)
                     return true;
             }
             return false;

@@ -119,7 +119,7 @@ namespace Briralio
             int iter = 0;
             while (iter < players.Count)
             {
-                if (!players[iter].HasRetired && players[iter].m_Player.IsAlive)
+                if (!players[iter].HasRetired && players[iter].m_Player && players[iter].m_Player.IsAlive)
                 {
                     players[iter].stats.stagesCleared++;
                 }
@@ -409,7 +409,7 @@ namespace Briralio
                 // A zero step would never leave a taken choice, so the search moves forward
                 // instead. This loop ends only while some choice is still free, which holds
                 // because MAX_PLAYERS is below PLAYER_CHOICE_COUNT.
-                if (Mathf.Abs(input) < Mathf.Epsilon)
+                if ((int)input == 0)
                     input = 1;
                 playerInfo.UpdatePlayerChoiceID(playerInfo.playerChoiceId + (int)input);
                 if (playerInfo.playerChoiceId < 0)

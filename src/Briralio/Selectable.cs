@@ -121,6 +121,7 @@ namespace Briralio {
       m_Graphic = GetComponent<Graphic>();
       defaultColor = m_Graphic.color;
       m_RectTransform = GetComponent<RectTransform>();
+      animator = GetComponent<Animator>();
     }
 
     /// <summary>

@@ -492,7 +492,7 @@ namespace Briralio
 				
 				if (JoinButtonWasPressedOnDevice(devices[i]))
 				{
-					if (!IsPlayerUsingDevice (devices [i]))
+					if (!IsPlayerUsingDevice (devices [i]) && LocalPlayerCount < MAX_PLAYERS)
 					{	
 						CreatePlayer (GetEmptyPlayerSetupIndex (), devices [i]);
 					}
@@ -528,6 +528,7 @@ namespace Briralio
 					{
 						countdownText.enabled = false;
 						countdownTime = COUNTDOWN;
+						lastCountdownValue = -1;
 					}
 				}
 				break;
@@ -548,6 +549,7 @@ namespace Briralio
 					{
 						countdownText.enabled = false;
 						countdownTime = COUNTDOWN;
+						lastCountdownValue = -1;
 					}
 				}
 				break;
@@ -656,10 +658,8 @@ namespace Briralio
 
 		private void OnDeviceDetached (InputDevice inputDevice)
 		{
-			for (int i = LocalPlayerCount - 1; i >= 0; i--) 
+			for (int i = playerSetups.Length - 1; i >= 0; i--) 
 			{
-				// This walks only the first LocalPlayerCount slots, from the end down. A player
-				// sitting in a higher slot than that count is not matched here.
 				if (inputDevice == playerSetups[i].inputHandler.Device)
 				{
 					// A ready player is put back to Idle first and only then removed. The HashSet

@@ -203,6 +203,60 @@ public class PlayersTests
 	}
 
 	[Fact]
+	public void PlayerSelect_ReadyingAgainAfterACancelledCountdown_TicksAndPunchesTheCountdown()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		UIPlayerSelect_MenuScene select = NewPlayerSelect();
+		Transform countdown = System.Array.Find(select.GetComponentsInChildren<Text>(), t => t.name == "Countdown").transform;
+		InputDevice pad = AttachPad();
+		TestGame.Frames(1);
+		Press(pad, InputControlType.Action1);
+		Seconds(0.2f);
+		Press(pad, InputControlType.Action1);
+		Seconds(0.2f);
+		Press(pad, InputControlType.Action2);
+		Seconds(1f);
+
+		Press(pad, InputControlType.Action1);
+		TestGame.Frames(1);
+
+		Assert.Equal("3", countdown.GetComponent<Text>().text);
+		Assert.True(countdown.localScale.x > 1f);
+	}
+
+	[Fact]
+	public void PlayerSelect_PadsJoiningAFullSelectFindNoSlot_AndAnUnpluggedPadLeavesItsSlot()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		UIPlayerSelect_MenuScene select = NewPlayerSelect();
+		InputDevice[] pads = { AttachPad("Pad 1"), AttachPad("Pad 2"), AttachPad("Pad 3") };
+		TestGame.Frames(1);
+		Press(pads[0], InputControlType.Action1);
+		Seconds(0.2f);
+
+		pads[1].SetControl(InputControlType.Action1, true);
+		pads[2].SetControl(InputControlType.Action1, true);
+		TestGame.Frames(1);
+		pads[1].SetControl(InputControlType.Action1, false);
+		pads[2].SetControl(InputControlType.Action1, false);
+		TestGame.Frames(1);
+		Assert.Equal(2, PlayerManager.LocalPlayerCount);
+		Assert.Same(pads[0], select.PlayerSetups[0].inputHandler.Device);
+		Assert.Same(pads[0], PlayerSingleton.GetPlayerInfoOfID(0).inputDevice);
+
+		Seconds(0.2f);
+		Press(pads[0], InputControlType.Action2);
+		InputDevice remaining = select.PlayerSetups[1].inputHandler.Device;
+		InControl.InputManager.DetachDevice(remaining);
+		TestGame.Frames(1);
+
+		Assert.Equal(0, PlayerManager.LocalPlayerCount);
+		Assert.Equal(-1, select.PlayerSetups[1].playerId);
+	}
+
+	[Fact]
 	public void PlayerSelect_WithNobodyJoined_TheLeaveQueryReturnsToTitle()
 	{
 		TestGame.Reset();
@@ -318,9 +372,9 @@ public class PlayersTests
 		return go;
 	}
 
-	private static HUDHealth_Player NewPlayerHealthPrefab()
+	private static HUDHealth_Player NewPlayerHealthPrefab(string name)
 	{
-		GameObject go = EngineLoop.NewPrefab("Player Health");
+		GameObject go = EngineLoop.NewPrefab(name);
 		HUDHealth_Player hud = go.AddComponent<HUDHealth_Player>();
 		Image fill = NewUI<Image>(go, "Fill");
 		TestGame.Set(hud, "fillImage", fill);
@@ -363,8 +417,8 @@ public class PlayersTests
 		TestGame.Set(hudSetup, "hudParents", parents);
 
 		TestGame.Set(hudSetup, "playerSelectUI", NewDropInPanelPrefab());
-		TestGame.Set(hudSetup, "healthHudLeft", NewPlayerHealthPrefab());
-		TestGame.Set(hudSetup, "healthHudRight", NewPlayerHealthPrefab());
+		TestGame.Set(hudSetup, "healthHudLeft", NewPlayerHealthPrefab("Health Left"));
+		TestGame.Set(hudSetup, "healthHudRight", NewPlayerHealthPrefab("Health Right"));
 
 		GameObject special = EngineLoop.NewPrefab("Special");
 		HUDSpecial specialHud = special.AddComponent<HUDSpecial>();
@@ -456,6 +510,18 @@ public class PlayersTests
 		player.SetStats(1, 0.25f, 0);
 		TestGame.Frames(1);
 		Assert.All(points, p => Assert.NotEqual(Color.white, p.color));
+	}
+
+	[Fact]
+	public void Stage_TheFirstPlayerGetsTheLeftHealthPanel_AndTheSecondTheRight()
+	{
+		TestGame.Reset();
+		EnterStage(0, 1);
+		HUDHealth_Player[] panels = Object.FindObjectsOfType<HUDHealth_Player>();
+
+		Assert.Equal(2, panels.Length);
+		Assert.Contains(panels, p => p.transform.parent.name == "Vertical 0" && p.name == "Health Left(Clone)");
+		Assert.Contains(panels, p => p.transform.parent.name == "Vertical 1" && p.name == "Health Right(Clone)");
 	}
 
 	[Fact]
@@ -608,6 +674,8 @@ public class PlayersTests
 		TestGame.Frames(2);
 		Assert.Equal(2, PlayerManager.LocalPlayerCount);
 		Assert.Equal(4, PlayerManager.Continues);
+		// The joining player has no character yet: only the first one's health counts.
+		Assert.False(PlayerManager.IsPlayerLackingHealth());
 		UIPlayerSelect_GameScene panel = Object.FindObjectOfType<UIPlayerSelect_GameScene>();
 		Assert.NotNull(panel);
 		Assert.Equal(1, PlayerSingleton.Players[1].playerChoiceId);
@@ -621,6 +689,24 @@ public class PlayersTests
 		Assert.Equal("Red", player.PlayerName);
 		Assert.Same(pad, player.GetComponent<InputHandler_InControl>().Device);
 		Assert.Null(Object.FindObjectOfType<UIPlayerSelect_GameScene>());
+	}
+
+	[Fact]
+	public void DropIn_WhileAnOnslaughtLoopCompletes_TheLoopCountsForThePlayersInTheStage()
+	{
+		TestGame.Reset();
+		EnterStage(0);
+		GameManager.SetGameMode(GameMode.Onslaught);
+		Seconds(1f);
+		Press(AttachPad("Pad 2"), InputControlType.Action3);
+		TestGame.Frames(2);
+
+		EventManager.QueueGlobalEvent(new OnslaughtLoopCompleteEvent(null));
+		TestGame.Frames(2);
+
+		Assert.Equal(1, PlayerSingleton.Players[0].stats.stagesCleared);
+		Assert.Equal(0, PlayerSingleton.Players[1].stats.stagesCleared);
+		Assert.DoesNotContain("NullReferenceException", TestGame.Log);
 	}
 
 	[Theory]
@@ -675,6 +761,7 @@ public class PlayersTests
 		selection.AddComponent<RectTransform>();
 		NewUI<Image>(selection, "Frame");
 		TestGame.Set(navigation, "selectionPrefab", selection.AddComponent<UIMenuNavigationSelection>());
+		TestGame.Set(navigation, "selectionColor", Color.cyan);
 
 		UIPauseMenu pause = go.AddComponent<UIPauseMenu>();
 		GameObject menu = TestGame.NewChild(go, "Menu");
@@ -741,9 +828,10 @@ public class PlayersTests
 		Assert.True(pause.enabled);
 		Assert.Equal(0f, Time.timeScale);
 
-		// The first press only places the highlight, on the top item.
+		// The first press only places the highlight, on the top item, in the menu's colour.
 		Press(pad, InputControlType.DPadDown);
 		Assert.Equal("Resume", navigation.CurrentSelection.name);
+		Assert.Equal(Color.cyan, pause.GetComponentInChildren<UIMenuNavigationSelection>().GetComponentInChildren<Image>().color);
 		Press(pad, InputControlType.DPadDown);
 		Press(pad, InputControlType.DPadDown);
 		Assert.Equal("Quit", navigation.CurrentSelection.name);
@@ -755,6 +843,24 @@ public class PlayersTests
 		Press(pad, InputControlType.Action1);
 		TestGame.Frames(2);
 		Assert.Equal(SceneID.Title, Assert.Single(sceneQueries).TargetSceneID);
+	}
+
+	[Fact]
+	public void MenuItem_WithAnAnimator_TriggersHighlightedOnHoverAndNormalOnExit()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		GameObject menu = EngineLoop.NewPrefab("Menu");
+		NewMenuItem(menu, "Play", 0f).gameObject.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+		Briralio.Selectable item = Object.Instantiate(menu).GetComponentInChildren<Briralio.Selectable>();
+		Animator animator = item.GetComponent<Animator>();
+		TestGame.Frames(1);
+
+		item.OnPointerEnter(new UnityEngine.EventSystems.PointerEventData());
+		Assert.True(animator.GetBool("Highlighted"));
+		item.OnPointerExit(new UnityEngine.EventSystems.PointerEventData());
+		Assert.True(animator.GetBool("Normal"));
+		Assert.False(animator.GetBool("Highlighted"));
 	}
 
 	[Fact]
@@ -854,12 +960,15 @@ public class PlayersTests
 		Assert.False(Object.FindObjectOfType<HUDCalendar>().enabled);
 
 		Seconds(4.5f);
+		Text[] calendarTexts = Object.FindObjectOfType<HUDCalendar>().GetComponentsInChildren<Text>();
 		Assert.True(Object.FindObjectOfType<HUDCalendar>().enabled);
+		Assert.Equal("Swing Town", calendarTexts[1].text);
 		Assert.Empty(swaps);
 		Seconds(3f);
 		Assert.Single(swaps);
 		Assert.False(Object.FindObjectOfType<HUDStageClear>().enabled);
-		Assert.Contains("Autumn", Object.FindObjectOfType<HUDCalendar>().GetComponentsInChildren<Text>()[0].text);
+		Assert.Contains("Autumn", calendarTexts[0].text);
+		Assert.Equal("Autumn Falls", calendarTexts[1].text);
 		Assert.Empty(sceneQueries);
 
 		Seconds(6f);
