@@ -510,7 +510,7 @@ namespace Briralio {
             }
             float sign = Mathf.Sign(targ - curr);
             curr += accel * sign;
-            return Mathf.Sign(curr - targ) == sign ? curr : targ;
+            return Mathf.Sign(targ - curr) == sign ? curr : targ;
         }
 
         internal void FaceTarget(Vector2 point) {
@@ -659,7 +659,7 @@ namespace Briralio {
         }
 
         private AttackData GetValidAttack(AttackInfo info, Entity target) {
-            AttackSetData entry = attackSet.m_AttackSetData;
+            AttackSetData entry = attackSet ? attackSet.m_AttackSetData : null;
             if (entry == null) {
                 return null;
             }
@@ -1091,9 +1091,9 @@ namespace Briralio {
             if (m_Rigidbody) {
                 m_Rigidbody.velocity = move;
             } else {
-                // Without a rigidbody the whole move vector is applied as a displacement this
-                // frame, with no time scaling.
-                transform.Translate(move);
+                // Without a rigidbody the move vector is a velocity, applied over this frame's
+                // time.
+                transform.Translate(move * Time.deltaTime);
             }
         }
 

@@ -303,6 +303,9 @@ namespace Briralio
 		internal void FlashColor(Color c)
 		{
 			flashColor = c;
+			// The flash settles the scale from where it stands, so it neither shrinks nor
+			// re-punches the sprite.
+			punchScale = m_SpriteRenderer.transform.localScale;
 			lerp = 0;
 			SetColor(c);
 

@@ -234,7 +234,7 @@ namespace Briralio
             }
             var initDir = Mathf.Sign(targ - curr);
             curr += accel * initDir;
-            var currdir = Mathf.Sign(curr - targ);
+            var currdir = Mathf.Sign(targ - curr);
             return Mathf.Approximately(currdir, initDir) ? curr : targ;
         }
 

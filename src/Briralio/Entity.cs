@@ -209,8 +209,8 @@ namespace Briralio
                 // The first child SpriteRenderer must already have a sprite at Awake.
                 spriteSize = m_Renderer.sprite.bounds.size;
                 m_RendererBounds = m_Renderer.bounds;
-                // Only the width of the cached bounds gets the size adjust. These bounds are taken
-                // once and back ClosestPointOnBounds.
+                // Only the width of the cached bounds gets the size adjust. Their size is taken
+                // once; ClosestPointOnBounds moves them to the sprite's current centre.
                 m_RendererBounds.size = new Vector3(m_RendererBounds.size.x + spriteSizeAdjust.x, m_RendererBounds.size.y, m_RendererBounds.size.z);
                 UpdateSpriteFlip(m_Renderer.flipX ? -1 : 1); 
             }
@@ -556,9 +556,14 @@ namespace Briralio
                 return;
             }
 
-            // TryParse sets the value to 0 when parsing fails, so bad input sets the base speed to
-            // 0.
-            float.TryParse(args[0], out baseEntityUpdateSpeed);
+            float speed;
+            if (!float.TryParse(args[0], out speed))
+            {
+                CUDLR.Console.Log("expected : object print <float>");
+                return;
+            }
+
+            baseEntityUpdateSpeed = speed;
             CUDLR.Console.Log("Base entity update speed now " + baseEntityUpdateSpeed);
         }
 
@@ -697,6 +702,7 @@ namespace Briralio
         {
             if (m_Renderer)
             {
+                m_RendererBounds.center = m_Renderer.bounds.center;
                 return m_RendererBounds.ClosestPoint(pos);
             }
 

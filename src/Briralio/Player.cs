@@ -158,14 +158,14 @@ namespace Briralio
         void ExecuteSimpleMove(Vector2 move)
         {
             // End position only feeds the debug line; the rigidbody is driven by velocity, and the
-            // fallback translates by the raw move.
+            // fallback translates by one physics step of it.
             var endPosition = Position + move * Time.fixedDeltaTime;
             Debug.DrawLine(Position, endPosition, Color.white, 0.1f);
 
             if (m_Rigidbody)
                 m_Rigidbody.velocity = move;
             else
-                transform.Translate(move);
+                transform.Translate(move * Time.fixedDeltaTime);
         }
 
         #endregion

@@ -333,11 +333,11 @@ namespace Briralio
             // it is dropped.
             if (attackersLookup.TryGetValue(actor, out atkSide))
             {
-                if (IsSideFree(side))
+                if (IsSideFree(actor, side))
                 {
                     attackersLookup[actor] = side;
                 }
-                else if (IsSideFree(side.GetOppositeAttackSide()))
+                else if (IsSideFree(actor, side.GetOppositeAttackSide()))
                 {
                     attackersLookup[actor] = side.GetOppositeAttackSide();
                 }
@@ -358,6 +358,7 @@ namespace Briralio
                     NPC target = lookup.Key as NPC;
 					if (!target)
 					{
+						attackersLookup.Remove(lookup.Key);
 						attackersLookup.Add(actor, side); //	Lingering actor reference, safe to remove
 						break;
 					}

@@ -75,7 +75,7 @@ namespace Briralio
             }
 
             //only instantiate battle layout when battles are enabled
-            if (shouldSpawnBattles && info.BattleLayoutPrefab)
+            if (ShouldSpawnBattles && info.BattleLayoutPrefab)
             {
                 GameObject.Instantiate(info.BattleLayoutPrefab, sceneInitGO.transform);
             }

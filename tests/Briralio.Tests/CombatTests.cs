@@ -84,9 +84,9 @@ public class CombatTests
 
 	/// <summary>
 	/// An actor prefab: the sprite as a child (so the graphic rises when it jumps), the Avatar
-	/// drawing it, a rigidbody and a box collider, then the actor itself.
+	/// drawing it, a rigidbody (unless it has none) and a box collider, then the actor itself.
 	/// </summary>
-	private static T NewActorPrefab<T>(string name, string layer, int health, System.Type type = null) where T : Actor
+	private static T NewActorPrefab<T>(string name, string layer, int health, System.Type type = null, bool hasBody = true) where T : Actor
 	{
 		GameObject go = EngineLoop.NewPrefab(name);
 		go.layer = LayerMask.NameToLayer(layer);
@@ -94,7 +94,8 @@ public class CombatTests
 		sprite.sprite = new Sprite();
 		Avatar avatar = go.AddComponent<Avatar>();
 		TestGame.Set(avatar, "spriteRenderer", sprite);
-		go.AddComponent<Rigidbody2D>();
+		if (hasBody)
+			go.AddComponent<Rigidbody2D>();
 		go.AddComponent<BoxCollider2D>();
 		T actor = (T)go.AddComponent(type ?? typeof(T));
 		TestGame.Set(actor, "health", health);
@@ -109,11 +110,12 @@ public class CombatTests
 	}
 
 	/// <summary>
-	/// A player prefab, its input read from the given pad.
+	/// A player from a prefab (a fighter unless one is given), its input read from the given pad.
 	/// </summary>
-	private static Player NewPlayer(InputDevice pad, Vector2 position)
+	private static Player NewPlayer(InputDevice pad, Vector2 position, Player prefab = null)
 	{
-		Player prefab = NewFighterPrefab<Player>("Player", "Player", 50);
+		if (!prefab)
+			prefab = NewFighterPrefab<Player>("Player", "Player", 50);
 		prefab.gameObject.tag = "Player";
 		prefab.gameObject.AddComponent<InputHandler_InControl>();
 
@@ -826,6 +828,20 @@ public class CombatTests
 		Assert.Same(ally, grunt.Target);
 		Assert.Same(grunt, ally.Target);
 	}
+
+	[Fact]
+	public void SpeedCommand_WithoutANumber_LeavesTheSpeedAsItWas()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithPlayer(pad, Vector2.zero);
+
+		CUDLR.Console.Run("speed fast");
+		pad.SetControl(InputControlType.DPadRight, true);
+		TestGame.Frames(60);
+
+		Assert.True(player.Position.x > 0.6f);
+	}
 	#endregion
 
 	#region Rules
@@ -896,6 +912,74 @@ public class CombatTests
 		Assert.Equal(GRUNT_HEALTH, grunt.Health);
 	}
 
+	[Fact]
+	public void Attack_ByAnActorWithoutAnAttackSet_SwingsNothing()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		TestGame.Boot();
+		NewCamera();
+		NewPlayer(pad, Vector2.zero, NewActorPrefab<Player>("Player", "Player", 50));
+		Grunt grunt = NewEnemy<Grunt>(new Vector2(1f, 0f));
+		TestGame.Frames(90);
+
+		Press(pad, InputControlType.Action3, 30);
+
+		Assert.DoesNotContain("NullReferenceException", TestGame.Log);
+		Assert.Equal(GRUNT_HEALTH, grunt.Health);
+	}
+
+	/// <summary>
+	/// An actor without a body moves by its speed over time, as one with a body does; the
+	/// closest point on its bounds follows its sprite.
+	/// </summary>
+	[Fact]
+	public void Player_WithoutABody_WalksAsFarAsOneWithABody_AndItsBoundsGoWithIt()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		InputDevice pad2 = new InputDevice("Pad 2");
+		Player player = BootWithPlayer(pad, Vector2.zero);
+		Player bodiless = NewPlayer(pad2, new Vector2(0f, -1f), NewActorPrefab<Player>("Player", "Player", 50, null, false));
+		TestGame.Frames(90);
+
+		pad.SetControl(InputControlType.DPadRight, true);
+		pad2.SetControl(InputControlType.DPadRight, true);
+		TestGame.Frames(60);
+
+		Assert.True(player.Position.x > 0.6f);
+		Assert.InRange(bodiless.Position.x, player.Position.x - 0.1f, player.Position.x + 0.1f);
+		Assert.Equal((Vector2)player.Center, player.ClosestPointOnBounds(player.Center));
+	}
+
+	/// <summary>
+	/// A prop holds one attacker on each side: an attacker asking again for its own side keeps
+	/// it, and a destroyed attacker's side goes to the next that asks.
+	/// </summary>
+	[Fact]
+	public void Prop_KeepsAnAttackersOwnSide_AndGivesADestroyedAttackersSideToTheNext()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithPlayer(pad, Vector2.zero);
+		Grunt left = NewEnemy<Grunt>(new Vector2(-1f, 0f));
+		Grunt right = NewEnemy<Grunt>(new Vector2(1f, 0f));
+		Grunt next = NewEnemy<Grunt>(new Vector2(-2f, 0f));
+		player.SetAttacker(left, AttackSide.Left);
+		player.SetAttacker(right, AttackSide.Right);
+
+		player.SetAttacker(left, AttackSide.Left);
+		Assert.Equal(AttackSide.Left, player.Attackers[left]);
+		player.SetAttacker(left, AttackSide.Right);
+		Assert.Equal(AttackSide.Left, player.Attackers[left]);
+
+		Object.Destroy(left.gameObject);
+		TestGame.Frames(1);
+		player.SetAttacker(next, AttackSide.Left);
+		Assert.Equal(2, player.AttackerCount);
+		Assert.Equal(AttackSide.Left, player.Attackers[next]);
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -963,6 +1047,30 @@ public class CombatTests
 		Assert.True(camera.position.x > 2f);
 		float height = heights.Evaluate(camera.position.x);
 		Assert.InRange(camera.position.y, height - 0.1f, height + 0.1f);
+	}
+
+	/// <summary>
+	/// A scene's SceneInit spawns its battle layout; the switch that turns battles off for a test
+	/// holds only in the editor.
+	/// </summary>
+	[Fact]
+	public void SceneInit_SpawnsTheBattleLayout_OutsideTheEditorEvenWithBattlesSwitchedOff()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		GameObject layout = EngineLoop.NewPrefab("Battle Layout");
+		layout.AddComponent<BoxCollider2D>().isTrigger = true;
+		TestGame.Set(layout.AddComponent<BattleArea>(), "battleWaves", new BattleWaveData[0]);
+		TestGame.Set(Briralio.SceneManager.GetCurrentSceneInfo(), "battleLayoutPrefab", layout);
+		GameObject go = EngineLoop.NewPrefab("Scene Init");
+		SceneInit sceneInit = go.AddComponent<SceneInit>();
+		TestGame.Set(sceneInit, "prefabs", new GameObject[0]);
+		TestGame.Set(sceneInit, "shouldSpawnBattles", false);
+		Object.Instantiate(go);
+
+		TestGame.Frames(3);
+
+		Assert.Single(Object.FindObjectsOfType<BattleArea>());
 	}
 	#endregion
 }
