@@ -131,11 +131,11 @@ namespace Briralio
         {
             ChangeState(ActionType.Block_Behind);
             // Counter damage reuses this squirrel's damageInfo and hits the attacker back.
-            attacker.Hit(new DamageInfo(damageInfo.hit as GreySquirrel, this, damageInfo.damage, DamageType.Standard, true));
+            attacker.Hit(new DamageInfo(this, attacker, damageInfo.damage, DamageType.Standard, true));
 
-            // The effect is placed at the midpoint of the origin and a point raised above the
-            // attacker.
-            ServiceLocator<ParticleFXProvider>.GetService().EnqueueEffect(ParticleType.PointyDefense, (attacker.GraphicPosition + Vector2.up * GetHalfHeight()) * .5f, 3);
+            // The effect is placed midway between the attacker and a point raised above this
+            // squirrel.
+            ServiceLocator<ParticleFXProvider>.GetService().EnqueueEffect(ParticleType.PointyDefense, (attacker.GraphicPosition + GraphicPosition + Vector2.up * GetHalfHeight()) * .5f, 3);
 
             ServiceLocator<SFXProvider>.GetService().EnqueueSound(SoundType.Whip, Position, 1f, 1f);
         }

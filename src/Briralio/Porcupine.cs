@@ -86,7 +86,7 @@ namespace Briralio
             }
 
             HitSpikeyEffects(attacker);
-            attacker.Hit(new DamageInfo(damageInfo.hit as Porcupine, this, damageInfo.damage, DamageType.Standard, true));
+            attacker.Hit(new DamageInfo(this, attacker, damageInfo.damage, DamageType.Standard, true));
 
             return false;
         }
@@ -99,7 +99,7 @@ namespace Briralio
             }
 
             HitSpikeyEffects(attacker);
-            attacker.Hit(new DamageInfo(damageInfo.hit as Porcupine, this, damageInfo.damage, DamageType.Standard, true));
+            attacker.Hit(new DamageInfo(this, attacker, damageInfo.damage, DamageType.Standard, true));
 
             return false;
         }
@@ -110,7 +110,7 @@ namespace Briralio
         public override bool IsVulnerableToGroundPoundBy(Actor attacker)
         {
             HitSpikeyEffects(attacker);
-            attacker.Hit(new DamageInfo(damageInfo.hit as Porcupine, this, damageInfo.damage, DamageType.Standard, true));
+            attacker.Hit(new DamageInfo(this, attacker, damageInfo.damage, DamageType.Standard, true));
 
             return false;
         }

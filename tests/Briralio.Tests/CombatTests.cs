@@ -238,6 +238,38 @@ public class CombatTests
 	}
 
 	/// <summary>
+	/// Starts the move (an ActionType name) with the pad's presses, the player facing right.
+	/// </summary>
+	private static void StartMove(InputDevice pad, string move)
+	{
+		switch (move)
+		{
+			case "PowerAttack":
+				Press(pad, InputControlType.Action4);
+				break;
+			case "JumpAttack":
+				Press(pad, InputControlType.Action1, 5);
+				Press(pad, InputControlType.Action3);
+				break;
+			case "Lunge":
+				Press(pad, InputControlType.Action1, 5);
+				Press(pad, InputControlType.Action4);
+				break;
+			case "Slide":
+			case "GroundPound":
+				// A sprint lasts while the stick is held.
+				pad.SetControl(InputControlType.DPadRight, true);
+				TestGame.Frames(2);
+				Press(pad, InputControlType.RightTrigger);
+				if (move == "GroundPound")
+					Press(pad, InputControlType.Action1, 3);
+				Press(pad, InputControlType.Action2);
+				pad.SetControl(InputControlType.DPadRight, false);
+				break;
+		}
+	}
+
+	/// <summary>
 	/// The camera as a stage holds it: tracking the players (CameraTrackHandler, HorizontalFOVLock)
 	/// with a body and a collider that enters battle areas.
 	/// </summary>
@@ -848,36 +880,48 @@ public class CombatTests
 		Grunt grunt = NewEnemy<Grunt>(new Vector2(enemyX, 0f));
 		TestGame.Frames(5);
 
-		switch (move)
-		{
-			case "PowerAttack":
-				Press(pad, InputControlType.Action4);
-				break;
-			case "JumpAttack":
-				Press(pad, InputControlType.Action1, 5);
-				Press(pad, InputControlType.Action3);
-				break;
-			case "Lunge":
-				Press(pad, InputControlType.Action1, 5);
-				Press(pad, InputControlType.Action4);
-				break;
-			case "Slide":
-			case "GroundPound":
-				// A sprint lasts while the stick is held.
-				pad.SetControl(InputControlType.DPadRight, true);
-				TestGame.Frames(2);
-				Press(pad, InputControlType.RightTrigger);
-				if (move == "GroundPound")
-					Press(pad, InputControlType.Action1, 3);
-				Press(pad, InputControlType.Action2);
-				pad.SetControl(InputControlType.DPadRight, false);
-				break;
-		}
+		StartMove(pad, move);
 		Assert.True(player.IsInState((ActionType)System.Enum.Parse(typeof(ActionType), move)));
 		WaitUntil(() => grunt.Health < GRUNT_HEALTH, 60);
 
 		TestGame.Frames(2);
 		Assert.True(grunt.IsInState(ActionType.Slammed));
+	}
+
+	/// <summary>
+	/// The porcupine's spikes meet a lunge or a slide from behind and any ground pound, the grey
+	/// squirrel's tail whip a lunge from behind: the blow goes back to the attacker from the enemy,
+	/// and the effect shows between the two, away from the origin too.
+	/// </summary>
+	[Theory]
+	[InlineData("Porcupine", "Lunge", 1.2f)]
+	[InlineData("Porcupine", "Slide", 2.5f)]
+	[InlineData("Porcupine", "GroundPound", 0.8f)]
+	[InlineData("GreySquirrel", "Lunge", 1.2f)]
+	public void Move_IntoTheEnemysBack_IsStruckBackByTheEnemy(string type, string move, float enemyX)
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithPlayer(pad, new Vector2(-6f, 0f));
+		GameObject handler = EngineLoop.NewPrefab("PointyDefense");
+		TestGame.Set(handler.AddComponent<ParticleSystemHandler_Single>(), "particleSystemPrefab", EngineLoop.NewPrefab("Spikes").AddComponent<ParticleSystem>());
+		Object.Instantiate(handler);
+		NPC enemy = NewEnemyPrefab(System.Type.GetType("Briralio." + type + ", Briralio"), false);
+		TestGame.Set(enemy, "baseAttackPower", player.Health);
+		enemy = Object.Instantiate(enemy, new Vector2(enemyX - 6f, 0f), Quaternion.identity);
+		enemy.EnterStage(EnterStageType.Appear);
+		var kills = new List<KillEvent>();
+		EventManager.AddGlobalListener<KillEvent>(kills.Add);
+		TestGame.Frames(5);
+
+		StartMove(pad, move);
+		WaitUntil(() => kills.Count == 1, 60);
+
+		Assert.Same(enemy, kills[0].Killer);
+		Assert.Equal(enemy.BaseMaxHealth, enemy.Health);
+		ParticleSystem spikes = Object.FindObjectOfType<ParticleSystem>();
+		Assert.Equal(3, spikes.particleCount);
+		Assert.InRange(spikes.transform.position.x, player.Position.x - 0.5f, enemy.Position.x + 0.5f);
 	}
 
 	[Fact]
