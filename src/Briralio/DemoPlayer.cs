@@ -83,11 +83,16 @@ namespace Briralio
 
         public override void m_Update(float deltaTime)
         {
-            // Queued swaps are applied at the start of the next update. At most one is taken per
-            // frame, so a target change never lands partway through base.m_Update.
-            if (targetQueue.Count > 0)
+            // Queued swaps are applied at the start of a later update, once no move or attack is
+            // busy. At most one is taken per frame, so a target change never lands partway through
+            // base.m_Update or a swing; one that is no longer alive is dropped.
+            if (targetQueue.Count > 0 && !IsMoveBusy && !IsAttackBusy)
             {
-                SwapTarget(targetQueue.Dequeue());
+                Actor queued = targetQueue.Dequeue();
+                if (queued.IsAlive)
+                {
+                    SwapTarget(queued);
+                }
             }
             // Polling only happens when no move or attack is busy, so a target is never switched
             // while a swing or step is under way.
@@ -149,7 +154,7 @@ namespace Briralio
 
         /// <summary>
         /// Returns the chosen target without swapping it right away. A different target is only
-        /// enqueued, and Target stays as it is until the next m_Update dequeues it.
+        /// enqueued, and Target stays as it is until a later m_Update dequeues it.
         /// </summary>
         internal Actor LocateTarget()
         {

@@ -838,6 +838,32 @@ public class CombatTests
 		Assert.True(demo.IsAlive);
 	}
 
+	/// <summary>
+	/// With targeting off the ally's target system keeps offering its last choice, which may have
+	/// died since: the ally takes no dead target, nor claims a side on it.
+	/// </summary>
+	[Fact]
+	public void DemoPlayer_TakesNoTargetThatDied()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		NewCamera();
+		DemoPlayer ally = NewDemoPlayer(Vector2.zero);
+		TestGame.Frames(90);
+		NPC grunt = NewEnemy<Grunt>(new Vector2(2f, 0f));
+		var deaths = new List<DeathEvent>();
+		EventManager.AddGlobalListener<DeathEvent>(deaths.Add);
+		WaitUntil(() => ally.Target, 60 * 3);
+
+		CUDLR.Console.Run("targeting");
+		KnockOutAll<Grunt>();
+		WaitUntil(() => deaths.Count == 1, 60 * 10);
+		TestGame.Frames(30);
+
+		Assert.Null(ally.Target);
+		Assert.False(grunt.HasAttacker(ally));
+	}
+
 	[Fact]
 	public void TargetingCommand_StopsEnemiesAndAlliesChoosingATarget_UntilToggledBack()
 	{
