@@ -53,15 +53,14 @@ namespace Briralio
             ServiceLocator<ParticleFXProvider>.GetService()
                           .EnqueueEffect(ParticleType.Debris, Position, hitParticleCount);
 
-            // Sprite is picked from health before this hit is applied, so it shows the stage from
-            // before the damage.
-            m_Avatar.UpdateSprite(damageStages.GetValidSprite(Health01));
             base.Hit(damageInfo);
 
             // Pickup spawns only on the hit that ends the prop's life, since dead props return
-            // early.
+            // early. Otherwise the sprite shows the stage of the health left after this hit.
             if (!IsAlive)
                 SpawnPickup(damageInfo.attacker.Position);
+            else
+                m_Avatar.UpdateSprite(damageStages.GetValidSprite(Health01));
         }
 
         protected override void PlayHitSound(SoundType type, bool isKnockdown = false)

@@ -544,16 +544,20 @@ public class CombatTests
 		TestGame.Set(go.AddComponent<Avatar>(), "spriteRenderer", sprite);
 		go.AddComponent<BoxCollider2D>();
 		Smashable barrel = go.AddComponent<Smashable>();
-		TestGame.Set(barrel, "health", BASE_POWER + JAB_POWER);
+		TestGame.Set(barrel, "health", 2 * (BASE_POWER + JAB_POWER));
+		Sprite cracked = new Sprite();
 		Sprite broken = new Sprite();
-		TestGame.Set(barrel, "damageStages", new Smashable.DamageStages { damageStageSprites = new[] { new Sprite(), new Sprite() }, destroyedSprite = broken });
+		TestGame.Set(barrel, "damageStages", new Smashable.DamageStages { damageStageSprites = new[] { cracked, new Sprite() }, destroyedSprite = broken });
 		barrel = Object.Instantiate(barrel, new Vector2(1f, 0f), Quaternion.identity);
 		var deaths = new List<DeathEvent>();
 		EventManager.AddGlobalListener<DeathEvent>(deaths.Add);
 		TestGame.Frames(5);
 
-		Press(pad, InputControlType.Action3, 30);
+		// Half broken by the first blow, it shows the lower stage at once.
+		Press(pad, InputControlType.Action3, 14);
+		Assert.Same(cracked, barrel.GetComponentInChildren<SpriteRenderer>().sprite);
 
+		Press(pad, InputControlType.Action3, 30);
 		Assert.Equal(0, barrel.Health);
 		Assert.Same(barrel, Assert.Single(deaths).Victim);
 		Assert.Same(broken, barrel.GetComponentInChildren<SpriteRenderer>().sprite);
