@@ -42,9 +42,12 @@ namespace Briralio
             //generate sprite
             WWW localFile = new WWW(finalPath);
             yield return localFile;
-            Texture tex = new Texture2D(localFile.texture.width, localFile.texture.height, TextureFormat.ARGB32, false);
+            Texture2D downloaded = localFile.texture;
+            Texture tex = new Texture2D(downloaded.width, downloaded.height, TextureFormat.ARGB32, false);
+            Destroy(downloaded);
             tex.filterMode = FilterMode.Point;
             localFile.LoadImageIntoTexture((Texture2D)tex);
+            localFile.Dispose();
             Sprite sprite = Sprite.Create(tex as Texture2D, new Rect(0, 0, tex.width, tex.height), 0.5f * Vector2.one, PIXELS_PER_UNIT);
 
             //set values sprite

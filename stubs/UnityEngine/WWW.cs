@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WWW: a download that is done at once; a file:// URL is read from disk. texture gives an
-// image of the file's size (PNG header); the pixels are not kept.
+// image of the file's size (PNG header); the pixels are not kept, so Dispose has nothing to release.
 using System.IO;
 
 namespace UnityEngine
@@ -30,6 +30,10 @@ namespace UnityEngine
 		public void LoadImageIntoTexture(Texture2D texture)
 		{
 			texture.ReadImageSize(m_Bytes);
+		}
+
+		public void Dispose()
+		{
 		}
 	}
 }
