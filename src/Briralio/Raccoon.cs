@@ -34,7 +34,7 @@ namespace Briralio
             // Hesitate state below.
             FSM.AddState(ActionType.Approach, new AI.State_CautiousApproach(this, AVOID_CHANCE_01, HESITATE_DURATION));
 
-            FSM.AddState(ActionType.Avoid, new AI.State_Avoid(0.5f, 1f));
+            FSM.AddState(ActionType.Avoid, new AI.State_Avoid(MIN_AVOID_TIME, MAX_AVOID_TIME));
 
             FSM.AddState(ActionType.KnockedDown, new AI.State_BossKnockedDown(this));
             FSM.AddState(ActionType.Pursue, new AI.State_Pursue(MAX_PURSUE_DURATION));
