@@ -240,6 +240,38 @@ public class CombatTests
 	}
 
 	/// <summary>
+	/// Starts the move (an ActionType name) with the pad's presses, the player facing right.
+	/// </summary>
+	private static void StartMove(InputDevice pad, string move)
+	{
+		switch (move)
+		{
+			case "PowerAttack":
+				Press(pad, InputControlType.Action4);
+				break;
+			case "JumpAttack":
+				Press(pad, InputControlType.Action1, 5);
+				Press(pad, InputControlType.Action3);
+				break;
+			case "Lunge":
+				Press(pad, InputControlType.Action1, 5);
+				Press(pad, InputControlType.Action4);
+				break;
+			case "Slide":
+			case "GroundPound":
+				// A sprint lasts while the stick is held.
+				pad.SetControl(InputControlType.DPadRight, true);
+				TestGame.Frames(2);
+				Press(pad, InputControlType.RightTrigger);
+				if (move == "GroundPound")
+					Press(pad, InputControlType.Action1, 3);
+				Press(pad, InputControlType.Action2);
+				pad.SetControl(InputControlType.DPadRight, false);
+				break;
+		}
+	}
+
+	/// <summary>
 	/// The camera as a stage holds it: tracking the players (CameraTrackHandler, HorizontalFOVLock)
 	/// with a body and a collider that enters battle areas.
 	/// </summary>
@@ -514,16 +546,20 @@ public class CombatTests
 		TestGame.Set(go.AddComponent<Avatar>(), "spriteRenderer", sprite);
 		go.AddComponent<BoxCollider2D>();
 		Smashable barrel = go.AddComponent<Smashable>();
-		TestGame.Set(barrel, "health", BASE_POWER + JAB_POWER);
+		TestGame.Set(barrel, "health", 2 * (BASE_POWER + JAB_POWER));
+		Sprite cracked = new Sprite();
 		Sprite broken = new Sprite();
-		TestGame.Set(barrel, "damageStages", new Smashable.DamageStages { damageStageSprites = new[] { new Sprite(), new Sprite() }, destroyedSprite = broken });
+		TestGame.Set(barrel, "damageStages", new Smashable.DamageStages { damageStageSprites = new[] { cracked, new Sprite() }, destroyedSprite = broken });
 		barrel = Object.Instantiate(barrel, new Vector2(1f, 0f), Quaternion.identity);
 		var deaths = new List<DeathEvent>();
 		EventManager.AddGlobalListener<DeathEvent>(deaths.Add);
 		TestGame.Frames(5);
 
-		Press(pad, InputControlType.Action3, 30);
+		// Half broken by the first blow, it shows the lower stage at once.
+		Press(pad, InputControlType.Action3, 14);
+		Assert.Same(cracked, barrel.GetComponentInChildren<SpriteRenderer>().sprite);
 
+		Press(pad, InputControlType.Action3, 30);
 		Assert.Equal(0, barrel.Health);
 		Assert.Same(barrel, Assert.Single(deaths).Victim);
 		Assert.Same(broken, barrel.GetComponentInChildren<SpriteRenderer>().sprite);
@@ -808,6 +844,32 @@ public class CombatTests
 		Assert.True(demo.IsAlive);
 	}
 
+	/// <summary>
+	/// With targeting off the ally's target system keeps offering its last choice, which may have
+	/// died since: the ally takes no dead target, nor claims a side on it.
+	/// </summary>
+	[Fact]
+	public void DemoPlayer_TakesNoTargetThatDied()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		NewCamera();
+		DemoPlayer ally = NewDemoPlayer(Vector2.zero);
+		TestGame.Frames(90);
+		NPC grunt = NewEnemy<Grunt>(new Vector2(2f, 0f));
+		var deaths = new List<DeathEvent>();
+		EventManager.AddGlobalListener<DeathEvent>(deaths.Add);
+		WaitUntil(() => ally.Target, 60 * 3);
+
+		CUDLR.Console.Run("targeting");
+		KnockOutAll<Grunt>();
+		WaitUntil(() => deaths.Count == 1, 60 * 10);
+		TestGame.Frames(30);
+
+		Assert.Null(ally.Target);
+		Assert.False(grunt.HasAttacker(ally));
+	}
+
 	[Fact]
 	public void TargetingCommand_StopsEnemiesAndAlliesChoosingATarget_UntilToggledBack()
 	{
@@ -864,36 +926,48 @@ public class CombatTests
 		Grunt grunt = NewEnemy<Grunt>(new Vector2(enemyX, 0f));
 		TestGame.Frames(5);
 
-		switch (move)
-		{
-			case "PowerAttack":
-				Press(pad, InputControlType.Action4);
-				break;
-			case "JumpAttack":
-				Press(pad, InputControlType.Action1, 5);
-				Press(pad, InputControlType.Action3);
-				break;
-			case "Lunge":
-				Press(pad, InputControlType.Action1, 5);
-				Press(pad, InputControlType.Action4);
-				break;
-			case "Slide":
-			case "GroundPound":
-				// A sprint lasts while the stick is held.
-				pad.SetControl(InputControlType.DPadRight, true);
-				TestGame.Frames(2);
-				Press(pad, InputControlType.RightTrigger);
-				if (move == "GroundPound")
-					Press(pad, InputControlType.Action1, 3);
-				Press(pad, InputControlType.Action2);
-				pad.SetControl(InputControlType.DPadRight, false);
-				break;
-		}
+		StartMove(pad, move);
 		Assert.True(player.IsInState((ActionType)System.Enum.Parse(typeof(ActionType), move)));
 		WaitUntil(() => grunt.Health < GRUNT_HEALTH, 60);
 
 		TestGame.Frames(2);
 		Assert.True(grunt.IsInState(ActionType.Slammed));
+	}
+
+	/// <summary>
+	/// The porcupine's spikes meet a lunge or a slide from behind and any ground pound, the grey
+	/// squirrel's tail whip a lunge from behind: the blow goes back to the attacker from the enemy,
+	/// and the effect shows between the two, away from the origin too.
+	/// </summary>
+	[Theory]
+	[InlineData("Porcupine", "Lunge", 1.2f)]
+	[InlineData("Porcupine", "Slide", 2.5f)]
+	[InlineData("Porcupine", "GroundPound", 0.8f)]
+	[InlineData("GreySquirrel", "Lunge", 1.2f)]
+	public void Move_IntoTheEnemysBack_IsStruckBackByTheEnemy(string type, string move, float enemyX)
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithPlayer(pad, new Vector2(-6f, 0f));
+		GameObject handler = EngineLoop.NewPrefab("PointyDefense");
+		TestGame.Set(handler.AddComponent<ParticleSystemHandler_Single>(), "particleSystemPrefab", EngineLoop.NewPrefab("Spikes").AddComponent<ParticleSystem>());
+		Object.Instantiate(handler);
+		NPC enemy = NewEnemyPrefab(System.Type.GetType("Briralio." + type + ", Briralio"), false);
+		TestGame.Set(enemy, "baseAttackPower", player.Health);
+		enemy = Object.Instantiate(enemy, new Vector2(enemyX - 6f, 0f), Quaternion.identity);
+		enemy.EnterStage(EnterStageType.Appear);
+		var kills = new List<KillEvent>();
+		EventManager.AddGlobalListener<KillEvent>(kills.Add);
+		TestGame.Frames(5);
+
+		StartMove(pad, move);
+		WaitUntil(() => kills.Count == 1, 60);
+
+		Assert.Same(enemy, kills[0].Killer);
+		Assert.Equal(enemy.BaseMaxHealth, enemy.Health);
+		ParticleSystem spikes = Object.FindObjectOfType<ParticleSystem>();
+		Assert.Equal(3, spikes.particleCount);
+		Assert.InRange(spikes.transform.position.x, player.Position.x - 0.5f, enemy.Position.x + 0.5f);
 	}
 
 	[Fact]
