@@ -510,7 +510,7 @@ namespace Briralio {
             }
             float sign = Mathf.Sign(targ - curr);
             curr += accel * sign;
-            return Mathf.Sign(curr - targ) == sign ? curr : targ;
+            return Mathf.Sign(curr - targ) != sign ? curr : targ;
         }
 
         internal void FaceTarget(Vector2 point) {

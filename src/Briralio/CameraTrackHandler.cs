@@ -235,7 +235,7 @@ namespace Briralio
             var initDir = Mathf.Sign(targ - curr);
             curr += accel * initDir;
             var currdir = Mathf.Sign(curr - targ);
-            return Mathf.Approximately(currdir, initDir) ? curr : targ;
+            return !Mathf.Approximately(currdir, initDir) ? curr : targ;
         }
 
         void UpdateOrthoZoom(float deltaTime)

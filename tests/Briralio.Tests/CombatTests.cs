@@ -377,6 +377,83 @@ public class CombatTests
 		Assert.True(enemy.Target.Health < enemy.Target.BaseMaxHealth);
 	}
 
+	/// <summary>
+	/// An enemy jumping in from the background lands on stage ready to fight.
+	/// </summary>
+	[Fact]
+	public void Enemy_JumpingIn_LandsInItsIdleState()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		BootWithPlayer(pad, Vector2.zero);
+		NPC grunt = Object.Instantiate(NewEnemyPrefab(typeof(Grunt), false), new Vector2(2f, 0f), Quaternion.identity);
+		grunt.EnterStage(EnterStageType.BackgroundJumpIn);
+
+		WaitUntil(() => grunt.IsInState(ActionType.JumpInAfterApex), 60 * 5);
+		WaitUntil(() => !grunt.IsInState(ActionType.JumpInAfterApex), 60 * 2);
+
+		Assert.True(grunt.IsInState(ActionType.Idle));
+	}
+
+	/// <summary>
+	/// A raccoon getting up beneath a jumping player leaps away toward the camera, three times
+	/// its dodge height of half a unit, and on landing pauses a tenth of a second.
+	/// </summary>
+	[Fact]
+	public void Raccoon_GettingUpBeneathAJumpingPlayer_LeapsTowardTheCamera_AndPausesBriefly()
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		BootWithPlayer(pad, new Vector2(5.9f, 0f));
+		NPC raccoon = NewEnemy<Raccoon>(new Vector2(0.4f, 0f), true);
+		bool gettingUp = false;
+		raccoon.OnGetUp += (sender, e) => gettingUp = true;
+		TestGame.Frames(15);
+
+		// Knocked down, it slides to the player's feet.
+		raccoon.Hit(new DamageInfo(null, raccoon, 1, DamageType.Standard, true));
+		WaitUntil(() => gettingUp, 60 * 3);
+		Press(pad, InputControlType.Action1, 0);
+		WaitUntil(() => raccoon.IsInState(ActionType.JumpBack), 5);
+		float height = 0f;
+		for (; raccoon.IsInState(ActionType.JumpBack); TestGame.Frames(1))
+			height = Mathf.Max(height, raccoon.GetYOffset(OffsetType.Jump));
+
+		Assert.InRange(height, 1.5f, 1.6f);
+		Assert.True(raccoon.Position.x < 4f);
+		Assert.True(raccoon.IsInState(ActionType.Hesitate));
+		TestGame.Frames(8);
+		Assert.False(raccoon.IsInState(ActionType.Hesitate));
+	}
+
+	/// <summary>
+	/// A player who leaves while an enemy leaps up from its getup takes the enemy's target
+	/// away; the enemy comes down without a fault.
+	/// </summary>
+	[Theory]
+	[InlineData("Raccoon")]
+	[InlineData("GreySquirrel")]
+	public void Enemy_LeapingUpFromItsGetup_AtAPlayerWhoLeaves_ComesDownWithoutAFault(string type)
+	{
+		TestGame.Reset();
+		InputDevice pad = new InputDevice("Pad");
+		Player player = BootWithPlayer(pad, new Vector2(5.4f, 0f));
+		NPC enemy = NewEnemy(System.Type.GetType("Briralio." + type + ", Briralio"), new Vector2(0.4f, 0f), true);
+		bool gettingUp = false;
+		enemy.OnGetUp += (sender, e) => gettingUp = true;
+		TestGame.Frames(15);
+		enemy.Hit(new DamageInfo(null, enemy, 1, DamageType.Standard, true));
+		WaitUntil(() => gettingUp, 60 * 3);
+		Press(pad, InputControlType.Action1, 0);
+		WaitUntil(() => enemy.GetYOffset(OffsetType.Jump) > 1.2f, 60);
+
+		Object.Destroy(player.gameObject);
+		WaitUntil(() => enemy.IsGrounded, 60 * 2);
+
+		Assert.Null(enemy.Target);
+		Assert.DoesNotContain("Exception", TestGame.Log);
+	}
+
 	[Fact]
 	public void Fly_FliesAboutTheView_DropsAPickupWhenHit_AndLeaves()
 	{
@@ -565,7 +642,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void Cliff_KillsThePlayerWalkingOffIt_WhoRevivesOnALife()
+	public void Cliff_KillsThePlayerWalkingOffIt_WhoRevivesOnALife_ClearOfALedge()
 	{
 		TestGame.Reset();
 		InputDevice pad = new InputDevice("Pad");
@@ -574,6 +651,11 @@ public class CombatTests
 		cliff.transform.position = new Vector3(2f, 0f, 0f);
 		cliff.AddComponent<BoxCollider2D>().isTrigger = true;
 		cliff.AddComponent<Cliff>();
+		// A ledge lies below where the player comes back.
+		GameObject ledge = new GameObject("Ledge");
+		ledge.layer = LayerMask.NameToLayer("Ledge");
+		ledge.transform.position = new Vector3(4.5f, -1.3f, 0f);
+		ledge.AddComponent<BoxCollider2D>().size = new Vector2(4f, 0.2f);
 		var kills = new List<KillEvent>();
 		EventManager.AddGlobalListener<KillEvent>(kills.Add);
 		int lives = player.Lives;
@@ -588,6 +670,11 @@ public class CombatTests
 		WaitUntil(() => player.IsAlive, 60 * 5);
 		Assert.Equal(lives - 1, player.Lives);
 		Assert.Equal(player.BaseMaxHealth, player.Health);
+
+		// It moves on along its row until clear of the ledge.
+		WaitUntil(() => player.IsInState(ActionType.Idle), 60 * 3);
+		Assert.True(player.Position.x > 7f);
+		Assert.InRange(player.Position.y, -0.3f, 0.3f);
 	}
 
 	[Fact]
@@ -754,6 +841,10 @@ public class CombatTests
 		// No second special while this one strikes.
 		Press(pad2, InputControlType.LeftTrigger);
 		Assert.False(other.IsInState(ActionType.Special));
+
+		// The special lasts a second, and the strike half a second more.
+		TestGame.Frames(75);
+		Assert.Empty(ends);
 
 		WaitUntil(() => ends.Count == 1, 60 * 3);
 		Assert.Equal(0, player.SpecialPoints);

@@ -529,6 +529,40 @@ public class PlayersTests
 
 		Assert.Equal(new[] { "sprint", "roll", "jump", "attack" }, heard);
 	}
+
+	/// <summary>
+	/// A roll slows sooner the further it leans from the horizontal: a diagonal roll covers less
+	/// ground than one straight ahead.
+	/// </summary>
+	[Fact]
+	public void Roll_Diagonal_CoversLessGroundThanStraightAhead()
+	{
+		TestGame.Reset();
+		InputDevice pad = EnterStage(0)[0];
+		Player player = PlayerSingleton.Players[0].m_Player;
+		Seconds(2f);
+		var distances = new List<float>();
+
+		foreach (bool diagonal in new[] { false, true })
+		{
+			pad.SetControl(InputControlType.DPadRight, true);
+			pad.SetControl(InputControlType.DPadUp, diagonal);
+			TestGame.Frames(1);
+			Vector2 start = player.Position;
+			pad.SetControl(InputControlType.Action2, true);
+			TestGame.Frames(1);
+			pad.SetControl(InputControlType.Action2, false);
+			pad.SetControl(InputControlType.DPadRight, false);
+			pad.SetControl(InputControlType.DPadUp, false);
+			Assert.True(player.IsInState(ActionType.Roll));
+			while (player.IsInState(ActionType.Roll))
+				TestGame.Frames(1);
+			distances.Add(Vector2.Distance(start, player.Position));
+			Seconds(1f);
+		}
+
+		Assert.True(distances[1] < 0.83f * distances[0]);
+	}
 	#endregion
 	#region Death, continue and drop-in
 	private static GameObject NewGameOverPrefab()

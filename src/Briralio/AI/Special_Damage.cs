@@ -13,6 +13,7 @@ namespace Briralio.AI
         public override void Enter (Actor owner)
         {
             isInSpecial = false;
+            timer = MIN_DURATION;
         }
 
         public override void Execute (Actor owner, float deltaTime) 

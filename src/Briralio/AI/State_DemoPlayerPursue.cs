@@ -90,7 +90,7 @@ namespace Briralio.AI
 			if (curr == targ) return curr;
 			float dir = Mathf.Sign(targ - curr);
 			curr += accel * dir;
-			return (Mathf.Sign(curr - targ) == dir) ? curr : targ;
+			return (Mathf.Sign(curr - targ) != dir) ? curr : targ;
 		}
 
 		private bool IsInPursueRange(DemoPlayer npc)

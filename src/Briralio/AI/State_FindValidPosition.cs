@@ -24,7 +24,7 @@ namespace Briralio.AI
             if (Physics2D.OverlapCircle(owner.Position, owner.m_Collider.bounds.size.magnitude, Masks.Ledge))
             {
                 // if there's a ledge, try out a different direction
-                Vector2 force = new Vector2(1, 2 * Mathf.PingPong(Time.time * 10, 2) - 1);
+                Vector2 force = new Vector2(1, 2 * Mathf.PingPong(Time.time * 10, 1) - 1);
 
                 owner.SetMoveVector(force, owner.SprintSpeed);
             }

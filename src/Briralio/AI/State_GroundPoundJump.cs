@@ -28,7 +28,7 @@ namespace Briralio.AI
             NPC npc = owner as NPC;
             // Until every condition holds, it acts as a plain NPC jump and may land without
             // pounding.
-            if (npc && !npc.IsGrounded && npc.GetYOffset(OffsetType.Jump) >= MIN_POUND_HEIGHT && npc.IsNear(npc.Target))
+            if (npc && !npc.IsGrounded && npc.GetYOffset(OffsetType.Jump) >= MIN_POUND_HEIGHT && npc.Target && npc.IsNear(npc.Target))
             {
                 owner.ChangeState(ActionType.GroundPound);
             }

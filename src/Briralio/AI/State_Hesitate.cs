@@ -23,7 +23,7 @@ namespace Briralio.AI
         public override void Enter (Actor owner)
         {
             owner.UpdateDesiredMoveDirection (Vector2.zero);
-            attackTimer = COOLDOWN;
+            attackTimer = duration;
         }
 
         public override void Execute (Actor owner, float deltaTime) 

@@ -31,8 +31,7 @@ namespace Briralio.AI
 				// Only weight 2 or more shakes the camera, so weight 2 gives a shake of 0.5.
 				if(owner.Weight >= 2f)
 					owner.ShakeCamera(owner.Weight - 1.5f);
-				// Landing goes to Beaten rather than Idle.
-				owner.ChangeState(ActionType.Beaten);
+				owner.ChangeState(ActionType.Idle);
 			}
 		}
 

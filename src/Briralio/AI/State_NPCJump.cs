@@ -33,12 +33,12 @@ namespace Briralio.AI
             // Short grace period so the landing check cannot fire on the frame the jump starts,
             // while the actor is still grounded.
             jumpTimer = 0.1f;
-            // Jump height scales with jumpHeightMultiplier; a subclass that changes the multiplier
-            // inside GetJumpVector affects only later jumps, since this call runs first.
-            owner.Jump(0.25f * jumpHeightMultiplier);
-
-            // Computed after the jump call, so overrides see the actor already airborne.
+            // Computed before the jump call, so a subclass that changes the multiplier inside
+            // GetJumpVector changes this jump.
             Dir = GetJumpVector(owner);
+
+            // Jump height scales with jumpHeightMultiplier.
+            owner.Jump(BASE_JUMP_HEIGHT * jumpHeightMultiplier);
         }
 
         public override void Execute(Actor owner, float deltaTime)
@@ -233,9 +233,12 @@ namespace Briralio.AI
         /// </summary>
         private bool isInInvincibleState;
 
+        private float baseJumpHeightMultiplier;
+
         public State_RaccoonDodge(float jumpHeightMultiplier, float counterChance01, float speedMultiplier = 1) : base(jumpHeightMultiplier, Entity.AttackDirection.Behind, speedMultiplier)
         {
             this.counterChance01 = counterChance01;
+            this.baseJumpHeightMultiplier = jumpHeightMultiplier;
         }
 
         public override void Enter(Actor owner)
@@ -243,6 +246,7 @@ namespace Briralio.AI
             // Must come before base.Enter, which calls GetJumpVector and may turn invincibility
             // on.
             isInInvincibleState = false;
+            jumpHeightMultiplier = baseJumpHeightMultiplier;
 
             base.Enter(owner);
             owner.UpdateSpriteFlip(-Dir.x);
@@ -300,8 +304,7 @@ namespace Briralio.AI
 
 			Vector2 camDir = GameCamera.Position - npc.Position;
             camDir.y = 0;
-            // The multiplier persists on this instance and applies to every later jump, because
-            // the base jump already used the old value in this Enter.
+            // Only this jump is three times as high: the next Enter puts the multiplier back.
             jumpHeightMultiplier = 3;
             isInInvincibleState = true;
 
@@ -310,7 +313,7 @@ namespace Briralio.AI
 
         private bool GroundPoundChecks(NPC npc)
         {
-            if (!npc.IsGrounded && npc.GetYOffset(OffsetType.Jump) >= MIN_POUND_HEIGHT && npc.IsNear(npc.Target, 1))
+            if (!npc.IsGrounded && npc.GetYOffset(OffsetType.Jump) >= MIN_POUND_HEIGHT && npc.Target && npc.IsNear(npc.Target, 1))
             {
                 npc.ChangeState(ActionType.GroundPound);
                 return true;

@@ -45,7 +45,7 @@ namespace Briralio.AI
             else
             {
                 // Ramp up decrement as we move away from the horizontal axis
-                float weight = Mathf.Lerp(1.5f, 1.0f, Mathf.Abs(Vector2.Dot(owner.Velocity, Vector2.right)));
+                float weight = Mathf.Lerp(1.5f, 1.0f, Mathf.Abs(Vector2.Dot(owner.Velocity.normalized, Vector2.right)));
                 // Weight is 1.5 for vertical velocity and 1.0 for horizontal, so vertical rolls
                 // slow down sooner. Lerp clamps the dot product at 1.
                 rollTimer -= deltaTime * weight;

@@ -65,7 +65,10 @@ namespace Briralio.AI
 
             // Check if there's someone in front of you
             if (npc.FrontScanTarget (out npc.damageInfo.hit, LUNGE_SCAN_DIST_MULTIPLIER))
+            {
                 npc.ChangeState (ActionType.Lunge);
+                return;
+            }
             
             if (failsafeTimer <= 0)
             {

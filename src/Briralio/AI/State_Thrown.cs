@@ -50,7 +50,7 @@ namespace Briralio.AI
                 {
                     owner.damageInfo.isKnockdown = true;
                     //check to see if the Actor can properly call DamageSphere - this specifies a direction when hitting another Actor
-                    if (owner.lastThrower.DamageSphere_Thrown(owner, Entity.AttackDirection.Behind, UP_FORCE, 1))
+                    if (owner.lastThrower && owner.lastThrower.DamageSphere_Thrown(owner, Entity.AttackDirection.Behind, UP_FORCE, 1))
                     {
                         ThrownHit(owner, hit);
                         return;
