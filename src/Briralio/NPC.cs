@@ -107,12 +107,13 @@ namespace Briralio {
 
         /// <summary>
         /// Apply at most one queued swap per update before polling, so a target found this update
-        /// takes effect on the next one.
+        /// takes effect on the next one; one that is no longer alive is dropped.
         /// </summary>
         public override void m_Update(float deltaTime) {
             if (targetQueue.Count > 0) {
                 var calledTarget = targetQueue.Dequeue();
-                SwapTarget(calledTarget);
+                if (calledTarget.IsAlive)
+                    SwapTarget(calledTarget);
             }
 
             if (ShouldPollForATarget()) {

@@ -412,6 +412,29 @@ public class CombatTests
 	}
 
 	/// <summary>
+	/// A rogue circles the player it is after for two to three seconds at a time, then decides
+	/// again, even while it stays within its queue distance.
+	/// </summary>
+	[Fact]
+	public void Rogue_CirclesThePlayer_ForThreeSecondsAtMost()
+	{
+		TestGame.Reset();
+		BootWithPlayer(new InputDevice("Pad"), Vector2.zero);
+		NewPlayer(new InputDevice("Pad 2"), new Vector2(-4f, 0f));
+		TestGame.Frames(90);
+		NPC rogue = NewEnemy(typeof(Rogue), new Vector2(3f, 0.2f), true);
+
+		int circling = 0, longest = 0;
+		for (int i = 0; i < 60 * 30; i++)
+		{
+			TestGame.Frames(1);
+			circling = rogue.IsInState(ActionType.Circle) ? circling + 1 : 0;
+			longest = Mathf.Max(longest, circling);
+		}
+		Assert.InRange(longest, 60 * 2, 60 * 3);
+	}
+
+	/// <summary>
 	/// An enemy jumping in from the background lands on stage ready to fight.
 	/// </summary>
 	[Fact]
@@ -959,6 +982,28 @@ public class CombatTests
 
 		Assert.Null(ally.Target);
 		Assert.False(grunt.HasAttacker(ally));
+	}
+
+	[Fact]
+	public void Enemy_TakesNoTargetThatDied()
+	{
+		TestGame.Reset();
+		TestGame.Boot();
+		NewCamera();
+		DemoPlayer ally = NewDemoPlayer(Vector2.zero);
+		TestGame.Frames(90);
+		NPC grunt = NewEnemy<Grunt>(new Vector2(2f, 0f), true);
+		var deaths = new List<DeathEvent>();
+		EventManager.AddGlobalListener<DeathEvent>(deaths.Add);
+		WaitUntil(() => grunt.Target, 60 * 3);
+
+		CUDLR.Console.Run("targeting");
+		ally.Hit(new DamageInfo(null, ally, 1000, DamageType.Standard, true));
+		WaitUntil(() => deaths.Count == 1, 60 * 10);
+		TestGame.Frames(30);
+
+		Assert.Null(grunt.Target);
+		Assert.False(ally.HasAttacker(grunt));
 	}
 
 	[Fact]

@@ -33,6 +33,7 @@ namespace Briralio.AI
         public override void Execute(Actor owner, float deltaTime)
         {
             NPC npc = owner as NPC;
+            circleTimer -= deltaTime;
             if (!npc || !npc.Target || !npc.IsInView || circleTimer <= 0f || !npc.Target.IsInVulnerableState())
             {
                 owner.RevertToDefaultState();
