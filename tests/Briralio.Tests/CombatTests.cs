@@ -984,6 +984,9 @@ public class CombatTests
 		Assert.False(grunt.HasAttacker(ally));
 	}
 
+	/// <summary>
+	/// The same with an enemy whose target dies: it takes no dead target, nor claims a side on it.
+	/// </summary>
 	[Fact]
 	public void Enemy_TakesNoTargetThatDied()
 	{
