@@ -203,21 +203,21 @@ namespace Briralio
             var newDist = zoomRange.x;
             var xMin = Vector3.one * float.MaxValue;
             var pos = Vector2.zero;
-            var rhus = 0.0f;
+            var radius = 0.0f;
             for (int i = targets.Count - 1; i >= 0; i--)
             {
                 if (xMin.x > targets[i].Position.x)
                 {
                     xMin = targets[i].Position;
                 }
-                rhus += 0.5f * (i == 0 ? 0.0f : Vector2.Distance(targets[i].Position, targets[i - 1].Position));
+                radius += 0.5f * (i == 0 ? 0.0f : Vector2.Distance(targets[i].Position, targets[i - 1].Position));
                 pos += new Vector2(targets[i].Position.x, targets[i].Position.y);
             }
             pos /= (float)Mathf.Max(1, targets.Count);
-            rhus /= (float)Mathf.Max(1, targets.Count - 1);
+            radius /= (float)Mathf.Max(1, targets.Count - 1);
             if (m_Camera.orthographic)
             {
-                newDist = rhus;
+                newDist = radius;
             }
             return newDist;
         }
