@@ -213,8 +213,8 @@ namespace Briralio
                 radius += 0.5f * (i == 0 ? 0.0f : Vector2.Distance(targets[i].Position, targets[i - 1].Position));
                 pos += new Vector2(targets[i].Position.x, targets[i].Position.y);
             }
-            pos /= (float)Mathf.Max(1, targets.Count);
-            radius /= (float)Mathf.Max(1, targets.Count - 1);
+            pos /= Mathf.Max(1, targets.Count);
+            radius /= Mathf.Max(1, targets.Count - 1);
             if (m_Camera.orthographic)
             {
                 newDist = radius;
