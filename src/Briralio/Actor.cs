@@ -637,7 +637,7 @@ namespace Briralio {
 
             // The combo is reset before a power attack, so it never continues a chain.
             ResetAttackInfo();
-            AttackData acq = (AttackData)attackSet.m_AttackSetData.PowerAttack;
+            AttackData acq = attackSet.m_AttackSetData.PowerAttack;
             lastAttackData.CopyValues(acq);
             damageInfo.isKnockdown = true;
             damageInfo.hitSound = acq.HitSound;
@@ -681,7 +681,7 @@ namespace Briralio {
             }
 
             if (attackSet) {
-                AttackData acq = (AttackData)attackSet.m_AttackSetData.JumpAttack;
+                AttackData acq = attackSet.m_AttackSetData.JumpAttack;
                 lastAttackData.CopyValues(acq);
             }
             ChangeState(ActionType.JumpAttack);
@@ -693,7 +693,7 @@ namespace Briralio {
             }
 
             if (attackSet) {
-                AttackData acq = (AttackData)attackSet.m_AttackSetData.GroundPoundAttack;
+                AttackData acq = attackSet.m_AttackSetData.GroundPoundAttack;
                 lastAttackData.CopyValues(acq);
             }
             ChangeState(ActionType.GroundPound);
@@ -705,7 +705,7 @@ namespace Briralio {
             }
 
             if (attackSet) {
-                AttackData acq = (AttackData)attackSet.m_AttackSetData.SlideAttack;
+                AttackData acq = attackSet.m_AttackSetData.SlideAttack;
                 lastAttackData.CopyValues(acq);
             }
             ChangeState(ActionType.Slide);
@@ -717,7 +717,7 @@ namespace Briralio {
             }
 
             if (attackSet) {
-                AttackData acq = (AttackData)attackSet.m_AttackSetData.LungeAttack;
+                AttackData acq = attackSet.m_AttackSetData.LungeAttack;
                 lastAttackData.CopyValues(acq);
             }
             ChangeState(ActionType.Lunge);
@@ -830,7 +830,7 @@ namespace Briralio {
                 return false;
             }
 
-            AttackData acq = (AttackData)attackSet.m_AttackSetData.SwiftKickAttack;
+            AttackData acq = attackSet.m_AttackSetData.SwiftKickAttack;
 
             lastAttackData.CopyValues(acq);
             FireOnAttack("Kick Trigger");
@@ -852,7 +852,7 @@ namespace Briralio {
                 return;
             }
 
-            AttackData acq = (AttackData)attackSet.m_AttackSetData.HeftableHurl;
+            AttackData acq = attackSet.m_AttackSetData.HeftableHurl;
             lastAttackData.CopyValues(acq);
 
             ChangeState(ActionType.ThrowHeftable);
