@@ -156,7 +156,7 @@ namespace Briralio
             }
 
             // This is the offset total before this step's jump update. The graphic is placed at
-            // 172 using that earlier total.
+            // the end using that earlier total.
             GraphicOffset = GetYOffset();
 
             //Only move graphic if entity is a child
