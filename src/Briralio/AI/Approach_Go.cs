@@ -72,7 +72,7 @@ namespace Briralio.AI
                 npc.AccumulateSprintDesire(deltaTime);
             }
 
-            // HasSprintBldp.
+            // Has sprint buildup.
             if (HasRequiredSprintBuildup(npc))
             {
                 npc.ResetConfidence();

@@ -102,7 +102,7 @@ namespace Briralio.AI
                 }
             }
 
-            // HasConfBldp.
+            // Has sprint buildup.
             if (npc.HasRequiredSprintBuildup())
             {
                 npc.ResetConfidence();

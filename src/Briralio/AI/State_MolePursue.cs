@@ -94,7 +94,7 @@ namespace Briralio.AI
             }
 
 
-            // HasSprintBldp.
+            // Has sprint buildup.
             //NOTE - Haven't fully figured out the weird rules for buildup to start collecting and subsequent management, but this frankenstein works well enough for now.
             if (npc.HasRequiredSprintBuildup())
             {

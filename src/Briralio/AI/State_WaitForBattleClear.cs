@@ -80,7 +80,7 @@ namespace Briralio.AI {
 
         
         /// <summary>
-        /// True if the state lets an NPC tobe attacked by super specials. True by default.
+        /// True if the state lets an NPC to be attacked by super specials. True by default.
         /// </summary>
         public override bool IsVulnerableToSpecials {
             get {
