@@ -30,7 +30,7 @@ namespace Briralio.AI {
         }
     
         /// <summary>
-        /// Called every sector within this state.
+        /// Called every frame within this state.
         /// </summary>
         public override void Execute(Actor owner, float deltaTime) {
             if (attackTimer <= 0f) {

@@ -60,7 +60,7 @@ namespace Briralio.AI {
         }
     
         /// <summary>
-        /// Called every sector within this state.
+        /// Called every frame within this state.
         /// </summary>
         public override void Execute(Actor owner, float deltaTime) {
             // During the defense window the ground-pound check is skipped; after it, the check

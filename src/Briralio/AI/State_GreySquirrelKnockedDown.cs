@@ -57,7 +57,7 @@ namespace Briralio.AI {
         }
     
         /// <summary>
-        /// Called every sector within this state.
+        /// Called every frame within this state.
         /// </summary>
         public override void Execute(Actor owner, float deltaTime) {
             if (defenseTimer > 0f) {

@@ -32,7 +32,7 @@ namespace Briralio.AI {
         }
     
         /// <summary>
-        /// Called every sector within this state.
+        /// Called every frame within this state.
         /// </summary>
         public override void Execute(Actor owner, float deltaTime) {
             // The entrance type is checked every tick, so clearing it from outside is what
