@@ -16,7 +16,7 @@ namespace Briralio.AI
         {
             // After a cliff hit the revive is skipped in favour of finding a valid position. The
             // timers are not reset in that case.
-            if ((bool)owner.lastHitCliff)
+            if (owner.lastHitCliff)
             {
                 owner.ChangeState (ActionType.FindValidPosition);
                 return;

@@ -31,7 +31,7 @@ namespace Briralio.AI
 
 			// Ten extra puffs scattered within one unit of the position.
 			for (int i = 0; i < 10; i++)
-				ServiceLocator<ParticleFXProvider>.GetService().EnqueueEffect(ParticleType.SmokePlume, UnityEngine.Random.insideUnitCircle + (Vector2)a.Position, 1);
+				ServiceLocator<ParticleFXProvider>.GetService().EnqueueEffect(ParticleType.SmokePlume, UnityEngine.Random.insideUnitCircle + a.Position, 1);
 		}
 	}
 }

@@ -54,7 +54,7 @@ namespace Briralio.AI
             // The run direction is purely horizontal.
             Vector2 dir = Vector2.right * npc.targetLookSide;
             npc.UpdateDesiredMoveDirection (dir);
-            npc.UpdateSpriteFlip ((float)npc.targetLookSide);
+            npc.UpdateSpriteFlip (npc.targetLookSide);
 
             // Condition for going through enemy to arrive at free space, back off and try again
             if (npc.IsOnDesiredSide (npc.Target, npc.targetLookSide))

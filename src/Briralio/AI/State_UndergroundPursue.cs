@@ -45,7 +45,7 @@ namespace Briralio.AI
 
             // Summing the camera and target offsets biases movement toward a point between them;
             // when too close to the target, its offset cancels and the camera pull remains.
-            dir += (Vector2) GameCamera.Position - npc.Position; // pursue the player, but prefer that we stay in view
+            dir += GameCamera.Position - npc.Position; // pursue the player, but prefer that we stay in view
             dir += npc.Target.Position - npc.Position;
 
             if (npc.IsNear(npc.Target, npc.CloseBuffer))
