@@ -74,7 +74,7 @@ namespace Briralio.AI
 			owner.SetMoveVector(owner.ForwardDir, owner.SprintSpeed);
 
 			// Scans a narrower box than the kick scan in SlideHit, which uses 1 by 1.
-			if (owner.FrontScan(out hits, 0.5f, 1f))
+			if (owner.FrontScan(out hits, SLIDE_RANGE_DIST_MULTIPLIER, 1f))
 			{
 				foreach (Prop p in hits)
 				{
@@ -86,7 +86,7 @@ namespace Briralio.AI
 					else
 					{
 						owner.damageInfo.isKnockdown = true;
-						if (owner.DamageSphere(owner.AttackPower, Entity.AttackDirection.Front, 0.5f, 1f))
+						if (owner.DamageSphere(owner.AttackPower, Entity.AttackDirection.Front, SLIDE_RANGE_DIST_MULTIPLIER, 1f))
 						{
 							SlideHit(owner);
 							return;

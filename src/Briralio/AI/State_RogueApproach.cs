@@ -71,7 +71,7 @@ namespace Briralio.AI
 
             //NOTE - Abs(x) thing works for now, but it would probably be more intelligent to scan for objects in the way instead
             // Has reached target.
-            if (!npc.IsInView || Mathf.Sign(npc.Target.Position.x - npc.Position.x) != npc.attackSide || (Mathf.Abs(npc.Target.Position.x - npc.Position.x) > npc.MinSprintDistance && npc.FrontScanTarget(out npc.damageInfo.hit, 10f)))
+            if (!npc.IsInView || Mathf.Sign(npc.Target.Position.x - npc.Position.x) != npc.attackSide || (Mathf.Abs(npc.Target.Position.x - npc.Position.x) > npc.MinSprintDistance && npc.FrontScanTarget(out npc.damageInfo.hit, MAX_SPRINT_RANGE_MULTIPLIER)))
             {
                 Debug.DrawLine(npc.Position, npc.Position + 2f*Vector2.right * npc.attackSide, Color.blue);
                 npc.AccumulateSprintDesire(deltaTime);
