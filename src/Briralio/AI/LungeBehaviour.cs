@@ -41,7 +41,7 @@ namespace Briralio.AI
 		{
 			owner.SetMoveVector(owner.ForwardDir, owner.SprintSpeed);
 
-			if (owner.FrontScan(out hits, BASE_JUMP_HEIGHT, 1f))
+			if (owner.FrontScan(out hits, LUNGE_RANGE_DIST_MULTIPLIER, 1f))
 			{
 				for (int i = 0; i < hits.Length; i++)
 				{
@@ -55,7 +55,7 @@ namespace Briralio.AI
 					else
 					{
 						owner.damageInfo.isKnockdown = true;
-						if (owner.DamageSphere(owner.AttackPower, Entity.AttackDirection.Front, BASE_JUMP_HEIGHT, 1f))
+						if (owner.DamageSphere(owner.AttackPower, Entity.AttackDirection.Front, LUNGE_RANGE_DIST_MULTIPLIER, 1f))
 						{
 							LungeHit(owner);
 							return;

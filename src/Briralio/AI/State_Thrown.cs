@@ -43,14 +43,14 @@ namespace Briralio.AI
             owner.SetMoveVector(-owner.ForwardDir, owner.SprintSpeed);
 
             //hit any Actors in the way
-            if (owner.BackScan(out hits, UP_FORCE, 1))
+            if (owner.BackScan(out hits, LUNGE_RANGE_DIST_MULTIPLIER, 1))
             {
 
                 foreach (Prop hit in hits)
                 {
                     owner.damageInfo.isKnockdown = true;
                     //check to see if the Actor can properly call DamageSphere - this specifies a direction when hitting another Actor
-                    if (owner.lastThrower && owner.lastThrower.DamageSphere_Thrown(owner, Entity.AttackDirection.Behind, UP_FORCE, 1))
+                    if (owner.lastThrower && owner.lastThrower.DamageSphere_Thrown(owner, Entity.AttackDirection.Behind, LUNGE_RANGE_DIST_MULTIPLIER, 1))
                     {
                         ThrownHit(owner, hit);
                         return;
