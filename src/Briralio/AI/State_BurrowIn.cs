@@ -45,8 +45,8 @@ namespace Briralio.AI
 			// Moves toward the target only while out of view; the countdown starts once visible.
 			if (!owner.IsInView)
 			{
-				Vector3 test = GameCamera.m_Camera.transform.InverseTransformPoint(cameraRelativeTarget);
-				Vector2 tar = new Vector2(test.x, test.y);
+				Vector3 worldTarget = GameCamera.m_Camera.transform.InverseTransformPoint(cameraRelativeTarget);
+				Vector2 tar = new Vector2(worldTarget.x, worldTarget.y);
 				npc.UpdateDesiredMoveDirection(tar - owner.Position);
 				npc.UpdateSpriteFlip(tar.x - owner.Position.x);
 			}

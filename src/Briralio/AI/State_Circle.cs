@@ -111,7 +111,7 @@ namespace Briralio.AI
             }
         }
 
-        private void UpdateCircelDirection(NPC npc)
+        private void UpdateCircleDirection(NPC npc)
         {
             if (!npc.Target)
             {

@@ -33,9 +33,9 @@ namespace Briralio.AI
         private const int SMOKE_PLUME_PARTICLE_COUNT = 10;
         private const int SHOCKWAVE_PARTICLE_COUNT = 4;
 
-        public GroundSlamTrail_Cooldown(State_Attack parent, params Actor[] fallingDebris) : base(parent)
+        public GroundSlamTrail_Cooldown(State_Attack parent, params Actor[] shockwaveTrails) : base(parent)
         {
-            this.shockwaveTrails = fallingDebris;
+            this.shockwaveTrails = shockwaveTrails;
         }
 
         public override void Enter(Actor owner)
@@ -53,9 +53,9 @@ namespace Briralio.AI
 
                     ServiceLocator<ParticleFXProvider>.GetService().EnqueueEffect(ParticleType.SmokePlume, targetPos);
 
-                    var debris = GameObject.Instantiate(shockwaveTrails[i], targetPos, Quaternion.identity);                    
+                    var trail = GameObject.Instantiate(shockwaveTrails[i], targetPos, Quaternion.identity);                    
 
-                    debris.EnterStage(EnterStageType.DropIn);
+                    trail.EnterStage(EnterStageType.DropIn);
                 }
 
                 owner.DamageSphere(owner.AttackPower, Entity.AttackDirection.None, SLAM_RANGE_MULTIPLIER, UP_DOWN_MULTIPLIER);

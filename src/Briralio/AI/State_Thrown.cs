@@ -87,7 +87,7 @@ namespace Briralio.AI
          */
         private void ThrownHit(Actor thrown, Entity hitEntity)
         {
-            Actor a_thrown = hitEntity as Actor;
+            Actor hitActor = hitEntity as Actor;
 
             if (thrown.lastThrower)
             {
@@ -103,9 +103,9 @@ namespace Briralio.AI
 
             thrown.UpdateSpriteFlip(hitEntity.Position.x - thrown.Position.x);
 
-            if (a_thrown)
+            if (hitActor)
             {
-                thrown.Knockdown(Mathf.Abs(thrown.Velocity.x + a_thrown.Velocity.x) * combinedForce);
+                thrown.Knockdown(Mathf.Abs(thrown.Velocity.x + hitActor.Velocity.x) * combinedForce);
             }
             else
             {
