@@ -13,7 +13,7 @@ public static class ByteSizeExtensions
     /// </summary>
     public static string ToSize(this long value, SizeUnits unit)
     {
-        return (value / (double)Math.Pow(1024, (long)unit)).ToString(STRING_FORMAT) + unit + "s";
+        return (value / Math.Pow(1024, (long)unit)).ToString(STRING_FORMAT) + unit + "s";
     }
 
     public static string ToSize(this ulong value, SizeUnits unit)

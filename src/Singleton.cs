@@ -33,7 +33,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 			return;
 		}
 
-		instance = (object)this as T;
+		instance = this as T;
 		AwakeSetup();
 	}
 
