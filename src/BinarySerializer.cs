@@ -17,10 +17,8 @@ public static class BinarySerializer
 
         Debug.Log("DataSerializer: Saving " + path + "...");
 
-        string filePath = path;
-
         //create file (comprised of bytes)
-        using Stream stream = File.Open(filePath, FileMode.Create);
+        using Stream stream = File.Open(path, FileMode.Create);
         BinaryFormatter formatter = new BinaryFormatter();
 
         //write the object (converted to bytes) to the file
@@ -33,17 +31,15 @@ public static class BinarySerializer
     {
         Debug.Log("DataSerializer: Attempting to load " + path + "...");
 
-        string filePath = path;
-
         //no file to load
-        if (!File.Exists(filePath))
+        if (!File.Exists(path))
         {
             data = null;
             return false;
         }
 
         //create file (comprised of bytes)
-        Stream stream = File.Open(filePath, FileMode.Open);
+        Stream stream = File.Open(path, FileMode.Open);
         BinaryFormatter formatter = new BinaryFormatter();
         formatter.Binder = new Briralio.SaveDataBinder();
 

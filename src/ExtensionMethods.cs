@@ -152,8 +152,7 @@ public static class ExtensionMethods
 	public static T GetSafeInterface<T>(this UnityEngine.Component obj) where T : class
 	{
 		// Non-generic lookup lets T be any class or interface.
-		var comp = obj.GetComponent(typeof(T));
-		T result = comp as T;
+		T result = obj.GetComponent(typeof(T)) as T;
 		if (result == null) {
 			LogMissingComponent<T> (obj);
 		}

@@ -40,8 +40,7 @@ public class Leaderboard<T> where T : class , IRankable
 	{
 		// Comparing b to a puts the highest Points first; equal scores keep no guaranteed order
 		// because Array.Sort is unstable.
-		System.Comparison<T> cf = ( a, b ) => b.Points.CompareTo( a.Points );
-		System.Array.Sort<T>( infos, cf );
+		System.Array.Sort<T>( infos, ( a, b ) => b.Points.CompareTo( a.Points ) );
 	}
 
 

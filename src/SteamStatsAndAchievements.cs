@@ -92,7 +92,7 @@ class SteamStatsAndAchievements : PersistentSingleton<SteamStatsAndAchievements>
 
 		// Only the keys in this table are ever read from or written to Steam. A stat left out
 		// here, such as CONFUSION_FUNGI_COLLECTED, is never synced.
-		Dictionary<Stats, int> tempDict = new Dictionary<Stats, int>
+		statsLookup = new Dictionary<Stats, int>
 		{
 			{ Stats.MOUSE_KILLS, 0 },
 			{ Stats.CLUB_RAT_KILLS, 0 },
@@ -107,7 +107,6 @@ class SteamStatsAndAchievements : PersistentSingleton<SteamStatsAndAchievements>
 			{ Stats.CHERRIES_COLLECTED, 0 },
 			{ Stats.SPECIAL_FUNGI_COLLECTED, 0 }
 		};
-		statsLookup = tempDict;
 	}
 
 
