@@ -59,25 +59,25 @@ public class BehaviourPool<T> where T : Behaviour
 		if (this.m_objectStack.Count > 0)
 		{
 			// A recycled object is reset through IResetable first, then through the reset action.
-			T _t = this.m_objectStack.Pop();
-			if (_t is IResetable)
+			T recycled = this.m_objectStack.Pop();
+			if (recycled is IResetable)
 			{
-				(_t as IResetable).Reset();
+				(recycled as IResetable).Reset();
 			}
 			if (this.m_resetAction != null)
 			{
-				this.m_resetAction(_t);
+				this.m_resetAction(recycled);
 			}
-			return _t;
+			return recycled;
 		}
 		// A fresh instance comes from a random template and gets only the one-time init action, so
 		// the templates must not be empty here.
-		T _t2 = UnityEngine.Object.Instantiate<T>(this.behaviourTemplates[UnityEngine.Random.Range(0, this.behaviourTemplates.Length)]);
+		T fresh = UnityEngine.Object.Instantiate<T>(this.behaviourTemplates[UnityEngine.Random.Range(0, this.behaviourTemplates.Length)]);
 		if (this.m_onetimeInitAction != null)
 		{
-			this.m_onetimeInitAction(_t2);
+			this.m_onetimeInitAction(fresh);
 		}
-		return _t2;
+		return fresh;
 	}
 
 	public void Store(T obj)
