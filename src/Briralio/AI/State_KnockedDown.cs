@@ -38,7 +38,7 @@ namespace Briralio.AI {
         }
     
         /// <summary>
-        /// Called every sector within this state.
+        /// Called every frame within this state.
         /// </summary>
         public override void Execute(Actor owner, float deltaTime) {
             subFSM.m_Update(deltaTime);
@@ -89,7 +89,7 @@ namespace Briralio.AI {
         }
         
         /// <summary>
-        /// True if the state lets an NPC tobe attacked by super specials. True by default.
+        /// True if the state lets an NPC to be attacked by super specials. True by default.
         /// </summary>
         public override bool IsVulnerableToSpecials {
             get {

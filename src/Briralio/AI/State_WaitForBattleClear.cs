@@ -32,7 +32,7 @@ namespace Briralio.AI {
         }
     
         /// <summary>
-        /// Called every sector within this state.
+        /// Called every frame within this state.
         /// </summary>
         public override void Execute(Actor owner, float deltaTime) {
             // The entrance type is checked every tick, so clearing it from outside is what
@@ -80,7 +80,7 @@ namespace Briralio.AI {
 
         
         /// <summary>
-        /// True if the state lets an NPC tobe attacked by super specials. True by default.
+        /// True if the state lets an NPC to be attacked by super specials. True by default.
         /// </summary>
         public override bool IsVulnerableToSpecials {
             get {
