@@ -43,7 +43,7 @@ namespace Briralio
 			return HasAchieved ? m_PerkValue : 0;
 		}
 
-		public bool IsPreReqsMets()
+		public bool IsPreReqsMet()
 		{
 			return ServiceLocator<RecordsProvider>.GetService().GetTally(m_RecordType) >= m_Goal;
 		}

@@ -168,7 +168,7 @@ namespace Briralio
 				Achievement a = arrEnum.Current.Value;
 				// Unlock runs only once prerequisites hold; its true result starts the
 				// record-and-save step.
-				if (a.IsPreReqsMets() && a.Unlock( offset.GetValue() ))
+				if (a.IsPreReqsMet() && a.Unlock( offset.GetValue() ))
 				{
 					AddUnlocked( a );
 					doSave = true;
@@ -192,7 +192,7 @@ namespace Briralio
 			while (arrEnum.MoveNext())
 			{
 				Achievement a = arrEnum.Current.Value;
-				if (a.IsPreReqsMets() && a.Unlock( offset.GetValue() ))
+				if (a.IsPreReqsMet() && a.Unlock( offset.GetValue() ))
 				{
 					doSave = true;
 					AddUnlocked( a );

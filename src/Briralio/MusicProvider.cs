@@ -126,7 +126,7 @@ namespace Briralio
 
 		}
 
-		public virtual void PlayOneShotMusicClip( MusicType clip, float picth = 1f, float volume = 1f )
+		public virtual void PlayOneShotMusicClip( MusicType clip, float pitch = 1f, float volume = 1f )
 		{
 
 		}

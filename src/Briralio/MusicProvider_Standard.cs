@@ -84,7 +84,7 @@ namespace Briralio
 			targetMusicVolume = this.volume * volume;
 		}
 
-		public override void PlayOneShotMusicClip( MusicType clip, float picth = 1f, float volume = 1f )
+		public override void PlayOneShotMusicClip( MusicType clip, float pitch = 1f, float volume = 1f )
 		{
 			AudioClipSet clipset = LoadClipSet( clip );
 			if (!clipset)
@@ -96,7 +96,7 @@ namespace Briralio
 
 			accentSource.Stop();
 			accentSource.clip = clipset.GetRandomClip();
-			accentSource.pitch = clipset.GetRandomPitch() * picth;
+			accentSource.pitch = clipset.GetRandomPitch() * pitch;
 			accentSource.volume = this.volume * clipset.Volume * volume;
 			accentSource.Play();
 		}

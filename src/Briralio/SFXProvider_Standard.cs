@@ -114,10 +114,10 @@ namespace Briralio
 			source.panStereo = Mathf.Max(Mathf.Min(MAX_PAN, source.panStereo), -MAX_PAN);
 		}
 
-		public override void StopSound (AudioClip soundID)
+		public override void StopSound (AudioClip clip)
 		{
 			for(int i = 0; i < NUM_CHANNELS; i++)
-				if(audioSourceHandlers[i].source.clip == soundID)
+				if(audioSourceHandlers[i].source.clip == clip)
 					audioSourceHandlers[i].source.Stop();
 		}
 
