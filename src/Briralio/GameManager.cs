@@ -181,11 +181,11 @@ namespace Briralio
 				return;
 			}
 
-			int obj;
+			int fps;
 			// A failed parse leaves 0, which the clamp raises to the 16 fps minimum.
-			int.TryParse(args[0], out obj);
+			int.TryParse(args[0], out fps);
 
-			SetTargetFPS(obj);
+			SetTargetFPS(fps);
 		}
 
 		[Command("vsync", "sets the vsync count (0-2)", requiresCheat: true)]
@@ -197,11 +197,11 @@ namespace Briralio
 				return;
 			}
 
-			int obj;
+			int count;
 			// A failed parse leaves 0, which turns vsync off.
-			int.TryParse(args[0], out obj);
+			int.TryParse(args[0], out count);
 
-			SetVSyncCount(obj);
+			SetVSyncCount(count);
 		}
 
 		[Command("language", "sets the current language", requiresCheat: true)]

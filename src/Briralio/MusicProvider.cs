@@ -221,17 +221,17 @@ namespace Briralio
 				return;
 			}
 
-			string s1 = args[0] as string;
+			string trackName = args[0] as string;
 			MusicType val;
 			try
 			{
 				// Enum.Parse is case-sensitive and also accepts numeric strings; any parse failure
 				// lands in the catch below.
-				val = (MusicType)System.Enum.Parse(typeof(MusicType), s1);
+				val = (MusicType)System.Enum.Parse(typeof(MusicType), trackName);
 			}
 			catch
 			{
-				Debug.LogError(s1 + " is not a valid MusicType");
+				Debug.LogError(trackName + " is not a valid MusicType");
 				return;
 			}
 

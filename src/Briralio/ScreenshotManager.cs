@@ -21,7 +21,7 @@ namespace Briralio
                 step = false;
                 // Pauses again only if nothing else resumed in the meantime, so a step never
                 // toggles time back on.
-                if (!GetService().ContainsPauseSource(obj))
+                if (!GetService().ContainsPauseSource(pauseSource))
                 {
                     PauseToggle();
                 }
@@ -45,26 +45,26 @@ namespace Briralio
         }
         private static void PauseToggle()
         {
-            if (GetService().ContainsPauseSource(obj))
+            if (GetService().ContainsPauseSource(pauseSource))
             {
-                GetService().Resume(obj); // direct wire here to allow for sound to play
+                GetService().Resume(pauseSource); // direct wire here to allow for sound to play
             }
             else
             {
-                GetService().Pause(obj);
+                GetService().Pause(pauseSource);
             }
         }
         private static void Step()
         {
             step = true;
-            if (GetService().ContainsPauseSource(obj))
+            if (GetService().ContainsPauseSource(pauseSource))
             {
                 PauseToggle();
             }
         }  
         private static void SnapScreenshot()
         {
-            bool paused = GetService().ContainsPauseSource(obj);
+            bool paused = GetService().ContainsPauseSource(pauseSource);
 
             // Lets one frame run while paused, so the capture has a rendered frame and the pause
             // returns on the next update.
@@ -117,7 +117,7 @@ namespace Briralio
         /// <summary>
         /// Private token that marks this class's own pause. Other pause sources are left untouched.
         /// </summary>
-        private static object obj = new object();
+        private static object pauseSource = new object();
         private static bool step = false;
     }
 }
