@@ -18,7 +18,7 @@ namespace Briralio
 		/// <summary>
 		/// Dictionary that maps currently active <seealso cref="Actor"/>s to their corresponding <seealso cref="PlayerData"/>.
 		/// </summary>
-		public Dictionary<Actor, PlayerData> scoresLookup = new Dictionary<Actor, PlayerData>(2);
+		public Dictionary<Actor, PlayerData> scoresLookup = new Dictionary<Actor, PlayerData>(MAX_PLAYERS);
 
 		private const string FOLDER_NAME = "Leaderboards";
 		private const string FILE_NAME_FORMAT = "{0} Leaderboard";

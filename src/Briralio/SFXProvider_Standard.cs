@@ -54,7 +54,7 @@ namespace Briralio
 			if(soundID == SoundType.None)
 				return;
 
-			for(int i = head; i != tail; i = (i+1)%16)
+			for(int i = head; i != tail; i = (i+1)%MAX_PENDING)
 			{
 				if(pending[i].id == soundID)
 				{
@@ -70,7 +70,7 @@ namespace Briralio
 			pending[tail].volume = volume;
 			pending[tail].pitch = pitch;
 			pending[tail].position = position;
-			tail = (tail + 1) % 16;
+			tail = (tail + 1) % MAX_PENDING;
 		}
 
 		public override void PlaySound (AudioClip clip, Vector2 position, int channel, float volume = 1f, float pitch = 1f, int priority = 1)

@@ -70,7 +70,7 @@ namespace Briralio
 			case ToggleSettingType.VFX:
 				return !ServiceLocator<ParticleFXProvider>.IsNullOrDefaultService();
 			case ToggleSettingType.FriendlyFire:
-				return IniUtility.IniReadValue(IniUtility.Sections.Game, IniUtility.GameKeys.FriendlyFire) == "1";
+				return IniUtility.IniReadValue(IniUtility.Sections.Game, IniUtility.GameKeys.FriendlyFire) == ON;
 			case ToggleSettingType.Fullscreen:
 				return ResolutionManager.CurrentFullscreen;
 			case ToggleSettingType.EnforceAspect:
