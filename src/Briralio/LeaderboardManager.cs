@@ -224,7 +224,7 @@ namespace Briralio
 		{
 			deaths = UnityEngine.Mathf.Max(0, deaths);
 
-			float f = (float)kills / (float)(deaths + 1);
+			float f = (float)kills / (deaths + 1);
 
 			return UnityEngine.Mathf.RoundToInt(f * 10) + (stagesCleared * 100);
 		}

@@ -221,7 +221,7 @@ namespace Briralio
 				return;
 			}
 
-			string trackName = args[0] as string;
+			string trackName = args[0];
 			MusicType val;
 			try
 			{
