@@ -196,8 +196,7 @@ namespace Briralio
 		/// </summary>
 		int IComparable<RecordData>.CompareTo( RecordData other )
 		{
-			int rtn = id.CompareTo( other.id );
-			return rtn;
+			return id.CompareTo( other.id );
 		}
 	}
 }
