@@ -39,7 +39,7 @@ namespace Briralio
 		}
 
 		/// <summary>
-		/// Gets the sum of a statitics.
+		/// Gets the sum of a statistic.
 		/// </summary>
 		public int GetTally( RecordType type )
 		{
