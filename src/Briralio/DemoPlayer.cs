@@ -191,7 +191,7 @@ namespace Briralio
                 return;
             }
 
-            var delta = TargetPosition - (Vector2)Target.Position;
+            var delta = TargetPosition - Target.Position;
 
             var sqrHorDist = delta.sqrMagnitude;
             // Squared lengths are compared so no square root is needed. For example, an attack

@@ -59,7 +59,7 @@ namespace Briralio {
         // if boss does not exist, instantiate prefab
         else if (e.ShouldAppear) {
           // A bar is created only on appear. A disappear for an unknown boss adds nothing.
-          var newHUDHealth = Instantiate(bossHealthPrefab, transform, false) as HUDHealth;
+          var newHUDHealth = Instantiate(bossHealthPrefab, transform, false);
           newHUDHealth.SetTargetActor(e.Boss);
           bossLookup.Add(e.Boss, newHUDHealth);
         }

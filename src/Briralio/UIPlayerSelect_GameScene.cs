@@ -232,7 +232,7 @@ public class UIPlayerSelect_GameScene : MonoBehaviour {
 		PlayerSingleton.IncrementPlayerChoiceId (playerId, input);
 		choice = PlayerSingleton.GetPlayerInfoOfID (playerId).playerChoiceId;
 
-		portraitBGImage.color = (Color) PlayerSingleton.PlayerColors[choice];
+		portraitBGImage.color = PlayerSingleton.PlayerColors[choice];
 		portraitImage.sprite  = IconDatabase.GetElementAt (spriteTypeLookup[choice]);
 	}
 
