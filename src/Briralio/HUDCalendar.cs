@@ -245,8 +245,7 @@ namespace Briralio {
       var gamera = GameCamera.m_Camera;
       // Points are kept within 10 to 90 percent of the viewport on each axis, so confetti stays
       // away from the edges.
-      var vec3 = gamera.ViewportToWorldPoint(new Vector3(UnityEngine.Random.Range(0.1f, 0.9f), Mathf.Min(UnityEngine.Random.Range(0.1f, 0.9f), 1f), gamera.transform.position.z));
-      return vec3;
+      return gamera.ViewportToWorldPoint(new Vector3(UnityEngine.Random.Range(0.1f, 0.9f), Mathf.Min(UnityEngine.Random.Range(0.1f, 0.9f), 1f), gamera.transform.position.z));
     }
 
     //---------------------------

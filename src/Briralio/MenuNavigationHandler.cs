@@ -676,8 +676,7 @@ namespace Briralio
 			}
 
 			// dir is turned into world space so the search matches the canvas's orientation.
-			var defaultSelectable = FindSelectable( currentSelectable, transform.TransformDirection( dir ) );
-			Select( defaultSelectable );
+			Select( FindSelectable( currentSelectable, transform.TransformDirection( dir ) ) );
 		}
 		public Selectable NextSelectable( Selectable fro )
 		{
