@@ -605,7 +605,7 @@ namespace Briralio
 
 		int GetPlayerIndex (InputHandler test)
 		{
-			for (int i = 0; i < 2; i++)
+			for (int i = 0; i < MAX_PLAYERS; i++)
 			{
 				if (playerRefs[i].inputHandler == test)
 				{
