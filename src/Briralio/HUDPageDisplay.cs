@@ -11,9 +11,9 @@ namespace Briralio
 		[SerializeField] private Text myText;
 
 		/// <summary>
-		/// S Pagenumberbuilder.
+		/// The page markers being built.
 		/// </summary>
-		private string s;
+		private string pageMarkers;
 
 		/// <summary>
 		/// Orange hexadecimal.
@@ -46,14 +46,14 @@ namespace Briralio
 			// Builds one marker per page, with the current page starred in orange. Example:
 			// currentPage 1 of 3 gives " • ", the starred marker, then " • ". A page count of 0
 			// clears the text. An out-of-range page highlights nothing.
-			s = string.Empty;
+			pageMarkers = string.Empty;
 
 			for (int i = 0; i < pageCount; i++)
 			{
-				s += (i == currentPage) ? PAGE_SELECTED_CHAR : PAGE_CHAR;
+				pageMarkers += (i == currentPage) ? PAGE_SELECTED_CHAR : PAGE_CHAR;
 			}
 
-			myText.text = s;
+			myText.text = pageMarkers;
 		}
 
 		void OnDisable ()
