@@ -85,7 +85,7 @@ namespace Briralio {
       // Stays disabled until a calendar query arrives. OnEnable then resets the visuals.
       this.enabled = false;
 
-      // May or may not have been loaded int CurrentSceneIndex
+      // May or may not have been loaded into CurrentSceneIndex
       UpdateBackgroundImage(GetCurrentStage());
     }
 

@@ -72,7 +72,7 @@ namespace Briralio
 		private List<UIContinue> continueUIs = new List<UIContinue>(MAX_PLAYERS);
 
 		/// <summary>
-		/// The debug HU ds.
+		/// The debug HUDs.
 		/// </summary>
 		private List<HUDDebugRecords> debugHuds = new List<HUDDebugRecords>(MAX_PLAYERS);
 

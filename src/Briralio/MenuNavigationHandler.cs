@@ -761,7 +761,7 @@ namespace Briralio
 			}
 		
 
-			// If not currently selecting any selectable, then select the first availble in the list:
+			// If not currently selecting any selectable, then select the first available in the list:
 			if ( fro == null )
 			{
 				// But first, attempt to choose the most recently selected selectable:

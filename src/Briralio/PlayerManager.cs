@@ -648,7 +648,7 @@ namespace Briralio
         }
 
         /// <summary>
-        /// This counts the active Retired Players - Players that have died permanenently or have not inputted a device
+        /// This counts the active Retired Players - Players that have died permanently or have not inputted a device
         /// </summary>
         private int GetActiveRetiredPlayerCount()
         {
