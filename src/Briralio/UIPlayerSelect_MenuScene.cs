@@ -578,7 +578,7 @@ namespace Briralio
 			// punches would stack and leave the text at the wrong size.
 			iTween.Stop(countdownText.gameObject);
 			countdownText.transform.localScale = Vector3.one;
-			iTween.PunchScale(countdownText.gameObject, Vector3.one * ITWEEN_BOUNCE, ITWEEN_COUNTDOWN_DURATION);;
+			iTween.PunchScale(countdownText.gameObject, Vector3.one * ITWEEN_BOUNCE, ITWEEN_COUNTDOWN_DURATION);
 		}
 
 		private void CreatePlayer (int id, InputDevice inputDevice)
