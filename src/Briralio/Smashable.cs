@@ -33,9 +33,9 @@ namespace Briralio
                 hp01 = Mathf.Clamp01(hp01);
 
                 // An empty sprite array makes the clamp's upper bound -1, so indexing fails.
-                var whatinspectority = (int)((damageStageSprites.Length -1) * hp01);
-                whatinspectority= Mathf.Clamp(whatinspectority, 0, damageStageSprites.Length -1);
-                return damageStageSprites[whatinspectority];
+                var spriteIndex = (int)((damageStageSprites.Length -1) * hp01);
+                spriteIndex= Mathf.Clamp(spriteIndex, 0, damageStageSprites.Length -1);
+                return damageStageSprites[spriteIndex];
             }
         }
 
