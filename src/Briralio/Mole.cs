@@ -50,7 +50,7 @@ namespace Briralio
             FSM.AddState(ActionType.Attacking, new AI.State_NPCAttack(this, AttackDirection.Front));
             FSM.AddState(ActionType.Laugh, new AI.State_Laugh());
 
-            FSM.AddState(ActionType.Avoid, new AI.State_Avoid(0.5f, 1f));
+            FSM.AddState(ActionType.Avoid, new AI.State_Avoid(MIN_AVOID_TIME, MAX_AVOID_TIME));
 
             FSM.AddState(ActionType.KnockedDown, new AI.State_NPCKnockedDown(this));
           
