@@ -43,12 +43,12 @@ namespace Briralio
             WWW localFile = new WWW(finalPath);
             yield return localFile;
             Texture2D downloaded = localFile.texture;
-            Texture tex = new Texture2D(downloaded.width, downloaded.height, TextureFormat.ARGB32, false);
+            Texture2D tex = new Texture2D(downloaded.width, downloaded.height, TextureFormat.ARGB32, false);
             Destroy(downloaded);
             tex.filterMode = FilterMode.Point;
-            localFile.LoadImageIntoTexture((Texture2D)tex);
+            localFile.LoadImageIntoTexture(tex);
             localFile.Dispose();
-            Sprite sprite = Sprite.Create(tex as Texture2D, new Rect(0, 0, tex.width, tex.height), 0.5f * Vector2.one, PIXELS_PER_UNIT);
+            Sprite sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), 0.5f * Vector2.one, PIXELS_PER_UNIT);
 
             //set values sprite
             if (sprite)

@@ -191,7 +191,7 @@ namespace Briralio
 
             Gizmos.color = Color.red;
             Gizmos.DrawWireCube(transform.position + new Vector3(Offset.x, Offset.y, 0),
-                (Vector3)Size);
+                Size);
         }
 
         private Vector2 Size => boxCollider ? boxCollider.size : Vector2.zero;
