@@ -29,7 +29,7 @@ namespace Briralio
 
         private void Awake()
         {
-            //iconreel will search for this
+            //InControl will search for this
             if (inControlSetup)
             {
                 Instantiate(inControlSetup);
