@@ -32,14 +32,14 @@ namespace Briralio
 
             FSM.AddState(ActionType.Avoid, new AI.State_Avoid(0.5f, 1f));
 
-            FSM.AddState(ActionType.Approach, new AI.State_CautiousApproach(this, 0.25f, 0f));
+            FSM.AddState(ActionType.Approach, new AI.State_CautiousApproach(this, 0.25f, HESITATE_DURATION));
             FSM.AddState(ActionType.KnockedDown, new AI.State_GreySquirrelKnockedDown(this));
             FSM.AddState(ActionType.Pursue, new AI.State_Pursue());
 
             FSM.AddState(ActionType.Queueing, new AI.State_Queueing());
 
             FSM.AddState(ActionType.Jump, new AI.State_GroundPoundJump());
-            FSM.AddState(ActionType.JumpBack, new AI.State_NPCSmartDodge(1f, 1f, 1f));
+            FSM.AddState(ActionType.JumpBack, new AI.State_NPCSmartDodge(1f, COUNTER_CHANCE_01, 1f));
             FSM.AddState(ActionType.JumpForward, new AI.State_NPCJump(1f, AttackDirection.Front, 1f));
 
             FSM.AddState(ActionType.Hesitate, new AI.State_Hesitate(HESITATE_DURATION));

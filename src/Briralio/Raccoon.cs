@@ -44,7 +44,7 @@ namespace Briralio
 
             // Raccoon-specific dodge replaces the difficulty-scaled NPC dodge used by other
             // enemies.
-            FSM.AddState(ActionType.JumpBack, new AI.State_RaccoonDodge(1f, 1f, 1f));
+            FSM.AddState(ActionType.JumpBack, new AI.State_RaccoonDodge(1f, COUNTER_CHANCE_01, 1f));
             FSM.AddState(ActionType.JumpForward, new AI.State_NPCJump(1f, AttackDirection.Front, 1f));
             
             FSM.AddState(ActionType.Hesitate, new AI.State_Hesitate(HESITATE_DURATION));

@@ -35,7 +35,7 @@ namespace Briralio {
 			FSM.AddState ( ActionType.Pursue, new State_Pursue (MAX_PURSUE_DURATION) );
 			FSM.AddState ( ActionType.Queueing, new State_Queueing () );
 			// The first argument grows with difficulty tier: tier 2 gives 0.5, tier 4 gives 1.0.
-			FSM.AddState ( ActionType.JumpBack, new State_NPCDodge ( (difficultyTier*0.25f), DODGE_SPEED_MULTIPLIER ) );
+			FSM.AddState ( ActionType.JumpBack, new State_NPCDodge ( (difficultyTier*COUNTER_CHANCE_01), DODGE_SPEED_MULTIPLIER ) );
 			FSM.AddState ( ActionType.JumpForward, new State_NPCJump (1f, AttackDirection.Front, 1f) );
             FSM.AddState ( ActionType.Hesitate, new State_Hesitate(0.45000002f));
         }
