@@ -18,7 +18,7 @@ namespace Briralio
 		/// <summary>
 		/// Dictionary that maps currently active <seealso cref="Actor"/>s to their corresponding <seealso cref="PlayerData"/>.
 		/// </summary>
-		public Dictionary<Actor, PlayerData> scoresLookup = new Dictionary<Actor, PlayerData>(2);
+		public Dictionary<Actor, PlayerData> scoresLookup = new Dictionary<Actor, PlayerData>(MAX_PLAYERS);
 
 		private const string FOLDER_NAME = "Leaderboards";
 		private const string FILE_NAME_FORMAT = "{0} Leaderboard";
@@ -224,7 +224,7 @@ namespace Briralio
 		{
 			deaths = UnityEngine.Mathf.Max(0, deaths);
 
-			float f = (float)kills / (float)(deaths + 1);
+			float f = (float)kills / (deaths + 1);
 
 			return UnityEngine.Mathf.RoundToInt(f * 10) + (stagesCleared * 100);
 		}

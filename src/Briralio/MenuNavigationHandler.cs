@@ -676,8 +676,7 @@ namespace Briralio
 			}
 
 			// dir is turned into world space so the search matches the canvas's orientation.
-			var defaultSelectable = FindSelectable( currentSelectable, transform.TransformDirection( dir ) );
-			Select( defaultSelectable );
+			Select( FindSelectable( currentSelectable, transform.TransformDirection( dir ) ) );
 		}
 		public Selectable NextSelectable( Selectable fro )
 		{
@@ -762,7 +761,7 @@ namespace Briralio
 			}
 		
 
-			// If not currently selecting any selectable, then select the first availble in the list:
+			// If not currently selecting any selectable, then select the first available in the list:
 			if ( fro == null )
 			{
 				// But first, attempt to choose the most recently selected selectable:

@@ -54,7 +54,7 @@ namespace Briralio
 			if(soundID == SoundType.None)
 				return;
 
-			for(int i = head; i != tail; i = (i+1)%16)
+			for(int i = head; i != tail; i = (i+1)%MAX_PENDING)
 			{
 				if(pending[i].id == soundID)
 				{
@@ -70,7 +70,7 @@ namespace Briralio
 			pending[tail].volume = volume;
 			pending[tail].pitch = pitch;
 			pending[tail].position = position;
-			tail = (tail + 1) % 16;
+			tail = (tail + 1) % MAX_PENDING;
 		}
 
 		public override void PlaySound (AudioClip clip, Vector2 position, int channel, float volume = 1f, float pitch = 1f, int priority = 1)
@@ -114,10 +114,10 @@ namespace Briralio
 			source.panStereo = Mathf.Max(Mathf.Min(MAX_PAN, source.panStereo), -MAX_PAN);
 		}
 
-		public override void StopSound (AudioClip soundID)
+		public override void StopSound (AudioClip clip)
 		{
 			for(int i = 0; i < NUM_CHANNELS; i++)
-				if(audioSourceHandlers[i].source.clip == soundID)
+				if(audioSourceHandlers[i].source.clip == clip)
 					audioSourceHandlers[i].source.Stop();
 		}
 

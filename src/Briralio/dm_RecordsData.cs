@@ -39,7 +39,7 @@ namespace Briralio
 		}
 
 		/// <summary>
-		/// Gets the sum of a statitics.
+		/// Gets the sum of a statistic.
 		/// </summary>
 		public int GetTally( RecordType type )
 		{
@@ -196,8 +196,7 @@ namespace Briralio
 		/// </summary>
 		int IComparable<RecordData>.CompareTo( RecordData other )
 		{
-			int rtn = id.CompareTo( other.id );
-			return rtn;
+			return id.CompareTo( other.id );
 		}
 	}
 }
