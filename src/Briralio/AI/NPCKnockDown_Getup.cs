@@ -61,42 +61,42 @@ namespace Briralio.AI {
 
 
         private bool InterruptTransition(Actor owner) {
-            NPC collectableOwner = owner as NPC;
-            if (!collectableOwner) return false;
+            NPC npc = owner as NPC;
+            if (!npc) return false;
             // Unlike the boss and squirrel variants, a dead NPC also skips the follow-up.
-            if (!collectableOwner.HasEnteredStage || !collectableOwner.IsAlive || collectableOwner.IsConfused()) return false;
+            if (!npc.HasEnteredStage || !npc.IsAlive || npc.IsConfused()) return false;
 
-            collectableOwner.AccumulateConfidence(LOW_HP_RELAX_ADDITION);
-            collectableOwner.AccumulateSprintDesire(LOW_HP_RELAX_ADDITION);
-            if (!collectableOwner.Target) {
-                Actor newTarget = collectableOwner.LocateTarget();            
-                if (newTarget) collectableOwner.SwapTarget(newTarget);
-                if (!collectableOwner.Target) return false;
+            npc.AccumulateConfidence(LOW_HP_RELAX_ADDITION);
+            npc.AccumulateSprintDesire(LOW_HP_RELAX_ADDITION);
+            if (!npc.Target) {
+                Actor newTarget = npc.LocateTarget();            
+                if (newTarget) npc.SwapTarget(newTarget);
+                if (!npc.Target) return false;
             }
     
-            if (collectableOwner.IsNear(collectableOwner.Target, collectableOwner.GetAttackRange(collectableOwner.Target))) {    // Spend desire to move forward, and attack
-                if (collectableOwner.HasRequiredConfidence()) {
-                    collectableOwner.UpdateSpriteFlip(collectableOwner.Target.Position.x - collectableOwner.Position.x);
-                    if (owner.IsGrounded && !collectableOwner.Target.IsGrounded) {
-                        collectableOwner.ForceJump(collectableOwner.Target.GetYOffset());
+            if (npc.IsNear(npc.Target, npc.GetAttackRange(npc.Target))) {    // Spend desire to move forward, and attack
+                if (npc.HasRequiredConfidence()) {
+                    npc.UpdateSpriteFlip(npc.Target.Position.x - npc.Position.x);
+                    if (owner.IsGrounded && !npc.Target.IsGrounded) {
+                        npc.ForceJump(npc.Target.GetYOffset());
                     }
                     // Attacks at normal speed, unlike the boss, which attacks at 2.5 times speed.
-                    collectableOwner.Attack(true);
+                    npc.Attack(true);
                     return true;
                 } else {
                     // Jump back to confront
-                    if (!collectableOwner.Target.IsGrounded) {
+                    if (!npc.Target.IsGrounded) {
                         // Without full confidence, the NPC backs off from an airborne target.
-                        collectableOwner.ChangeState(ActionType.JumpBack);
+                        npc.ChangeState(ActionType.JumpBack);
                         return true;
                     }
                 }
             }
-            if (!collectableOwner.IsInView || collectableOwner.HasRequiredSprintBuildup()) { // Player is seemingly out of sight, must move forward
-                if (!collectableOwner.IsOnDesiredSide(collectableOwner.Target, collectableOwner.attackSide) || 
-                    Mathf.Abs(collectableOwner.Target.Position.x - collectableOwner.Position.x) > collectableOwner.MinSprintDistance && 
-                    collectableOwner.FrontScanTarget(out collectableOwner.damageInfo.hit, MAX_SPRINT_RANGE_MULTIPLIER)) {          
-                    collectableOwner.ChangeState(ActionType.Sprint);
+            if (!npc.IsInView || npc.HasRequiredSprintBuildup()) { // Player is seemingly out of sight, must move forward
+                if (!npc.IsOnDesiredSide(npc.Target, npc.attackSide) || 
+                    Mathf.Abs(npc.Target.Position.x - npc.Position.x) > npc.MinSprintDistance && 
+                    npc.FrontScanTarget(out npc.damageInfo.hit, MAX_SPRINT_RANGE_MULTIPLIER)) {          
+                    npc.ChangeState(ActionType.Sprint);
                     return true;
                 }
             }

@@ -106,37 +106,37 @@ namespace Briralio.AI {
         /// out of view; returns false to let the caller revert.
         /// </summary>
         private bool InterruptTransition(Actor owner) {
-            NPC collectableOwner = owner as NPC;
-            if (!collectableOwner) return false;
-            if (!collectableOwner.HasEnteredStage || collectableOwner.IsConfused()) return false;
+            NPC npc = owner as NPC;
+            if (!npc) return false;
+            if (!npc.HasEnteredStage || npc.IsConfused()) return false;
 
             // Confidence and sprint desire build on every getup attempt, even when no action
             // follows.
-            collectableOwner.AccumulateConfidence(.25f);
-            collectableOwner.AccumulateSprintDesire(.25f);
-            if (!collectableOwner.Target) {
-                Actor newTarget = collectableOwner.LocateTarget();            
-                if (newTarget) collectableOwner.SwapTarget(newTarget);
-                if (!collectableOwner.Target) return false;
+            npc.AccumulateConfidence(.25f);
+            npc.AccumulateSprintDesire(.25f);
+            if (!npc.Target) {
+                Actor newTarget = npc.LocateTarget();            
+                if (newTarget) npc.SwapTarget(newTarget);
+                if (!npc.Target) return false;
             }
     
-            if (collectableOwner.IsNear(collectableOwner.Target, collectableOwner.GetAttackRange(collectableOwner.Target))) {    // Spend desire to move forward, and attack
-                collectableOwner.UpdateSpriteFlip(collectableOwner.Target.Position.x - collectableOwner.Position.x);
+            if (npc.IsNear(npc.Target, npc.GetAttackRange(npc.Target))) {    // Spend desire to move forward, and attack
+                npc.UpdateSpriteFlip(npc.Target.Position.x - npc.Position.x);
                 // A grounded NPC jumps to the target's height so the counter-attack can reach an
                 // airborne target.
-                if (owner.IsGrounded && !collectableOwner.Target.IsGrounded) {
-                    collectableOwner.ForceJump(collectableOwner.Target.GetYOffset());
+                if (owner.IsGrounded && !npc.Target.IsGrounded) {
+                    npc.ForceJump(npc.Target.GetYOffset());
                 }
-                collectableOwner.Attack(true, GETUP_ATTACK_SPEED_MULTIPLIER);
+                npc.Attack(true, GETUP_ATTACK_SPEED_MULTIPLIER);
                 return true;
-            } else if (!collectableOwner.IsInView || collectableOwner.HasRequiredSprintBuildup()) { // Player is seemingly out of sight, must move forward
+            } else if (!npc.IsInView || npc.HasRequiredSprintBuildup()) { // Player is seemingly out of sight, must move forward
                 // Sprints when the NPC is on the wrong side of the target, or when the target is
                 // farther than MinSprintDistance and the front scan finds it; && binds tighter
                 // than ||.
-                if (!collectableOwner.IsOnDesiredSide(collectableOwner.Target, collectableOwner.attackSide) || 
-                    Mathf.Abs(collectableOwner.Target.Position.x - collectableOwner.Position.x) > collectableOwner.MinSprintDistance && 
-                    collectableOwner.FrontScanTarget(out collectableOwner.damageInfo.hit, MAX_SPRINT_RANGE_MULTIPLIER)) {          
-                    collectableOwner.ChangeState(ActionType.Sprint);
+                if (!npc.IsOnDesiredSide(npc.Target, npc.attackSide) || 
+                    Mathf.Abs(npc.Target.Position.x - npc.Position.x) > npc.MinSprintDistance && 
+                    npc.FrontScanTarget(out npc.damageInfo.hit, MAX_SPRINT_RANGE_MULTIPLIER)) {          
+                    npc.ChangeState(ActionType.Sprint);
                     return true;
                 }
             }

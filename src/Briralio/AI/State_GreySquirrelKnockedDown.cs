@@ -95,27 +95,27 @@ namespace Briralio.AI {
 
 
         private bool InterruptTransition(Actor owner) {
-       NPC collectableOwner = owner as NPC;
-            if (!collectableOwner) return false;
-            if (!collectableOwner.HasEnteredStage || collectableOwner.IsConfused()) return false;
+       NPC npc = owner as NPC;
+            if (!npc) return false;
+            if (!npc.HasEnteredStage || npc.IsConfused()) return false;
 
 
             // LOW_HP_RELAX_ADDITION doubles here as the 0.25 confidence and sprint-desire gain per
             // getup.
-            collectableOwner.AccumulateConfidence(LOW_HP_RELAX_ADDITION);
-            collectableOwner.AccumulateSprintDesire(LOW_HP_RELAX_ADDITION);
-            if (!collectableOwner.Target) {
-                Actor newTarget = collectableOwner.LocateTarget();
-                if (newTarget) collectableOwner.SwapTarget(newTarget);
-                if (!collectableOwner.Target) return false;
+            npc.AccumulateConfidence(LOW_HP_RELAX_ADDITION);
+            npc.AccumulateSprintDesire(LOW_HP_RELAX_ADDITION);
+            if (!npc.Target) {
+                Actor newTarget = npc.LocateTarget();
+                if (newTarget) npc.SwapTarget(newTarget);
+                if (!npc.Target) return false;
             }
             
-             if (collectableOwner.IsNear(collectableOwner.Target, collectableOwner.GetAttackRange(collectableOwner.Target))) {    // Spend desire to move forward, and attack
+             if (npc.IsNear(npc.Target, npc.GetAttackRange(npc.Target))) {    // Spend desire to move forward, and attack
                     // Only use Super if our confidence is maxed out.
-                    if (collectableOwner.HasRequiredConfidence()) {
-                        collectableOwner.UpdateSpriteFlip(collectableOwner.Target.Position.x - collectableOwner.Position.x);
-                        if (owner.IsGrounded && !collectableOwner.Target.IsGrounded) {
-                            collectableOwner.ForceJump(collectableOwner.Target.GetYOffset());
+                    if (npc.HasRequiredConfidence()) {
+                        npc.UpdateSpriteFlip(npc.Target.Position.x - npc.Position.x);
+                        if (owner.IsGrounded && !npc.Target.IsGrounded) {
+                            npc.ForceJump(npc.Target.GetYOffset());
                         }
                         // Order matters: sound, then the Hammernado event, then the area damage,
                         // then Hesitate within this sub-machine, so the outer state stays
@@ -129,21 +129,21 @@ namespace Briralio.AI {
                         return true;
                     } else {
                         // Hop if the target is not grounded, since the target might be near
-                        if (!collectableOwner.Target.IsGrounded) {
+                        if (!npc.Target.IsGrounded) {
                             // Without full confidence, an airborne target in range is met with a
                             // jump; a grounded one falls through to the sprint check.
-                            collectableOwner.ChangeState(ActionType.Jump);
+                            npc.ChangeState(ActionType.Jump);
                             return true;
                         }
                     } 
                 }
             // Reached when the target is out of range, or in range but grounded without full
             // confidence.
-            if (!collectableOwner.IsInView || collectableOwner.HasRequiredSprintBuildup()) { // Player is seemingly out of sight, must move forward
-                if (!collectableOwner.IsOnDesiredSide(collectableOwner.Target, collectableOwner.attackSide) || 
-                    Mathf.Abs(collectableOwner.Target.Position.x - collectableOwner.Position.x) > collectableOwner.MinSprintDistance && 
-                    collectableOwner.FrontScanTarget(out collectableOwner.damageInfo.hit, MAX_SPRINT_RANGE_MULTIPLIER)) {          
-                    collectableOwner.ChangeState(ActionType.Sprint);
+            if (!npc.IsInView || npc.HasRequiredSprintBuildup()) { // Player is seemingly out of sight, must move forward
+                if (!npc.IsOnDesiredSide(npc.Target, npc.attackSide) || 
+                    Mathf.Abs(npc.Target.Position.x - npc.Position.x) > npc.MinSprintDistance && 
+                    npc.FrontScanTarget(out npc.damageInfo.hit, MAX_SPRINT_RANGE_MULTIPLIER)) {          
+                    npc.ChangeState(ActionType.Sprint);
                     return true;
                 }
             }

@@ -45,9 +45,9 @@ namespace Briralio.AI {
             // Re-fired every tick so listeners that subscribe late still see the waiting flag.
             owner.FireOnWaitingEvent(true);
 
-            NPC collectableOwner = owner as NPC;
-            if (collectableOwner && shouldLookAtTarget) {
-                collectableOwner.FaceTarget();
+            NPC npc = owner as NPC;
+            if (npc && shouldLookAtTarget) {
+                npc.FaceTarget();
             }
         }
     
