@@ -196,9 +196,9 @@ namespace Briralio
                 { yield return null; }
 
                 var data = waveQueue.Dequeue();
-                // StockPie waves also wait until the camera has scrolled into the activation range
+                // WaitForCamera waves also wait until the camera has scrolled into the activation range
                 // before any spawn.
-                while (data.m_WaveType == WaveType.StockPie && !IsCameraWithinActivationRange())
+                while (data.m_WaveType == WaveType.WaitForCamera && !IsCameraWithinActivationRange())
                 { yield return null; }
 
                 for (int i = 0; i < data.m_SpawnInfos.Length; i++)

@@ -3,7 +3,7 @@ namespace Briralio {
 		/// <summary>
 		/// Zero, so an unset WaveType field defaults to waiting for camera.
 		/// </summary>
-		StockPie = 0,
+		WaitForCamera = 0,
 		Immediate = 1,
 	}
 }
