@@ -580,9 +580,7 @@ namespace Briralio {
 		GroundSlamWindup,
 		GroundSlam,
 		GroundSlam_Trail,
-		Eisenhower = GroundSlam_Trail,
 		Hammernado,
-		Futile = Hammernado,
 		SpecialFungiBeeline,
 
 		Block,

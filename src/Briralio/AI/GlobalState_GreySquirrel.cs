@@ -71,8 +71,8 @@ namespace Briralio.AI
 
             if (owner.Health01 <= LOW_HP_01)
             {
-                // At or below half health: 60% Futile, 40% Attack.
-                return Random.value > 0.4f ? ActionType.Futile : ActionType.Attack;
+                // At or below half health: 60% Hammernado, 40% Attack.
+                return Random.value > 0.4f ? ActionType.Hammernado : ActionType.Attack;
             }
 
             var npc = owner as NPC;
@@ -80,11 +80,11 @@ namespace Briralio.AI
             {
                 var sqrDist = (npc.Target.Position - owner.Position).sqrMagnitude;
 
-                // A visible target at least 2 units away gives 60% Eisenhower, 40% Attack;
+                // A visible target at least 2 units away gives 60% GroundSlam_Trail, 40% Attack;
                 // otherwise GroundSlam.
                 if (sqrDist >= FAR_ENEMY_SQR_DIST)
                 {
-                    return Random.value > 0.4f ? ActionType.Eisenhower : ActionType.Attack;
+                    return Random.value > 0.4f ? ActionType.GroundSlam_Trail : ActionType.Attack;
                 }
             }
 
