@@ -215,30 +215,30 @@ public static class ExtensionMethods
     /// </summary>
     public static void SetRed(this Image image, float red)
     {
-        Color i = image.color;
-        i.r = red;
-        image.color = i;
+        Color color = image.color;
+        color.r = red;
+        image.color = color;
     }
 
     public static void SetGreen(this Image image, float green)
     {
-        Color sr = image.color;
-        sr.g = green;
-        image.color = sr;
+        Color color = image.color;
+        color.g = green;
+        image.color = color;
     }
 
     public static void SetBlue(this Image image, float blue)
     {
-        Color sr = image.color;
-        sr.b = blue;
-        image.color = sr;
+        Color color = image.color;
+        color.b = blue;
+        image.color = color;
     }
 
     public static void SetAlpha(this Image image, float alpha)
     {
-        Color sr = image.color;
-        sr.a = alpha;
-        image.color = sr;
+        Color color = image.color;
+        color.a = alpha;
+        image.color = color;
     }
 
     /// <summary>
@@ -246,30 +246,30 @@ public static class ExtensionMethods
     /// </summary>
     public static void SetRed(this Material mat, float red)
     {
-        Color i = mat.color;
-        i.r = red;
-        mat.color = i;
+        Color color = mat.color;
+        color.r = red;
+        mat.color = color;
     }
 
     public static void SetGreen(this Material mat, float green)
     {
-        Color sr = mat.color;
-        sr.g = green;
-        mat.color = sr;
+        Color color = mat.color;
+        color.g = green;
+        mat.color = color;
     }
 
     public static void SetBlue(this Material mat, float blue)
     {
-        Color sr = mat.color;
-        sr.b = blue;
-        mat.color = sr;
+        Color color = mat.color;
+        color.b = blue;
+        mat.color = color;
     }
 
     public static void SetAlpha(this Material mat, float alpha)
     {
-        Color sr = mat.color;
-        sr.a = alpha;
-        mat.color = sr;
+        Color color = mat.color;
+        color.a = alpha;
+        mat.color = color;
     }
     #endregion
 }
